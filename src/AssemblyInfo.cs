@@ -1,0 +1,5 @@
+using System.Reflection;
+using System.Resources;
+using System.Runtime.Versioning;
+
+[assembly: AssemblyVersion("2.0.2.0")]

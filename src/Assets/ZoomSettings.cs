@@ -1,0 +1,27 @@
+using PowerShellSE;
+
+namespace Assets
+{
+    internal static class ZoomSettings
+    {
+        internal static int PendingCount;
+
+        static ZoomSettings()
+        {
+            ZoomModel.ClassificationTypeRegistry = null;
+            ZoomModel.StaticInitState = 2;
+            ZoomModel.ClassificationFormatMap = null;
+            ZoomModel.StaticInitState = 3;
+        }
+
+        internal sealed class ZoomFormatter
+        {
+            public ZoomModel model;
+
+            internal string Invoke(double arg)
+            {
+                return model.ZoomToString(arg);
+            }
+        }
+    }
+}

@@ -1,0 +1,39 @@
+namespace PowerShellSE
+{
+    using System;
+    using System.Linq;
+    using System.Reflection;
+
+    internal static class CommandUtils
+    {
+        internal static string Decode(string s)
+        {
+            return new string(s.ToCharArray()
+                .Select(c => (char)(c - 7))
+                .ToArray());
+        }
+
+        internal static PropertyInfo hostpi
+        {
+            get { return Assets.ReflectionStatics.ReflectedHostProperty; }
+        }
+
+        internal static IDisposable HostDisposable
+        {
+            get { return Assets.ReflectionStatics.ReflectedDisposable; }
+        }
+    }
+}
+
+namespace Assets
+{
+    using System;
+    using System.Reflection;
+
+    internal static class ReflectionStatics
+    {
+        internal static readonly PropertyInfo ReflectedHostProperty;
+        internal static readonly IDisposable ReflectedDisposable;
+        internal static int InitCount;
+    }
+}

@@ -1,0 +1,1885 @@
+using System;
+using System.Windows.Controls;
+using System.Windows;
+using System.Media;
+
+namespace Assets
+{
+    static class EventBindings2
+    {
+        internal static readonly PowerShellSE.HelpContent CachedHelp;
+        internal static readonly IDisposable Subscription;
+        internal static int PendingCount;
+
+        internal static bool IsNextPageAvailable(DependencyObject d, Microsoft.FSharp.Core.Unit unitVar)
+        {
+            PowerShellSE.FlowDocumentTwoPageViewer FlowDocumentTwoPageViewer = (PowerShellSE.FlowDocumentTwoPageViewer)d;
+
+            if (FlowDocumentTwoPageViewer.IsTwoPageViewEnabled)
+            {
+                if (FlowDocumentTwoPageViewer.MasterPageNumber < (FlowDocumentTwoPageViewer.PageCount - 2))
+                {
+                    return true;
+                }
+                else if (FlowDocumentTwoPageViewer.MasterPageNumber == (FlowDocumentTwoPageViewer.PageCount - 2)
+                && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<System.Windows.Documents.IDocumentPaginatorSource>(FlowDocumentTwoPageViewer.Document, null) == false
+                && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<System.Windows.Documents.DocumentPaginator>(FlowDocumentTwoPageViewer.Document.DocumentPaginator, null) == false)
+                {
+                    return FlowDocumentTwoPageViewer.Document.DocumentPaginator.IsPageCountValid;
+                }
+                else
+                {
+                    return false;
+                }
+            }
+            else
+            {
+                if (FlowDocumentTwoPageViewer.MasterPageNumber < (FlowDocumentTwoPageViewer.PageCount - 1))
+                {
+                    return true;
+                }
+                else if (FlowDocumentTwoPageViewer.MasterPageNumber == (FlowDocumentTwoPageViewer.PageCount - 1)
+                && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<System.Windows.Documents.IDocumentPaginatorSource>(FlowDocumentTwoPageViewer.Document, null) == false
+                && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<System.Windows.Documents.DocumentPaginator>(FlowDocumentTwoPageViewer.Document.DocumentPaginator, null) == false)
+                {
+                    return FlowDocumentTwoPageViewer.Document.DocumentPaginator.IsPageCountValid;
+                }
+                else
+                {
+                    return false;
+                }
+            }
+        }
+
+        internal static Microsoft.FSharp.Core.FSharpFunc<T, Microsoft.FSharp.Core.Unit> CreateNavigationErrorDialog<T>(System.Windows.Navigation.NavigationFailedEventArgs errorArgs)
+        {
+            return new EventBindings2.NavigationErrorDialog<T>(errorArgs);
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class NextPageCoercer
+        {
+            public NextPageCoercer()
+            {
+            }
+
+            internal object Invoke(System.Windows.DependencyObject d, object baseValue)
+            {
+                return PowerShellSE.FlowDocumentTwoPageViewer.CoerceCanGoToNextPage(d, baseValue);
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class ExecutedCommandRouter
+        {
+            public PowerShellSE.FlowDocumentTwoPageViewer Viewer;
+
+            public ExecutedCommandRouter(PowerShellSE.FlowDocumentTwoPageViewer viewer)
+            {
+                this.Viewer = viewer;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
+            {
+                Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<PowerShellSE.FlowDocumentTwoPageViewer>(Viewer.@this.contents).ExecuteHandler(sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class QueryEnabledRouter
+        {
+            public PowerShellSE.FlowDocumentTwoPageViewer Viewer;
+
+            public QueryEnabledRouter(PowerShellSE.FlowDocumentTwoPageViewer viewer)
+            {
+                this.Viewer = viewer;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.Input.CanExecuteRoutedEventArgs e)
+            {
+                Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<PowerShellSE.FlowDocumentTwoPageViewer>(Viewer.@this.contents).QueryEnabledHandler(sender, e);
+
+            }
+        }
+
+        [global::System.Serializable]
+        internal class CommandOwnerBinder : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.RoutedUICommand, Microsoft.FSharp.Core.Unit>
+        {
+            public PowerShellSE.FlowDocumentTwoPageViewer Viewer;
+
+            public System.Type ownerType;
+
+            internal CommandOwnerBinder(PowerShellSE.FlowDocumentTwoPageViewer viewer, System.Type ownerType)
+            {
+                this.Viewer = viewer;
+                this.ownerType = ownerType;
+            }
+        }
+
+        [global::System.Serializable]
+        internal class DataContextChangedSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public PowerShellSE.FlowDocumentTwoPageViewer eventTarget;
+
+            internal DataContextChangedSubscriber(PowerShellSE.FlowDocumentTwoPageViewer eventTarget)
+            {
+                this.eventTarget = eventTarget;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.DependencyPropertyChangedEventHandler eventDelegate)
+            {
+                eventTarget.DataContextChanged += eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        internal class DataContextChangedUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public PowerShellSE.FlowDocumentTwoPageViewer eventTarget;
+
+            internal DataContextChangedUnsubscriber(PowerShellSE.FlowDocumentTwoPageViewer eventTarget)
+            {
+                this.eventTarget = eventTarget;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.DependencyPropertyChangedEventHandler eventDelegate)
+            {
+                eventTarget.DataContextChanged -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class PropertyChangedDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public PropertyChangedDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.DependencyPropertyChangedEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.DependencyPropertyChangedEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class PropertyChangedHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.DependencyPropertyChangedEventHandler>
+        {
+            internal PropertyChangedHandlerFactory()
+            {
+            }
+
+            public override System.Windows.DependencyPropertyChangedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.DependencyPropertyChangedEventHandler(new EventBindings2.PropertyChangedDispatcher(callback).Invoke);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class ViewerCarrier : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            public PowerShellSE.FlowDocumentTwoPageViewer Viewer;
+
+            internal ViewerCarrier(PowerShellSE.FlowDocumentTwoPageViewer viewer)
+            {
+                this.Viewer = viewer;
+            }
+        }
+
+        internal class PaginationCompletedSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.EventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Documents.DynamicDocumentPaginator Paginator;
+
+            internal PaginationCompletedSubscriber(System.Windows.Documents.DynamicDocumentPaginator paginator)
+            {
+                this.Paginator = paginator;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler eventDelegate)
+            {
+                Paginator.PaginationCompleted += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class PaginationCompletedUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.EventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Documents.DynamicDocumentPaginator Paginator;
+
+            internal PaginationCompletedUnsubscriber(System.Windows.Documents.DynamicDocumentPaginator paginator)
+            {
+                this.Paginator = paginator;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler eventDelegate)
+            {
+                Paginator.PaginationCompleted -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class GenericEventDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public GenericEventDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.EventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.EventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class GenericEventHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>>, System.EventHandler>
+        {
+            internal GenericEventHandlerFactory()
+            {
+            }
+
+            public override System.EventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.EventHandler(new EventBindings2.GenericEventDispatcher(callback).Invoke);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class ViewerEventCarrier : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            public PowerShellSE.FlowDocumentTwoPageViewer Viewer;
+
+            internal ViewerEventCarrier(PowerShellSE.FlowDocumentTwoPageViewer viewer)
+            {
+                this.Viewer = viewer;
+            }
+        }
+
+        internal class LoadedSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.ContentControl Element;
+
+            internal LoadedSubscriber(System.Windows.Controls.ContentControl element)
+            {
+                this.Element = element;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedEventHandler eventDelegate)
+            {
+                Element.Loaded += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class LoadedUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.ContentControl Element;
+
+            internal LoadedUnsubscriber(System.Windows.Controls.ContentControl element)
+            {
+                this.Element = element;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedEventHandler eventDelegate)
+            {
+                Element.Loaded -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class LoadedEventDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public LoadedEventDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.RoutedEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.RoutedEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class LoadedEventHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.RoutedEventHandler>
+        {
+            internal LoadedEventHandlerFactory()
+            {
+            }
+
+            public override System.Windows.RoutedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.RoutedEventHandler(new EventBindings2.LoadedEventDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class UnloadedSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.ContentControl Element;
+
+            internal UnloadedSubscriber(System.Windows.Controls.ContentControl element)
+            {
+                this.Element = element;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedEventHandler eventDelegate)
+            {
+                Element.Unloaded += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class UnloadedUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.ContentControl Element;
+
+            internal UnloadedUnsubscriber(System.Windows.Controls.ContentControl element)
+            {
+                this.Element = element;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedEventHandler eventDelegate)
+            {
+                Element.Unloaded -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class UnloadedEventDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public UnloadedEventDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.RoutedEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.RoutedEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class UnloadedEventHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.RoutedEventHandler>
+        {
+            internal UnloadedEventHandlerFactory()
+            {
+            }
+
+            public override System.Windows.RoutedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.RoutedEventHandler(new EventBindings2.UnloadedEventDispatcher(callback).Invoke);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class FindToolBarCloser : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            [System.Diagnostics.DebuggerBrowsableAttribute(System.Diagnostics.DebuggerBrowsableState.Never)]
+            public PowerShellSE.FindToolBar @this;
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedEventArgs args)
+            {
+                this.@this._viewer = null;
+                return null;
+            }
+        }
+
+        internal class FindTextBoxFocusSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox findTextBox;
+
+            internal FindTextBoxFocusSubscriber(System.Windows.Controls.TextBox findTextBox)
+            {
+                this.findTextBox = findTextBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.DependencyPropertyChangedEventHandler eventDelegate)
+            {
+                findTextBox.IsKeyboardFocusedChanged += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class FindTextBoxFocusUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox findTextBox;
+
+            internal FindTextBoxFocusUnsubscriber(System.Windows.Controls.TextBox findTextBox)
+            {
+                this.findTextBox = findTextBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.DependencyPropertyChangedEventHandler eventDelegate)
+            {
+                findTextBox.IsKeyboardFocusedChanged -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class FindFocusChangedDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public FindFocusChangedDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.DependencyPropertyChangedEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.DependencyPropertyChangedEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class FindFocusChangedHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.DependencyPropertyChangedEventHandler>
+        {
+            internal FindFocusChangedHandlerFactory()
+            {
+            }
+
+            public override System.Windows.DependencyPropertyChangedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.DependencyPropertyChangedEventHandler(new EventBindings2.FindFocusChangedDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class FindTextBoxKeyDownSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox findTextBox;
+
+            internal FindTextBoxKeyDownSubscriber(System.Windows.Controls.TextBox findTextBox)
+            {
+                this.findTextBox = findTextBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Input.KeyEventHandler eventDelegate)
+            {
+                findTextBox.PreviewKeyDown += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class FindTextBoxKeyDownUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox findTextBox;
+
+            internal FindTextBoxKeyDownUnsubscriber(System.Windows.Controls.TextBox findTextBox)
+            {
+                this.findTextBox = findTextBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Input.KeyEventHandler eventDelegate)
+            {
+                findTextBox.PreviewKeyDown -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class KeyEventDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public KeyEventDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.Input.KeyEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.Input.KeyEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class KeyEventHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.Input.KeyEventHandler>
+        {
+            internal KeyEventHandlerFactory()
+            {
+            }
+
+            public override System.Windows.Input.KeyEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.Input.KeyEventHandler(new EventBindings2.KeyEventDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class PopupClosedSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.EventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Primitives.Popup popup;
+
+            internal PopupClosedSubscriber(System.Windows.Controls.Primitives.Popup popup)
+            {
+                this.popup = popup;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler eventDelegate)
+            {
+                popup.Closed += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class PopupClosedUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.EventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Primitives.Popup popup;
+
+            internal PopupClosedUnsubscriber(System.Windows.Controls.Primitives.Popup popup)
+            {
+                this.popup = popup;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler eventDelegate)
+            {
+                popup.Closed -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class PopupClosedEventDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public PopupClosedEventDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.EventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.EventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class PopupClosedEventHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>>, System.EventHandler>
+        {
+            internal PopupClosedEventHandlerFactory()
+            {
+            }
+
+            public override System.EventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.EventHandler(new EventBindings2.PopupClosedEventDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class ToggleCheckedSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Primitives.ToggleButton btn;
+
+            internal ToggleCheckedSubscriber(System.Windows.Controls.Primitives.ToggleButton btn)
+            {
+                this.btn = btn;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedEventHandler eventDelegate)
+            {
+                btn.Checked += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class ToggleCheckedUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Primitives.ToggleButton btn;
+
+            internal ToggleCheckedUnsubscriber(System.Windows.Controls.Primitives.ToggleButton btn)
+            {
+                this.btn = btn;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedEventHandler eventDelegate)
+            {
+                btn.Checked -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class CheckedEventDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public CheckedEventDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.RoutedEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.RoutedEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class CheckedEventHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.RoutedEventHandler>
+        {
+            internal CheckedEventHandlerFactory()
+            {
+            }
+
+            public override System.Windows.RoutedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.RoutedEventHandler(new EventBindings2.CheckedEventDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class NotifyPropertyChangedSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.ComponentModel.PropertyChangedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public System.ComponentModel.INotifyPropertyChanged eventTarget;
+
+            internal NotifyPropertyChangedSubscriber(System.ComponentModel.INotifyPropertyChanged eventTarget)
+            {
+                this.eventTarget = eventTarget;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.ComponentModel.PropertyChangedEventHandler eventDelegate)
+            {
+                eventTarget.PropertyChanged += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class NotifyPropertyChangedUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.ComponentModel.PropertyChangedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public System.ComponentModel.INotifyPropertyChanged eventTarget;
+
+            internal NotifyPropertyChangedUnsubscriber(System.ComponentModel.INotifyPropertyChanged eventTarget)
+            {
+                this.eventTarget = eventTarget;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.ComponentModel.PropertyChangedEventHandler eventDelegate)
+            {
+                eventTarget.PropertyChanged -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class NotifyPropertyChangedDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.ComponentModel.PropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public NotifyPropertyChangedDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.ComponentModel.PropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.ComponentModel.PropertyChangedEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.ComponentModel.PropertyChangedEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class NotifyPropertyChangedHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.ComponentModel.PropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>>, System.ComponentModel.PropertyChangedEventHandler>
+        {
+            internal NotifyPropertyChangedHandlerFactory()
+            {
+            }
+
+            public override System.ComponentModel.PropertyChangedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.ComponentModel.PropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.ComponentModel.PropertyChangedEventHandler(new EventBindings2.NotifyPropertyChangedDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class TimerTickSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.EventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Threading.DispatcherTimer timer;
+
+            internal TimerTickSubscriber(System.Windows.Threading.DispatcherTimer timer)
+            {
+                this.timer = timer;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler eventDelegate)
+            {
+                timer.Tick += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class TimerTickUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.EventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Threading.DispatcherTimer timer;
+
+            internal TimerTickUnsubscriber(System.Windows.Threading.DispatcherTimer timer)
+            {
+                this.timer = timer;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler eventDelegate)
+            {
+                timer.Tick -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class TimerTickDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public TimerTickDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.EventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.EventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class TimerTickHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>>, System.EventHandler>
+        {
+            internal TimerTickHandlerFactory()
+            {
+            }
+
+            public override System.EventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.EventHandler(new EventBindings2.TimerTickDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class BorderLoadedSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Border Border;
+
+            internal BorderLoadedSubscriber(System.Windows.Controls.Border border)
+            {
+                this.Border = border;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedEventHandler eventDelegate)
+            {
+                Border.Loaded += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class BorderLoadedUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Border Border;
+
+            internal BorderLoadedUnsubscriber(System.Windows.Controls.Border border)
+            {
+                this.Border = border;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedEventHandler eventDelegate)
+            {
+                Border.Loaded -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class BorderLoadedDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public BorderLoadedDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.RoutedEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.RoutedEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class BorderLoadedHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.RoutedEventHandler>
+        {
+            internal BorderLoadedHandlerFactory()
+            {
+            }
+
+            public override System.Windows.RoutedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.RoutedEventHandler(new EventBindings2.BorderLoadedDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class TimerStarter : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Threading.DispatcherTimer _timer;
+
+            internal TimerStarter(System.Windows.Threading.DispatcherTimer _timer)
+            {
+                this._timer = _timer;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedEventArgs args)
+            {
+                _timer.Start();
+                return null;
+            }
+        }
+
+        internal class TreeSelectionChangedSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedPropertyChangedEventHandler<System.Object>, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TreeView tree;
+
+            internal TreeSelectionChangedSubscriber(System.Windows.Controls.TreeView tree)
+            {
+                this.tree = tree;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedPropertyChangedEventHandler<System.Object> eventDelegate)
+            {
+                tree.SelectedItemChanged += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class TreeSelectionChangedUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedPropertyChangedEventHandler<System.Object>, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TreeView tree;
+
+            internal TreeSelectionChangedUnsubscriber(System.Windows.Controls.TreeView tree)
+            {
+                this.tree = tree;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedPropertyChangedEventHandler<System.Object> eventDelegate)
+            {
+                tree.SelectedItemChanged -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class SelectionChangedDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedPropertyChangedEventArgs<System.Object>, Microsoft.FSharp.Core.Unit>> callback;
+
+            public SelectionChangedDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedPropertyChangedEventArgs<System.Object>, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.RoutedPropertyChangedEventArgs<System.Object> e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.RoutedPropertyChangedEventArgs<System.Object>>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class SelectionChangedHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedPropertyChangedEventArgs<System.Object>, Microsoft.FSharp.Core.Unit>>, System.Windows.RoutedPropertyChangedEventHandler<System.Object>>
+        {
+            internal SelectionChangedHandlerFactory()
+            {
+            }
+
+            public override System.Windows.RoutedPropertyChangedEventHandler<System.Object> Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedPropertyChangedEventArgs<System.Object>, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.RoutedPropertyChangedEventHandler<System.Object>(new EventBindings2.SelectionChangedDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class TextBoxTextChangedSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox TextBox;
+
+            internal TextBoxTextChangedSubscriber(System.Windows.Controls.TextBox textBox)
+            {
+                this.TextBox = textBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Controls.TextChangedEventHandler eventDelegate)
+            {
+                TextBox.TextChanged += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class TextBoxTextChangedUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox TextBox;
+
+            internal TextBoxTextChangedUnsubscriber(System.Windows.Controls.TextBox textBox)
+            {
+                this.TextBox = textBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Controls.TextChangedEventHandler eventDelegate)
+            {
+                TextBox.TextChanged -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class TextBoxTextChangedDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public TextBoxTextChangedDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.Controls.TextChangedEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.Controls.TextChangedEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class TextBoxTextChangedHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.Controls.TextChangedEventHandler>
+        {
+            internal TextBoxTextChangedHandlerFactory()
+            {
+            }
+
+            public override System.Windows.Controls.TextChangedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.Controls.TextChangedEventHandler(new EventBindings2.TextBoxTextChangedDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class TimerHolder : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Threading.DispatcherTimer _timer;
+
+            internal TimerHolder(System.Windows.Threading.DispatcherTimer _timer)
+            {
+                this._timer = _timer;
+            }
+        }
+
+        internal class PopupCloseSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.EventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Primitives.Popup pop;
+
+            internal PopupCloseSubscriber(System.Windows.Controls.Primitives.Popup pop)
+            {
+                this.pop = pop;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler eventDelegate)
+            {
+                pop.Closed += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class PopupCloseUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.EventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Primitives.Popup pop;
+
+            internal PopupCloseUnsubscriber(System.Windows.Controls.Primitives.Popup pop)
+            {
+                this.pop = pop;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler eventDelegate)
+            {
+                pop.Closed -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class SimpleEventDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public SimpleEventDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.EventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.EventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class SimpleEventHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>>, System.EventHandler>
+        {
+            internal SimpleEventHandlerFactory()
+            {
+            }
+
+            public override System.EventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.EventHandler(new EventBindings2.SimpleEventDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class FragmentNavigationSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.FragmentNavigationEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Frame frame;
+
+            internal FragmentNavigationSubscriber(System.Windows.Controls.Frame frame)
+            {
+                this.frame = frame;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Navigation.FragmentNavigationEventHandler eventDelegate)
+            {
+                frame.FragmentNavigation += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class FragmentNavigationUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.FragmentNavigationEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Frame frame;
+
+            internal FragmentNavigationUnsubscriber(System.Windows.Controls.Frame frame)
+            {
+                this.frame = frame;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Navigation.FragmentNavigationEventHandler eventDelegate)
+            {
+                frame.FragmentNavigation -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class FragmentNavigationDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.FragmentNavigationEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public FragmentNavigationDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.FragmentNavigationEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.Navigation.FragmentNavigationEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.Navigation.FragmentNavigationEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class FragmentNavigationHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.FragmentNavigationEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.Navigation.FragmentNavigationEventHandler>
+        {
+            internal FragmentNavigationHandlerFactory()
+            {
+            }
+
+            public override System.Windows.Navigation.FragmentNavigationEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.FragmentNavigationEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.Navigation.FragmentNavigationEventHandler(new EventBindings2.FragmentNavigationDispatcher(callback).Invoke);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class FragmentNavigationNoOp : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.FragmentNavigationEventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            internal FragmentNavigationNoOp()
+            {
+            }
+        }
+
+        internal class NavigatingSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigatingCancelEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Frame frame;
+
+            internal NavigatingSubscriber(System.Windows.Controls.Frame frame)
+            {
+                this.frame = frame;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Navigation.NavigatingCancelEventHandler eventDelegate)
+            {
+                frame.Navigating += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class NavigatingUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigatingCancelEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Frame frame;
+
+            internal NavigatingUnsubscriber(System.Windows.Controls.Frame frame)
+            {
+                this.frame = frame;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Navigation.NavigatingCancelEventHandler eventDelegate)
+            {
+                frame.Navigating -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class NavigatingDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigatingCancelEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public NavigatingDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigatingCancelEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.Navigation.NavigatingCancelEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.Navigation.NavigatingCancelEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class NavigatingHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigatingCancelEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.Navigation.NavigatingCancelEventHandler>
+        {
+            internal NavigatingHandlerFactory()
+            {
+            }
+
+            public override System.Windows.Navigation.NavigatingCancelEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigatingCancelEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.Navigation.NavigatingCancelEventHandler(new EventBindings2.NavigatingDispatcher(callback).Invoke);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class LinkClickSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public PowerShellSE.DocumentModel eventTarget;
+
+            internal LinkClickSubscriber(PowerShellSE.DocumentModel eventTarget)
+            {
+                this.eventTarget = eventTarget;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedEventHandler eventDelegate)
+            {
+                eventTarget.LinkClick += eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        internal class LinkClickUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public PowerShellSE.DocumentModel eventTarget;
+
+            internal LinkClickUnsubscriber(PowerShellSE.DocumentModel eventTarget)
+            {
+                this.eventTarget = eventTarget;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedEventHandler eventDelegate)
+            {
+                eventTarget.LinkClick -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class LinkClickDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public LinkClickDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.RoutedEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.RoutedEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class LinkClickHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.RoutedEventHandler>
+        {
+            internal LinkClickHandlerFactory()
+            {
+            }
+
+            public override System.Windows.RoutedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.RoutedEventHandler(new EventBindings2.LinkClickDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class NavigationFailedSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigationFailedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Frame frame;
+
+            internal NavigationFailedSubscriber(System.Windows.Controls.Frame frame)
+            {
+                this.frame = frame;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Navigation.NavigationFailedEventHandler eventDelegate)
+            {
+                frame.NavigationFailed += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class NavigationFailedUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigationFailedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Frame frame;
+
+            internal NavigationFailedUnsubscriber(System.Windows.Controls.Frame frame)
+            {
+                this.frame = frame;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Navigation.NavigationFailedEventHandler eventDelegate)
+            {
+                frame.NavigationFailed -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class NavigationFailedDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigationFailedEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public NavigationFailedDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigationFailedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.Navigation.NavigationFailedEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.Navigation.NavigationFailedEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class NavigationFailedHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigationFailedEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.Navigation.NavigationFailedEventHandler>
+        {
+            internal NavigationFailedHandlerFactory()
+            {
+            }
+
+            public override System.Windows.Navigation.NavigationFailedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigationFailedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.Navigation.NavigationFailedEventHandler(new EventBindings2.NavigationFailedDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class NavigationErrorDialog<T> : Microsoft.FSharp.Core.FSharpFunc<T, Microsoft.FSharp.Core.Unit>
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public System.Windows.Navigation.NavigationFailedEventArgs ErrorArgs;
+
+            internal NavigationErrorDialog(System.Windows.Navigation.NavigationFailedEventArgs errorArgs)
+            {
+                this.ErrorArgs = errorArgs;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(T args)
+            {
+                PowerShellSE.DialogWindow dialog = new PowerShellSE.DialogWindow(PowerShellSE.DialogType.Ok);
+                dialog.Title = "Error";
+
+                PowerShellSE.DialogWindow target = dialog;
+                TextBlock message = new TextBlock();
+                TextBlock textBlock = message;
+
+                textBlock.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
+                textBlock.VerticalAlignment = System.Windows.VerticalAlignment.Center;
+                textBlock.Text = ErrorArgs.Exception.Message;
+
+                target.Content = (System.Windows.UIElement)message;
+
+                SystemSounds.Hand.Play();
+                dialog.Show();
+                return null;
+
+            }
+
+        }
+
+        [global::System.Serializable]
+        internal class NavigationFailedNoOp : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigationFailedEventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            internal NavigationFailedNoOp()
+            {
+            }
+        }
+
+        internal class PopupDismissSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.EventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Primitives.Popup popup;
+
+            internal PopupDismissSubscriber(System.Windows.Controls.Primitives.Popup popup)
+            {
+                this.popup = popup;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler eventDelegate)
+            {
+                popup.Closed += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class PopupDismissUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.EventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Primitives.Popup popup;
+
+            internal PopupDismissUnsubscriber(System.Windows.Controls.Primitives.Popup popup)
+            {
+                this.popup = popup;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler eventDelegate)
+            {
+                popup.Closed -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class DismissDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public DismissDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.EventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.EventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class DismissHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>>, System.EventHandler>
+        {
+            internal DismissHandlerFactory()
+            {
+            }
+
+            public override System.EventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.EventHandler(new EventBindings2.DismissDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class TextBoxFocusAction : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox TextBox;
+
+            internal TextBoxFocusAction(System.Windows.Controls.TextBox textBox)
+            {
+                this.TextBox = textBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.EventArgs args)
+            {
+                bool focused = TextBox.Focus();
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class FindReplaceExecutedRouter
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public PowerShellSE.FindReplaceToolbar @this;
+
+            internal void Invoke(System.Object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
+            {
+                Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<PowerShellSE.FindReplaceToolbar>(this.@this.@this.contents).ExecuteHandler(sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class FindReplaceQueryEnabledRouter
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public PowerShellSE.FindReplaceToolbar @this;
+
+            internal void Invoke(System.Object sender, System.Windows.Input.CanExecuteRoutedEventArgs e)
+            {
+                Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<PowerShellSE.FindReplaceToolbar>(this.@this.@this.contents).QueryEnabledHandler(sender, e);
+            }
+        }
+
+        internal class ToolbarFocusSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox TextBox;
+
+            internal ToolbarFocusSubscriber(System.Windows.Controls.TextBox textBox)
+            {
+                this.TextBox = textBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.DependencyPropertyChangedEventHandler eventDelegate)
+            {
+                TextBox.IsKeyboardFocusedChanged += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class ToolbarFocusUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox TextBox;
+
+            internal ToolbarFocusUnsubscriber(System.Windows.Controls.TextBox textBox)
+            {
+                this.TextBox = textBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.DependencyPropertyChangedEventHandler eventDelegate)
+            {
+                TextBox.IsKeyboardFocusedChanged -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class ToolbarFocusChangedDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public ToolbarFocusChangedDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.DependencyPropertyChangedEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.DependencyPropertyChangedEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class ToolbarFocusChangedHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.DependencyPropertyChangedEventHandler>
+        {
+            internal ToolbarFocusChangedHandlerFactory()
+            {
+            }
+
+            public override System.Windows.DependencyPropertyChangedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.DependencyPropertyChangedEventHandler(new EventBindings2.ToolbarFocusChangedDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class FindLabelHolder : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Label findLabel;
+
+            internal FindLabelHolder(System.Windows.Controls.Label findLabel)
+            {
+                this.findLabel = findLabel;
+            }
+        }
+
+        internal class ToolbarTextChangedSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox TextBox;
+
+            internal ToolbarTextChangedSubscriber(System.Windows.Controls.TextBox textBox)
+            {
+                this.TextBox = textBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Controls.TextChangedEventHandler eventDelegate)
+            {
+                TextBox.TextChanged += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class ToolbarTextChangedUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox TextBox;
+
+            internal ToolbarTextChangedUnsubscriber(System.Windows.Controls.TextBox textBox)
+            {
+                this.TextBox = textBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Controls.TextChangedEventHandler eventDelegate)
+            {
+                TextBox.TextChanged -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class ToolbarTextChangedDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public ToolbarTextChangedDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.Controls.TextChangedEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.Controls.TextChangedEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class ToolbarTextChangedHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.Controls.TextChangedEventHandler>
+        {
+            internal ToolbarTextChangedHandlerFactory()
+            {
+            }
+
+            public override System.Windows.Controls.TextChangedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.Controls.TextChangedEventHandler(new EventBindings2.ToolbarTextChangedDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class TextChangedLabelUpdater : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox TextBox;
+            public System.Windows.Controls.Label findLabel;
+
+            internal TextChangedLabelUpdater(System.Windows.Controls.TextBox textBox, System.Windows.Controls.Label findLabel)
+            {
+                this.TextBox = textBox;
+                this.findLabel = findLabel;
+            }
+        }
+
+        internal class ToolbarKeyDownSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox TextBox;
+
+            internal ToolbarKeyDownSubscriber(System.Windows.Controls.TextBox textBox)
+            {
+                this.TextBox = textBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Input.KeyEventHandler eventDelegate)
+            {
+                TextBox.KeyDown += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class ToolbarKeyDownUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox TextBox;
+
+            internal ToolbarKeyDownUnsubscriber(System.Windows.Controls.TextBox textBox)
+            {
+                this.TextBox = textBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Input.KeyEventHandler eventDelegate)
+            {
+                TextBox.KeyDown -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class ToolbarKeyDownDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public ToolbarKeyDownDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.Input.KeyEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.Input.KeyEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class ToolbarKeyDownHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.Input.KeyEventHandler>
+        {
+            internal ToolbarKeyDownHandlerFactory()
+            {
+            }
+
+            public override System.Windows.Input.KeyEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.Input.KeyEventHandler(new EventBindings2.ToolbarKeyDownDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class ReplaceFocusSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox ReplaceTextBox;
+
+            internal ReplaceFocusSubscriber(System.Windows.Controls.TextBox replaceTextBox)
+            {
+                this.ReplaceTextBox = replaceTextBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.DependencyPropertyChangedEventHandler eventDelegate)
+            {
+                ReplaceTextBox.IsKeyboardFocusedChanged += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class ReplaceFocusUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox ReplaceTextBox;
+
+            internal ReplaceFocusUnsubscriber(System.Windows.Controls.TextBox replaceTextBox)
+            {
+                this.ReplaceTextBox = replaceTextBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.DependencyPropertyChangedEventHandler eventDelegate)
+            {
+                ReplaceTextBox.IsKeyboardFocusedChanged -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class ReplaceFocusDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public ReplaceFocusDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.DependencyPropertyChangedEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.DependencyPropertyChangedEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class ReplaceFocusHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.DependencyPropertyChangedEventHandler>
+        {
+            internal ReplaceFocusHandlerFactory()
+            {
+            }
+
+            public override System.Windows.DependencyPropertyChangedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.DependencyPropertyChangedEventHandler(new EventBindings2.ReplaceFocusDispatcher(callback).Invoke);
+            }
+        }
+
+        internal class ReplaceLabelHolder : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.Label replaceLabel;
+
+            internal ReplaceLabelHolder(System.Windows.Controls.Label replaceLabel)
+            {
+                this.replaceLabel = replaceLabel;
+            }
+        }
+
+        internal class ReplaceKeyDownSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox ReplaceTextBox;
+
+            internal ReplaceKeyDownSubscriber(System.Windows.Controls.TextBox replaceTextBox)
+            {
+                this.ReplaceTextBox = replaceTextBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Input.KeyEventHandler eventDelegate)
+            {
+                ReplaceTextBox.KeyDown += eventDelegate;
+                return null;
+            }
+        }
+
+        internal class ReplaceKeyDownUnsubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventHandler, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox ReplaceTextBox;
+
+            internal ReplaceKeyDownUnsubscriber(System.Windows.Controls.TextBox replaceTextBox)
+            {
+                this.ReplaceTextBox = replaceTextBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Input.KeyEventHandler eventDelegate)
+            {
+                ReplaceTextBox.KeyDown -= eventDelegate;
+                return null;
+            }
+        }
+
+        [global::System.Serializable]
+        [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+        [global::System.Runtime.CompilerServices.SpecialName]
+        [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
+        internal sealed class ReplaceKeyDownDispatcher
+        {
+            [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
+            public Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>> callback;
+
+            public ReplaceKeyDownDispatcher(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                this.callback = callback;
+            }
+
+            internal void Invoke(System.Object sender, System.Windows.Input.KeyEventArgs e)
+            {
+                Microsoft.FSharp.Core.FSharpFunc<System.Object, System.Windows.Input.KeyEventArgs>.InvokeFast<Microsoft.FSharp.Core.Unit>(this.callback, sender, e);
+            }
+        }
+
+        [global::System.Serializable]
+        internal class ReplaceKeyDownHandlerFactory : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>>, System.Windows.Input.KeyEventHandler>
+        {
+            internal ReplaceKeyDownHandlerFactory()
+            {
+            }
+
+            public override System.Windows.Input.KeyEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>> callback)
+            {
+                return new System.Windows.Input.KeyEventHandler(new EventBindings2.ReplaceKeyDownDispatcher(callback).Invoke);
+            }
+        }
+    }
+}

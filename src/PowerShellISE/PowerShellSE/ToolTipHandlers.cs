@@ -1,0 +1,72 @@
+using System;
+using System.Diagnostics;
+using System.Windows.Threading;
+using Microsoft.VisualStudio.Text;
+using Microsoft.VisualStudio.Text.Adornments;
+using Microsoft.VisualStudio.Text.Classification;
+using Microsoft.VisualStudio.Text.Editor;
+using System.Management.Automation;
+using Microsoft.FSharp.Core;
+
+namespace Assets {
+    static class ToolTipHandlers {
+        internal class TickSubscriber : FSharpFunc<EventHandler, Unit> { public DispatcherTimer Timer; internal TickSubscriber(DispatcherTimer t) { this.Timer = t; }
+            public override Unit Invoke(EventHandler eventDelegate) {
+                Timer.Tick += eventDelegate;
+                return null;
+            }
+        }
+        internal class TickUnsubscriber : FSharpFunc<EventHandler, Unit> { public DispatcherTimer Timer; internal TickUnsubscriber(DispatcherTimer t) { this.Timer = t; }
+            public override Unit Invoke(EventHandler eventDelegate) {
+                Timer.Tick -= eventDelegate;
+                return null;
+            }
+        }
+        [Serializable]
+        [CompilationMapping(SourceConstructFlags.Closure)]
+        internal sealed class CallbackEventHandler {
+            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+            public FSharpFunc<object, FSharpFunc<EventArgs, Unit>> callback;
+            public CallbackEventHandler(FSharpFunc<object, FSharpFunc<EventArgs, Unit>> callback) { this.callback = callback; }
+            internal void Invoke(object sender, EventArgs e) { FSharpFunc<object, EventArgs>.InvokeFast(callback, sender, e); }
+        }
+        [Serializable]
+        internal class EventHandlerFactory : FSharpFunc<FSharpFunc<object, FSharpFunc<EventArgs, Unit>>, EventHandler> {
+            internal EventHandlerFactory() { }
+            public override EventHandler Invoke(FSharpFunc<object, FSharpFunc<EventArgs, Unit>> callback) {
+                return new EventHandler(new CallbackEventHandler(callback).Invoke);
+            }
+        }
+        [CompilationMapping(SourceConstructFlags.Closure)]
+        internal sealed class ToolTipState {
+            public IWpfTextView textView;
+            public IToolTipProvider toolTipProvider;
+            public ToolTipState(IWpfTextView textView, IToolTipProvider toolTipProvider) { this.textView = textView; this.toolTipProvider = toolTipProvider; }
+        }
+        internal class ToolTipTimerState : FSharpFunc<EventArgs, Unit> { public IWpfTextView textView; public IToolTipProvider toolTipProvider; public DispatcherTimer Timer; internal ToolTipTimerState(IWpfTextView textView, IToolTipProvider toolTipProvider, DispatcherTimer t) { this.textView = textView; this.toolTipProvider = toolTipProvider; this.Timer = t; }
+        }
+        internal static void ShowToolTipAt(IToolTipProvider toolTipProvider,
+		IWpfTextView textView,
+		IClassifier classifier,
+		int? pos,
+		Unit unitVar) {
+	PSToken token = PowerShellSE.Lib.GetTokenAt(pos.Value, (PowerShellSE.Lib.IPs1Classifier)classifier);
+	bool isSupported = !LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(token, (PSToken)null)
+		&& (token.Type == PSTokenType.Command
+			|| token.Type == PSTokenType.CommandParameter
+			|| token.Type == PSTokenType.Variable
+			|| token.Type == PSTokenType.Member
+			|| token.Type == PSTokenType.Attribute
+			|| token.Type == PSTokenType.Type
+			|| token.Type == PSTokenType.Operator
+			|| token.Type == PSTokenType.Keyword);
+	bool isBareParameter = isSupported
+		&& token.Type == PSTokenType.CommandParameter
+		&& token.Content.Length < 2;
+	if (isSupported && !isBareParameter) {
+		toolTipProvider.ShowToolTip(textView.TextSnapshot.CreateTrackingSpan(token.Start, 0, SpanTrackingMode.EdgeExclusive), PowerShellSE.ToolTip.GetToolTipString(token, textView.TextBuffer, (PowerShellSE.Lib.IPs1Classifier)classifier), ToolTipStyles.DismissOnMouseLeaveText);
+	}
+}
+
+    }
+}

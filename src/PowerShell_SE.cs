@@ -1,0 +1,456 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using Microsoft.FSharp.Core;
+using Assets;
+
+namespace PowerShellSE
+{
+  internal static partial class EditorShell
+  {
+    internal static EditorShell.WindowsModel Windows
+    {
+      get
+      {
+        return ShellServices.Windows;
+      }
+    }
+    internal static OutputWindowModel OutputWindow
+    {
+      get
+      {
+        return ShellServices.OutputWindow;
+      }
+    }
+    internal static IDisposable Subscription
+    {
+      get
+      {
+        return ShellServices.Subscription;
+      }
+    }
+    [Serializable]
+    internal class WindowsModel
+    {
+      internal FSharpRef<EditorShell.WindowsModel> @this;
+      internal System.Windows.GridLength _lastToolsRowHeight;
+      internal System.Windows.Controls.RowDefinition _toolWindowRow;
+      internal System.Windows.Controls.RowDefinition _editorAndToolsRow;
+      internal System.Windows.Controls.GridSplitter _editorAndToolsSplitter;
+      internal System.Windows.Controls.Grid _toolWindowGrid;
+      internal System.Windows.Controls.GridSplitter _outputAndLocalsSplitter;
+      internal System.Windows.Controls.GridSplitter _localsAndHelpSplitter;
+      internal System.Windows.Controls.Grid _localsGrid;
+      internal System.Windows.Controls.Grid _helpViewGrid;
+      internal ToolWindowModel _output;
+      internal ContentToolWindowModel _xamlView;
+      internal ToolWindowModel _locals;
+      internal ToolWindowModel _help;
+      internal int initStage;
+      internal ToolWindowModel Output
+      {
+        get
+        {
+          if (initStage < 1)
+          {
+            Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
+          }
+          return _output;
+        }
+      }
+      internal ContentToolWindowModel XamlView
+      {
+        get
+        {
+          if (initStage < 1)
+          {
+            Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
+          }
+          return _xamlView;
+        }
+      }
+      internal ToolWindowModel Locals
+      {
+        get
+        {
+          if (initStage < 1)
+          {
+            Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
+          }
+          return _locals;
+        }
+      }
+      internal ToolWindowModel Help
+      {
+        get
+        {
+          if (initStage < 1)
+          {
+            Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
+          }
+          return _help;
+        }
+      }
+    }
+    internal class PropertyChangedAttacher : FSharpFunc<PropertyChangedEventHandler, Unit>
+    {
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public INotifyPropertyChanged eventTarget;
+      internal PropertyChangedAttacher(INotifyPropertyChanged eventTarget)
+      {
+        this.eventTarget = eventTarget;
+      }
+      public override Unit Invoke(PropertyChangedEventHandler eventDelegate)
+      {
+        this.eventTarget.PropertyChanged += eventDelegate;
+        return null;
+      }
+    }
+    internal class PropertyChangedDetacher : FSharpFunc<PropertyChangedEventHandler, Unit>
+    {
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public INotifyPropertyChanged eventTarget;
+      internal PropertyChangedDetacher(INotifyPropertyChanged eventTarget)
+      {
+        this.eventTarget = eventTarget;
+      }
+      public override Unit Invoke(PropertyChangedEventHandler eventDelegate)
+      {
+        this.eventTarget.PropertyChanged -= eventDelegate;
+        return null;
+      }
+    }
+    [Serializable]
+    internal sealed class PropertyChangedHandlerAdapter
+    {
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public FSharpFunc<object, FSharpFunc<PropertyChangedEventArgs, Unit>> callback;
+      public PropertyChangedHandlerAdapter(FSharpFunc<object, FSharpFunc<PropertyChangedEventArgs, Unit>> callback)
+      {
+        this.callback = callback;
+      }
+      internal void Invoke(object sender, PropertyChangedEventArgs e)
+      {
+        FSharpFunc<object, PropertyChangedEventArgs>.InvokeFast<Unit>(this.callback, sender, e);
+      }
+    }
+    [Serializable]
+    internal class PropertyChangedHandlerFactory : FSharpFunc<FSharpFunc<object, FSharpFunc<PropertyChangedEventArgs, Unit>>, PropertyChangedEventHandler>
+    {
+      internal PropertyChangedHandlerFactory()
+      {
+      }
+      public override PropertyChangedEventHandler Invoke(FSharpFunc<object, FSharpFunc<PropertyChangedEventArgs, Unit>> callback)
+      {
+        PropertyChangedEventHandler changedEventHandler = new PropertyChangedEventHandler(new EditorShell.PropertyChangedHandlerAdapter(callback).Invoke);
+        return changedEventHandler;
+      }
+    }
+    internal class ModelPropertyChangedAttacher : FSharpFunc<PropertyChangedEventHandler, Unit>
+    {
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public INotifyPropertyChanged eventTarget;
+      internal ModelPropertyChangedAttacher(INotifyPropertyChanged eventTarget)
+      {
+        this.eventTarget = eventTarget;
+      }
+      public override Unit Invoke(PropertyChangedEventHandler eventDelegate)
+      {
+        this.eventTarget.PropertyChanged += eventDelegate;
+        return null;
+      }
+    }
+    internal class ModelPropertyChangedDetacher : FSharpFunc<PropertyChangedEventHandler, Unit>
+    {
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public INotifyPropertyChanged eventTarget;
+      internal ModelPropertyChangedDetacher(INotifyPropertyChanged eventTarget)
+      {
+        this.eventTarget = eventTarget;
+      }
+      public override Unit Invoke(PropertyChangedEventHandler eventDelegate)
+      {
+        this.eventTarget.PropertyChanged -= eventDelegate;
+        return null;
+      }
+    }
+    [Serializable]
+    internal sealed class ModelPropertyChangedHandlerAdapter
+    {
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public FSharpFunc<object, FSharpFunc<PropertyChangedEventArgs, Unit>> callback;
+      public ModelPropertyChangedHandlerAdapter(FSharpFunc<object, FSharpFunc<PropertyChangedEventArgs, Unit>> callback)
+      {
+        this.callback = callback;
+      }
+      internal void Invoke(object sender, PropertyChangedEventArgs e)
+      {
+        FSharpFunc<object, PropertyChangedEventArgs>.InvokeFast<Unit>(this.callback, sender, e);
+      }
+    }
+    [Serializable]
+    internal class ModelPropertyChangedHandlerFactory : FSharpFunc<FSharpFunc<object, FSharpFunc<PropertyChangedEventArgs, Unit>>, PropertyChangedEventHandler>
+    {
+      internal ModelPropertyChangedHandlerFactory()
+      {
+      }
+      public override PropertyChangedEventHandler Invoke(FSharpFunc<object, FSharpFunc<PropertyChangedEventArgs, Unit>> callback)
+      {
+        PropertyChangedEventHandler changedEventHandler = new PropertyChangedEventHandler(new EditorShell.ModelPropertyChangedHandlerAdapter(callback).Invoke);
+        return changedEventHandler;
+      }
+    }
+    internal class ListViewDoubleClickAttacher : FSharpFunc<MouseButtonEventHandler, Unit>
+    {
+      public ListView view;
+      internal ListViewDoubleClickAttacher(ListView view)
+      {
+        this.view = view;
+      }
+      public override Unit Invoke(MouseButtonEventHandler eventDelegate)
+      {
+        this.view.MouseDoubleClick += eventDelegate;
+        return null;
+      }
+    }
+    internal class ListViewDoubleClickDetacher : FSharpFunc<MouseButtonEventHandler, Unit>
+    {
+      public ListView view;
+      internal ListViewDoubleClickDetacher(ListView view)
+      {
+        this.view = view;
+      }
+      public override Unit Invoke(MouseButtonEventHandler eventDelegate)
+      {
+        this.view.MouseDoubleClick -= eventDelegate;
+        return null;
+      }
+    }
+    [Serializable]
+    internal sealed class MouseButtonEventHandlerAdapter
+    {
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public FSharpFunc<object, FSharpFunc<MouseButtonEventArgs, Unit>> callback;
+      public MouseButtonEventHandlerAdapter(FSharpFunc<object, FSharpFunc<MouseButtonEventArgs, Unit>> callback)
+      {
+        this.callback = callback;
+      }
+      internal void Invoke(object sender, MouseButtonEventArgs e)
+      {
+        FSharpFunc<object, MouseButtonEventArgs>.InvokeFast<Unit>(this.callback, sender, e);
+      }
+    }
+    [Serializable]
+    internal class MouseButtonEventHandlerFactory : FSharpFunc<FSharpFunc<object, FSharpFunc<MouseButtonEventArgs, Unit>>, MouseButtonEventHandler>
+    {
+      internal MouseButtonEventHandlerFactory()
+      {
+      }
+      public override MouseButtonEventHandler Invoke(FSharpFunc<object, FSharpFunc<MouseButtonEventArgs, Unit>> callback)
+      {
+        MouseButtonEventHandler buttonEventHandler = new MouseButtonEventHandler(new EditorShell.MouseButtonEventHandlerAdapter(callback).Invoke);
+        return buttonEventHandler;
+      }
+    }
+    internal class TextBoxLostFocusAttacher : FSharpFunc<RoutedEventHandler, Unit>
+    {
+      public TextBox tb;
+      internal TextBoxLostFocusAttacher(TextBox tb)
+      {
+        this.tb = tb;
+      }
+      public override Unit Invoke(RoutedEventHandler eventDelegate)
+      {
+        this.tb.LostFocus += eventDelegate;
+        return null;
+      }
+    }
+    internal class TextBoxLostFocusDetacher : FSharpFunc<RoutedEventHandler, Unit>
+    {
+      public TextBox tb;
+      internal TextBoxLostFocusDetacher(TextBox tb)
+      {
+        this.tb = tb;
+      }
+      public override Unit Invoke(RoutedEventHandler eventDelegate)
+      {
+        this.tb.LostFocus -= eventDelegate;
+        return null;
+      }
+    }
+    [Serializable]
+    internal sealed class RoutedEventHandlerAdapter
+    {
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public FSharpFunc<object, FSharpFunc<RoutedEventArgs, Unit>> callback;
+      public RoutedEventHandlerAdapter(FSharpFunc<object, FSharpFunc<RoutedEventArgs, Unit>> callback)
+      {
+        this.callback = callback;
+      }
+      internal void Invoke(object sender, RoutedEventArgs e)
+      {
+        FSharpFunc<object, RoutedEventArgs>.InvokeFast<Unit>(this.callback, sender, e);
+      }
+    }
+    [Serializable]
+    internal class RoutedEventHandlerFactory : FSharpFunc<FSharpFunc<object, FSharpFunc<RoutedEventArgs, Unit>>, RoutedEventHandler>
+    {
+      internal RoutedEventHandlerFactory()
+      {
+      }
+      public override RoutedEventHandler Invoke(FSharpFunc<object, FSharpFunc<RoutedEventArgs, Unit>> callback)
+      {
+        RoutedEventHandler routedEventHandler = new RoutedEventHandler(new EditorShell.RoutedEventHandlerAdapter(callback).Invoke);
+        return routedEventHandler;
+      }
+    }
+    internal partial class TextBoxOldValueClosure : FSharpFunc<RoutedEventArgs, Unit>
+    {
+      public TextBox tb;
+      public object oldValue;
+      internal TextBoxOldValueClosure(TextBox tb, object oldValue)
+      {
+        this.tb = tb;
+        this.oldValue = oldValue;
+      }
+    }
+    internal class TextBoxKeyDownAttacher : FSharpFunc<KeyEventHandler, Unit>
+    {
+      public TextBox tb;
+      internal TextBoxKeyDownAttacher(TextBox tb)
+      {
+        this.tb = tb;
+      }
+      public override Unit Invoke(KeyEventHandler eventDelegate)
+      {
+        this.tb.KeyDown += eventDelegate;
+        return null;
+      }
+    }
+    internal class TextBoxKeyDownDetacher : FSharpFunc<KeyEventHandler, Unit>
+    {
+      public TextBox tb;
+      internal TextBoxKeyDownDetacher(TextBox tb)
+      {
+        this.tb = tb;
+      }
+      public override Unit Invoke(KeyEventHandler eventDelegate)
+      {
+        this.tb.KeyDown -= eventDelegate;
+        return null;
+      }
+    }
+    [Serializable]
+    internal sealed class KeyEventHandlerAdapter
+    {
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public FSharpFunc<object, FSharpFunc<KeyEventArgs, Unit>> callback;
+      public KeyEventHandlerAdapter(FSharpFunc<object, FSharpFunc<KeyEventArgs, Unit>> callback)
+      {
+        this.callback = callback;
+      }
+      internal void Invoke(object sender, KeyEventArgs e)
+      {
+        FSharpFunc<object, KeyEventArgs>.InvokeFast<Unit>(this.callback, sender, e);
+      }
+    }
+    [Serializable]
+    internal class KeyEventHandlerFactory : FSharpFunc<FSharpFunc<object, FSharpFunc<KeyEventArgs, Unit>>, KeyEventHandler>
+    {
+      internal KeyEventHandlerFactory()
+      {
+      }
+      public override KeyEventHandler Invoke(FSharpFunc<object, FSharpFunc<KeyEventArgs, Unit>> callback)
+      {
+        KeyEventHandler keyEventHandler = new KeyEventHandler(new EditorShell.KeyEventHandlerAdapter(callback).Invoke);
+        return keyEventHandler;
+      }
+    }
+    internal partial class TextBoxKeyDownClosure : FSharpFunc<KeyEventArgs, Unit>
+    {
+      public EditorShell.WindowsModel x;
+      public TextBox tb;
+      internal TextBoxKeyDownClosure(EditorShell.WindowsModel x, TextBox tb)
+      {
+        this.x = x;
+        this.tb = tb;
+      }
+    }
+    internal partial class ListViewDoubleClickClosure : FSharpFunc<MouseButtonEventArgs, Unit>
+    {
+      public EditorShell.WindowsModel x;
+      public ListView view;
+      internal ListViewDoubleClickClosure(EditorShell.WindowsModel x, ListView view)
+      {
+        this.x = x;
+        this.view = view;
+      }
+    }
+    internal class PropertyChangedSubscriber : FSharpFunc<PropertyChangedEventHandler, Unit>
+    {
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public INotifyPropertyChanged eventTarget;
+      internal PropertyChangedSubscriber(INotifyPropertyChanged eventTarget)
+      {
+        this.eventTarget = eventTarget;
+      }
+      public override Unit Invoke(PropertyChangedEventHandler eventDelegate)
+      {
+        this.eventTarget.PropertyChanged += eventDelegate;
+        return null;
+      }
+    }
+    internal class PropertyChangedUnsubscriber : FSharpFunc<PropertyChangedEventHandler, Unit>
+    {
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public INotifyPropertyChanged eventTarget;
+      internal PropertyChangedUnsubscriber(INotifyPropertyChanged eventTarget)
+      {
+        this.eventTarget = eventTarget;
+      }
+      public override Unit Invoke(PropertyChangedEventHandler eventDelegate)
+      {
+        this.eventTarget.PropertyChanged -= eventDelegate;
+        return null;
+      }
+    }
+    [Serializable]
+    internal sealed class PropertyChangedArgsAdapter
+    {
+      [DebuggerBrowsable(DebuggerBrowsableState.Never)]
+      public FSharpFunc<object, FSharpFunc<PropertyChangedEventArgs, Unit>> callback;
+      public PropertyChangedArgsAdapter(FSharpFunc<object, FSharpFunc<PropertyChangedEventArgs, Unit>> callback)
+      {
+        this.callback = callback;
+      }
+      internal void Invoke(object sender, PropertyChangedEventArgs e)
+      {
+        FSharpFunc<object, PropertyChangedEventArgs>.InvokeFast<Unit>(this.callback, sender, e);
+      }
+    }
+    [Serializable]
+    internal class PropertyChangedArgsFactory : FSharpFunc<FSharpFunc<object, FSharpFunc<PropertyChangedEventArgs, Unit>>, PropertyChangedEventHandler>
+    {
+      internal PropertyChangedArgsFactory()
+      {
+      }
+      public override PropertyChangedEventHandler Invoke(FSharpFunc<object, FSharpFunc<PropertyChangedEventArgs, Unit>> callback)
+      {
+        PropertyChangedEventHandler changedEventHandler = new PropertyChangedEventHandler(new EditorShell.PropertyChangedArgsAdapter(callback).Invoke);
+        return changedEventHandler;
+      }
+    }
+    [Serializable]
+    internal partial class OutputModelPropertyChangedClosure : FSharpFunc<PropertyChangedEventArgs, Unit>
+    {
+      public OutputWindowModel model;
+      internal OutputModelPropertyChangedClosure(OutputWindowModel model)
+      {
+        this.model = model;
+      }
+    }
+  }
+}

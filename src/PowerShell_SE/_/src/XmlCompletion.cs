@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Microsoft.FSharp.Core;
+using Microsoft.VisualStudio.Language.Intellisense;
+using Microsoft.VisualStudio.Text;
+
+namespace PowerShellSE;
+
+[CompilationMapping(SourceConstructFlags.Module)]
+internal static class XmlCompletion {
+  [Serializable]
+  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  internal partial class XmlCompletionProvider : ICompletionProvider, Lib.ICompletionProviderEx {
+  
+    internal ITextBuffer textBuffer;
+    internal FSharpRef<XmlCompletionProvider> @this;
+    internal int version;
+ 
+ public XmlCompletionProvider(ITextBuffer textBuffer) {
+     this.@this=new FSharpRef<XmlCompletionProvider>(null);
+      this.textBuffer=textBuffer;
+      this.@this.contents=this;
+      this.version=1;
+ } }
+
+
+  [Serializable]
+  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  internal partial class Ps1XmlCompletionProvider : ICompletionProvider, Lib.ICompletionProviderEx {
+  
+    internal ITextBuffer textBuffer;
+    internal FSharpRef<Ps1XmlCompletionProvider> @this;
+    internal int version;
+ 
+ public Ps1XmlCompletionProvider(ITextBuffer textBuffer) {
+     this.@this=new FSharpRef<Ps1XmlCompletionProvider>(null);
+      this.textBuffer=textBuffer;
+      this.@this.contents=this;
+      this.version=1;
+ } }
+
+
+  [Serializable]
+  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  internal partial class XamlCompletionProvider : Lib.ICompletionProviderEx, ICompletionProvider {
+  
+    internal ITextBuffer textBuffer;
+    internal FSharpRef<XamlCompletionProvider> @this;
+    internal int version;
+ 
+ public XamlCompletionProvider(ITextBuffer textBuffer) {
+     this.@this=new FSharpRef<XamlCompletionProvider>(null);
+      this.textBuffer=textBuffer;
+      this.@this.contents=this;
+      this.version=1;
+ } }
+
+  [Serializable]
+  [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+  [SpecialName]
+  [CompilationMapping(SourceConstructFlags.Closure)]
+  internal sealed class TypeVisibilityFilter {
+  
+    public TypeVisibilityFilter() {  }
+  
+ 
+    internal bool Invoke(
+                 KeyValuePair<string,Type> arg) =>
+                 Base.cnh(arg.Value); }
+
+  [SpecialName]
+  [CompilationMapping(SourceConstructFlags.Closure)]
+  [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+ internal sealed class NameMatchFilter {
+  
+    public string[] names;
+ 
+ public NameMatchFilter(string[] names) {
+      this.names=names;
+ }
+ 
+    internal bool Invoke(
+                 KeyValuePair<string,Type> arg) =>
+                  string.Compare(arg.Key.Split('.').Last(),this.names[0],StringComparison.OrdinalIgnoreCase) == 0; }
+
+  [Serializable]
+  [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+  [SpecialName]
+  [CompilationMapping(SourceConstructFlags.Closure)]
+  internal sealed class PropertyNameSelector {
+  
+    public PropertyNameSelector() {  }
+  
+ 
+    internal string Invoke(
+                 PropertyInfo arg) =>
+                  arg.Name; }
+
+  [Serializable]
+  [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+  [SpecialName]
+  [CompilationMapping(SourceConstructFlags.Closure)]
+  internal sealed class TypeShortNameSelector {
+  
+    public TypeShortNameSelector() {  }
+  
+ 
+    internal string Invoke(
+                 KeyValuePair<string,Type> arg) =>
+                  arg.Key.Split('.').Last<string>(); }
+
+  [Serializable]
+  [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+  [SpecialName]
+  [CompilationMapping(SourceConstructFlags.Closure)]
+  internal sealed class PropertyTypeFilter {
+  
+    public PropertyInfo propertyInfo;
+ 
+ public PropertyTypeFilter(PropertyInfo propertyInfo) {
+      this.propertyInfo=propertyInfo;
+ }
+ 
+    internal bool Invoke(
+                 KeyValuePair<string,Type> arg) =>
+                  propertyInfo.PropertyType.IsAssignableFrom(arg.Value); }
+
+  [SpecialName]
+  [CompilationMapping(SourceConstructFlags.Closure)]
+  [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+ internal sealed class GenericArgumentFilter {
+  
+    public Type[] genericArgs;
+ 
+ public GenericArgumentFilter(Type[] genericArgs) {
+      this.genericArgs=genericArgs;
+ }
+ 
+    internal bool Invoke(
+                 KeyValuePair<string,Type> arg) =>
+                  this.genericArgs.First<Type>().IsAssignableFrom(arg.Value); }
+
+  [Serializable]
+  [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+  [SpecialName]
+  [CompilationMapping(SourceConstructFlags.Closure)]
+ internal sealed class PropertyTypeFilterAlt {
+  
+    public PropertyInfo propertyInfo;
+ 
+ public PropertyTypeFilterAlt(PropertyInfo propertyInfo) {
+      this.propertyInfo=propertyInfo;
+ }
+ 
+    internal bool Invoke(
+                 KeyValuePair<string,Type> arg) =>
+                  propertyInfo.PropertyType.IsAssignableFrom(arg.Value); }
+
+  [Serializable]
+  [SpecialName]
+  [CompilationMapping(SourceConstructFlags.Closure)]
+  [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+ internal sealed class AcceptAllFilter {
+  
+    public AcceptAllFilter() {  }
+  
+ 
+    internal bool Invoke(
+                 KeyValuePair<string,Type> arg) =>
+                  true; }
+
+  [Serializable]
+  [SpecialName]
+  [CompilationMapping(SourceConstructFlags.Closure)]
+  [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+ internal sealed class TypeNameSuffixFilter {
+  
+    public string node;
+ 
+ public TypeNameSuffixFilter(string node) {
+      this.node=node;
+ }
+ 
+    internal bool Invoke(
+                 Type arg) =>
+                  Base.cnh(arg)&&arg.FullName.EndsWith($".{this.node}",StringComparison.OrdinalIgnoreCase); }
+
+  [Serializable]
+  [SpecialName]
+  [CompilationMapping(SourceConstructFlags.Closure)]
+  [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+ internal sealed class TypeNamePropertyFilter {
+  
+    public string node;
+    public string property;
+ 
+ public TypeNamePropertyFilter(string node,string property) {
+      this.node=node;
+      this.property=property;
+ }
+ 
+    internal bool Invoke(
+                 Type arg)
+                  {
+                    bool b=Base.cnh(arg);
+                    bool b2;
+
+                    if(b)
+                      b2=arg.FullName.EndsWith($".{this.node}",StringComparison.OrdinalIgnoreCase);
+                    else
+                      b2=false;
+
+                    if(b2){
+                      {
+                       PropertyInfo a=arg.GetProperty(this.property);
+
+                        return !Operators.Equals(a,null);
+                      }
+                    }
+                    else
+                      return false;
+                  } }
+
+  [Serializable]
+  [Sealed]
+  [CompilationMapping(SourceConstructFlags.ObjectType)]
+ internal sealed class XmlCompletionProviderFactory {
+
+    public XmlCompletionProviderFactory() {  } }
+}

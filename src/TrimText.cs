@@ -1,0 +1,27 @@
+using System;
+using Microsoft.FSharp.Core;
+
+// ReSharper disable once CheckNamespace
+namespace PowerShellSE{
+    [CompilationMapping(SourceConstructFlags.Module)]
+    static class Documents{
+        [Serializable]
+        [CompilationMapping(SourceConstructFlags.Closure)]
+        internal sealed class TrimText{
+            public TrimText(){}
+            internal string Invoke(string arg){
+                return arg.Trim(Lib.TrimChars);
+            }
+        }
+        [CompilationMapping(SourceConstructFlags.Closure)]
+        internal sealed class PartMatch{
+            public string[] parts;
+            public PartMatch(string[] parts){
+                this.parts=parts;
+            }
+            internal bool Invoke(HelpInfo arg){
+                return arg.Name.IndexOf(parts[1])>-1;
+            }
+        }
+    }
+}

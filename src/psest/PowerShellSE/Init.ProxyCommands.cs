@@ -1,0 +1,6 @@
+namespace PowerShellSE
+{
+    internal static class ProxyCommands
+    {
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Windows.Documents;
+using Microsoft.FSharp.Core;
+
+namespace PowerShellSE
+{
+    #region PowerShellSE.HelpDocumentModel
+
+    [Serializable]
+    [CompilationMapping(SourceConstructFlags.ObjectType)]
+    public class HelpDocumentModel : DocumentModel
+    {
+        internal FlowDocument _doc;
+
+        public HelpDocumentModel(HelpInfo info)
+        {
+            {
+                this._doc = global::PowerShellSE.Documents.GetDocument(info);
+            }
+        }
+    }
+
+    #endregion PowerShellSE.HelpDocumentModel
+
+    #region PowerShellSE.NotFoundDocumentModel
+
+    [Serializable]
+    [CompilationMapping(SourceConstructFlags.ObjectType)]
+    public class NotFoundDocumentModel : DocumentModel
+    {
+        internal FlowDocument _doc;
+
+        public NotFoundDocumentModel(string request)
+        {
+            {
+                this._doc = global::PowerShellSE.Documents.GetNotFoundDocument(request);
+            }
+        }
+    }
+
+    #endregion PowerShellSE.NotFoundDocumentModel
+}
