@@ -9,7 +9,7 @@ using PowerShellSE;
 
 namespace Assets
 {
-    internal static class SharedState
+    internal static partial class SharedState
     {
         internal static readonly byte[] ClientKeyData;
 

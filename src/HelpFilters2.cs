@@ -10,7 +10,7 @@ using PowerShellSE;
 using static Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions;
 using static PowerShellSE.Lib;
 using static PowerShellSE.Logging;
-using static PowerShellSE.Provider.Posh;
+using static PowerShellSE.Provider;
 
 // ReSharper disable once CheckNamespace
 namespace Assets{
@@ -102,7 +102,7 @@ namespace Assets{
             public override FSharpAsync<Unit> Invoke(CancellationToken token){
                 CancellationToken ct=token;
                 Func<HelpInfo,bool> func=new HelpIndexFilter(Model).Invoke;
-                IEnumerable<HelpInfo> helps=AllHelpIndex.Values.Where(func);
+                IEnumerable<HelpInfo> helps=Posh.AllHelpIndex.Values.Where(func);
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.For<HelpInfo>(helps,new HelpInfoAsync(Model,ct));
             }
         }
@@ -170,7 +170,7 @@ namespace Assets{
                 this.Model=model;
             }
             public override FSharpAsync<Unit> Invoke(Unit unitVar){
-                FSharpAsync<IDisposable> computation=Logger.Instance.LogScope();
+                IDisposable computation=Logger.Instance.LogScope();
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Using<IDisposable,Unit>(computation,new UsingScopeAsync(Model));
             }
         }

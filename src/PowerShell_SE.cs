@@ -50,6 +50,66 @@ namespace PowerShellSE
       internal ToolWindowModel _locals;
       internal ToolWindowModel _help;
       internal int initStage;
+      /// Takes the tool-window area's rows, splitters and grids from the main window by name and gives each tool
+      /// window its place; shows, hides and sizes the area as the models' IsVisible change.
+      internal WindowsModel(FrameworkElement root)
+      {
+        this.@this = new FSharpRef<EditorShell.WindowsModel>(null);
+        this.@this.contents = this;
+        this._lastToolsRowHeight = new GridLength(1.0, GridUnitType.Star);
+        this._toolWindowRow = (RowDefinition)root.FindName("toolWindowRow");
+        this._editorAndToolsRow = (RowDefinition)root.FindName("editorAndToolsRow");
+        this._editorAndToolsSplitter = (GridSplitter)root.FindName("editorAndToolsSplitter");
+        this._toolWindowGrid = (Grid)root.FindName("toolWindowGrid");
+        this._outputAndLocalsSplitter = (GridSplitter)root.FindName("outputAndLocalsSplitter");
+        this._localsAndHelpSplitter = (GridSplitter)root.FindName("localsAndHelpSplitter");
+        this._localsGrid = (Grid)root.FindName("localsGrid");
+        this._helpViewGrid = (Grid)root.FindName("helpViewGrid");
+        this._output = new ToolWindowModel { Parent = (System.Windows.Controls.Decorator)root.FindName("OutputHost") };
+        this._xamlView = new ContentToolWindowModel { Parent = (System.Windows.Controls.Decorator)root.FindName("XamlViewHost") };
+        this._locals = new ToolWindowModel { Parent = (System.Windows.Controls.Decorator)root.FindName("LocalsHost") };
+        this._help = new ToolWindowModel { Parent = (System.Windows.Controls.Decorator)root.FindName("HelpHost") };
+        this.initStage = 1;
+        foreach (ToolWindowModel model in new ToolWindowModel[] { this._output, this._xamlView, this._locals, this._help })
+        {
+          Microsoft.FSharp.Control.CommonExtensions.AddToObservable<PropertyChangedEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<PropertyChangedEventHandler, PropertyChangedEventArgs>(new EditorShell.PropertyChangedAttacher(model), new EditorShell.PropertyChangedDetacher(model), new EditorShell.PropertyChangedHandlerFactory()), FuncConvert.ToFSharpFunc<PropertyChangedEventArgs>(e => this.UpdateToolWindows()));
+        }
+        this.UpdateToolWindows();
+      }
+      /// Shows the places of the visible tool windows; the area takes back its last height when one shows and
+      /// keeps its height in _lastToolsRowHeight when the last one hides.
+      internal void UpdateToolWindows()
+      {
+        bool output = this._output.IsVisible;
+        bool locals = this._locals.IsVisible;
+        bool help = this._help.IsVisible || this._xamlView.IsVisible;
+        bool any = output || locals || help;
+        Show(this._output.Parent, output);
+        Show(this._localsGrid, locals);
+        Show(this._helpViewGrid, help);
+        Show(this._help.Parent, this._help.IsVisible);
+        Show(this._xamlView.Parent, this._xamlView.IsVisible);
+        Show(this._outputAndLocalsSplitter, output && (locals || help));
+        Show(this._localsAndHelpSplitter, locals && help);
+        Show(this._editorAndToolsSplitter, any);
+        ColumnDefinitionCollection columns = this._toolWindowGrid.ColumnDefinitions;
+        columns[0].Width = new GridLength(output ? 2.0 : 0.0, GridUnitType.Star);
+        columns[2].Width = new GridLength(locals ? 1.0 : 0.0, GridUnitType.Star);
+        columns[4].Width = new GridLength(help ? 1.0 : 0.0, GridUnitType.Star);
+        if (any && this._toolWindowRow.Height.Value == 0.0)
+        {
+          this._toolWindowRow.Height = this._lastToolsRowHeight;
+        }
+        else if (!any && this._toolWindowRow.Height.Value != 0.0)
+        {
+          this._lastToolsRowHeight = this._toolWindowRow.Height;
+          this._toolWindowRow.Height = new GridLength(0.0);
+        }
+      }
+      static void Show(UIElement element, bool visible)
+      {
+        element.Visibility = visible ? Visibility.Visible : Visibility.Collapsed;
+      }
       internal ToolWindowModel Output
       {
         get

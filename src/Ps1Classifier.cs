@@ -1,8 +1,7 @@
 namespace PowerShellSE
 {
-    using Base;
-    using Helpers;
-    using Lib;
+    using static PowerShellSE.Base;
+    using static PowerShellSE.Lib;
     using Microsoft.FSharp.Control;
     using Microsoft.FSharp.Core;
     using Microsoft.VisualStudio.AssetSystem;
@@ -10,7 +9,6 @@ namespace PowerShellSE
     using Microsoft.VisualStudio.Text;
     using Microsoft.VisualStudio.Text.Classification;
     using Microsoft.VisualStudio.Utilities;
-    using Services;
     using System;
     using System.Collections.Generic;
     using System.Management.Automation;

@@ -36,7 +36,8 @@ namespace PowerShellSE
             Assembly asm, 
             Unit unitVar)
         {
-            var types = asm.GetExportedTypes();
+            var types = asm.IsDynamic ? Type.EmptyTypes : asm.GetExportedTypes();
+            lock (root)
             foreach (var curType in types)
             {
                 if (curType.FullName.StartsWith("XamlGeneratedNamespace", StringComparison.OrdinalIgnoreCase))
@@ -558,7 +559,7 @@ namespace PowerShellSE
 
             public override Unit Invoke(AssemblyLoadEventArgs ea)
             {
-                Ps1Completion.ExtractTypesFromAssembly(ea.LoadedAssembly, Ps1Completion.GetCompletionTree());
+                Ps1Completion.ExtractTypesFromAssembly(Ps1Completion.GetCompletionTree(), ea.LoadedAssembly, null);
                 return null;
             }
         }
@@ -1192,10 +1193,21 @@ namespace PowerShellSE
         [Serializable]
         [Sealed]
         [CompilationMapping(SourceConstructFlags.ObjectType)]
-        internal sealed class Ps1CompletionProviderFactory
+        [Microsoft.VisualStudio.AssetSystem.ExtensionProduction(typeof(ICompletionProviderFactory))]
+        [Microsoft.VisualStudio.Utilities.ContentType("PowerShell")]
+        internal sealed class Ps1CompletionProviderFactory : ICompletionProviderFactory
         {
             public Ps1CompletionProviderFactory()
             {
+            }
+
+            /// One provider per buffer, kept in the buffer's properties.
+            public ICompletionProvider GetCompletionProvider(ITextBuffer textBuffer)
+            {
+                Ps1CompletionProvider provider;
+                if (!textBuffer.Properties.TryGetProperty(typeof(Ps1CompletionProvider), out provider))
+                    textBuffer.Properties.AddProperty(typeof(Ps1CompletionProvider), provider = new Ps1CompletionProvider(textBuffer));
+                return provider;
             }
         }
 

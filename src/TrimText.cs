@@ -4,7 +4,7 @@ using Microsoft.FSharp.Core;
 // ReSharper disable once CheckNamespace
 namespace PowerShellSE{
     [CompilationMapping(SourceConstructFlags.Module)]
-    static class Documents{
+    static partial class Documents{
         [Serializable]
         [CompilationMapping(SourceConstructFlags.Closure)]
         internal sealed class TrimText{

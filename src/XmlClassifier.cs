@@ -1,7 +1,7 @@
 namespace PowerShellSE
 {
-    using Base;
-    using Lib;
+    using static PowerShellSE.Base;
+    using static PowerShellSE.Lib;
     using Microsoft.FSharp.Core;
     using Microsoft.VisualStudio.AssetSystem;
     using Microsoft.VisualStudio.AssetSystem.CommonAttributes;
@@ -14,6 +14,7 @@ namespace PowerShellSE
     {
         [ExtensionProduction(typeof(IContentTypeExtension)), DisplayName("Xml"), Name("Xml"), ContentType("text")]
         internal static DataExtension ContentTypeExtension;
+        internal static int StaticInitStage2;
         
         public XmlClassifier(ITextBuffer textBuffer) : base(textBuffer)
         {

@@ -1,13 +1,12 @@
 namespace PowerShellSE
 {
-    using Base;
-    using Lib;
+    using static PowerShellSE.Base;
+    using static PowerShellSE.Lib;
     using Microsoft.FSharp.Control;
     using Microsoft.FSharp.Core;
     using Microsoft.VisualStudio.AssetSystem;
     using Microsoft.VisualStudio.Text;
     using Microsoft.VisualStudio.Text.Classification;
-    using Services;
     using System;
     using System.Collections.Generic;
     using System.Linq;

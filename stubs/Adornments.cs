@@ -26,6 +26,7 @@ namespace Microsoft.VisualStudio.Text.Adornments
 
     public interface IToolTipProviderFactory
     {
+        IToolTipProvider GetToolTipProvider(IWpfTextView textView);
     }
 
     public interface ITextMarkerProvider
@@ -34,10 +35,19 @@ namespace Microsoft.VisualStudio.Text.Adornments
 
     public interface ITextMarkerAdornmentProviderFactory
     {
+        ITextMarkerProvider GetTextMarkerProvider(ITextView textView);
     }
 
     internal sealed class TextMarkerAdornmentProviderFactory : ITextMarkerAdornmentProviderFactory
     {
+        public ITextMarkerProvider GetTextMarkerProvider(ITextView textView)
+        {
+            return new TextMarkerProvider();
+        }
+
+        private sealed class TextMarkerProvider : ITextMarkerProvider
+        {
+        }
     }
 }
 
@@ -50,6 +60,8 @@ namespace Microsoft.VisualStudio.Text.AdornmentSystem
 
     public interface IAdornmentProvider
     {
+        IList<IAdornment> GetAdornments(SnapshotSpan span);
+        event EventHandler<AdornmentsChangedEventArgs> AdornmentsChanged;
     }
 
     public enum SurfacePosition
@@ -64,6 +76,12 @@ namespace Microsoft.VisualStudio.Text.AdornmentSystem
 
     public class AdornmentsChangedEventArgs : EventArgs
     {
+        public AdornmentsChangedEventArgs(SnapshotSpan changeSpan)
+        {
+            ChangeSpan = changeSpan;
+        }
+
+        public SnapshotSpan ChangeSpan { get; }
     }
 
     public interface IAdornmentSurface
@@ -78,12 +96,30 @@ namespace Microsoft.VisualStudio.Text.AdornmentSystem
 
 namespace Microsoft.VisualStudio.UI.Text.AdornmentLibrary.Squiggles
 {
+    using ITrackingSpan = global::Microsoft.VisualStudio.Text.ITrackingSpan;
+
+    public interface ISquiggleProvider
+    {
+        // Underlines the span; the tooltip content shows over it.
+        void AddSquiggle(ITrackingSpan span, object toolTipContent);
+    }
+
     public interface ISquiggleProviderFactory
     {
+        ISquiggleProvider GetSquiggleProvider(ITextView textView);
+    }
+
+    internal sealed class SquiggleProvider : ISquiggleProvider
+    {
+        internal readonly List<KeyValuePair<ITrackingSpan, object>> Squiggles = new List<KeyValuePair<ITrackingSpan, object>>();
+
+        public void AddSquiggle(ITrackingSpan span, object toolTipContent) =>
+            Squiggles.Add(new KeyValuePair<ITrackingSpan, object>(span, toolTipContent));
     }
 
     internal sealed class SquiggleProviderFactory : ISquiggleProviderFactory
     {
+        public ISquiggleProvider GetSquiggleProvider(ITextView textView) => new SquiggleProvider();
     }
 }
 

@@ -62,6 +62,17 @@ namespace Microsoft.VisualStudio.Text.Classification
     {
     }
 
+    // The extension point of classifier providers; the view factory asks those whose [ContentType] the
+    // buffer's content type is of for the buffer's classifier.
+    public interface IClassifierProviderExtension
+    {
+    }
+
+    public interface IClassifierProvider
+    {
+        IClassifier GetClassifier(ITextBuffer textBuffer);
+    }
+
     public interface IClassificationFormatExtension
     {
     }

@@ -34,7 +34,7 @@ namespace Microsoft.VisualStudio.Utilities
     {
     }
 
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Field)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Field, AllowMultiple = true)]
     public sealed class ContentTypeAttribute : Attribute
     {
         public ContentTypeAttribute(string contentTypeName)

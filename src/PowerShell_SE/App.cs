@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using Assets;
 using Microsoft.FSharp.Core;
 using Microsoft.VisualStudio.AssetSystem;
 
@@ -21,6 +24,7 @@ namespace PowerShellSE
         [STAThread]
         internal static int Main()
         {
+            Logging.Logger.CreateLogger(TraceLevel.Error, true);
             AssetHost.Compose(typeof(App).Assembly);
             return ((Application)AssetHost.GetEntryPoint()).Run();
         }
@@ -28,12 +32,28 @@ namespace PowerShellSE
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
-            MainWindow = new Window { Title = "PowerShell SE" };
+            Settings.Load(Settings.DefaultPath);
+            Resources.MergedDictionaries.Add(Lib.LoadItem<ResourceDictionary>("Xaml/AppResources.xaml"));
+            MainWindow = Lib.LoadItem<Window>("Xaml/MainWindow.xaml");
+            CommandRouter.BindCommands();
+            MainWindow.CommandBindings.AddRange(CommandRegistry.Bindings);
+            Lib.EditorHost._mainHost = (Selector)MainWindow.FindName("MainHost");
+            Lib.EditorHost._zoom = new ZoomModel();
+            ComboBox zoomBox = (ComboBox)MainWindow.FindName("ZoomBox");
+            zoomBox.DataContext = Lib.EditorHost._zoom;
+            zoomBox.SelectionChanged += (sender, args) =>
+                Lib.EditorHost._zoom.Zoom = double.Parse(((string)zoomBox.SelectedItem).TrimEnd(' ', '%')) / 100.0;
+            EditorShell.Windows.Output.IsVisible = true;
+            Controls.Init(MainWindow);
+            Controls.OpenFiles(e.Args);
+            if (((ItemsControl)Lib.EditorHost.MainHost).Items.Count == 0) Controls.NewTab();
             MainWindow.Show();
         }
 
         protected override void OnExit(ExitEventArgs e)
         {
+            Settings.Save(Settings.DefaultPath);
+            Logging.Close();
             base.OnExit(e);
         }
     }

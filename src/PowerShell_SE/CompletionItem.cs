@@ -86,14 +86,21 @@ namespace PowerShellSE
     public abstract class DocumentModel
     {
         private int _page;
+        internal FSharpRef<DocumentModel> @this;
 
         protected DocumentModel()
         {
+            @this = new FSharpRef<DocumentModel>(null);
             _page = 1;
+            @this.contents = this;
         }
 
         [field: NonSerialized]
-        public event RoutedEventHandler LinkClick;
+        public event RoutedEventHandler LinkClick
+        {
+            add { new Assets.SharedState.HyperlinkClickSubscriptionA(this).AddHandler(value); }
+            remove { new Assets.SharedState.HyperlinkClickSubscriptionA(this).RemoveHandler(value); }
+        }
 
         public int CurrentPage
         {

@@ -23,7 +23,7 @@ namespace PowerShellSE
         }
       [Serializable()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-      internal class TabWorkItem : WorkItem
+      internal partial class TabWorkItem : WorkItem
       {
         internal Microsoft.FSharp.Core.FSharpRef<TabWorkItem> @this;
         
@@ -1090,7 +1090,7 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed class ExceptionHolder
+      internal sealed partial class ExceptionHolder
       {
         
         public System.Exception ex;
@@ -1119,7 +1119,7 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed class NoopCaptureA
+      internal sealed partial class NoopCaptureA
       {
         
         public NoopCaptureA() {
@@ -1198,7 +1198,7 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed class TrackingSpanCapture
+      internal sealed partial class TrackingSpanCapture
       {
         
         public Microsoft.VisualStudio.Text.Editor.IWpfTextView view;
@@ -1217,7 +1217,7 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed class DebuggerStopCapture
+      internal sealed partial class DebuggerStopCapture
       {
         
         public System.Management.Automation.DebuggerStopEventArgs ea;
@@ -1311,7 +1311,7 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed class NoopCaptureB
+      internal sealed partial class NoopCaptureB
       {
         
         public NoopCaptureB() {
@@ -1682,7 +1682,7 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed class StateChangedCapture
+      internal sealed partial class StateChangedCapture
       {
         
         public System.Management.Automation.PSInvocationStateChangedEventArgs ea;
@@ -1726,7 +1726,7 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed class TimerCapture
+      internal sealed partial class TimerCapture
       {
         
         public System.Windows.Threading.DispatcherTimer timer;
@@ -1755,7 +1755,7 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed class TimerSnapshot
+      internal sealed partial class TimerSnapshot
       {
         
         public System.Windows.Threading.DispatcherTimer timer;

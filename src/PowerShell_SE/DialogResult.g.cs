@@ -167,7 +167,7 @@ namespace PowerShellSE {
     /// HelpContent
     /// </summary>
     [global::System.Serializable()]
-    public class HelpContent : global::System.Windows.Controls.Border {
+    public partial class HelpContent : global::System.Windows.Controls.Border {
         
         internal global::PowerShellSE.HelpContentModel _model;
         

@@ -23,7 +23,7 @@ using Microsoft.FSharp.Core.CompilerServices;
 namespace PowerShellSE {
   [System.Serializable]
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-  public class FindReplaceToolbar : System.Windows.Controls.Border
+  public partial class FindReplaceToolbar : System.Windows.Controls.Border
   {
     internal Microsoft.FSharp.Core.FSharpRef<PowerShellSE.FindReplaceToolbar> @this;
     internal static PowerShellSE.FindReplaceModel DataModel;
@@ -42,6 +42,26 @@ namespace PowerShellSE {
     internal System.Windows.Controls.Primitives.Selector _selector;
     internal System.String _current;
     internal System.Windows.Controls.Primitives.Selector Selector { get { return _selector; } }
+    /// The list of the session's completions, made on first use; it follows the session's selection.
+    internal System.Windows.UIElement Surface {
+      get {
+        if (_selector == null) {
+          var s = new System.Windows.Controls.ListBox { DisplayMemberPath = "DisplayText", MaxHeight = 200, MinWidth = 150, ItemsSource = session.Completions, SelectedItem = session.SelectedCompletion };
+          _selector = s;
+          Microsoft.FSharp.Control.CommonExtensions.AddToObservable<MouseButtonEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<MouseButtonEventHandler, MouseButtonEventArgs>(new Assets.EventBindings.PreviewMouseDownAdder(s), new Assets.EventBindings.PreviewMouseDownRemover(s), new Assets.EventBindings.PreviewMouseHandlerFactory()), new Assets.EventBindings.CompletionMouseDownClosure(this));
+          Microsoft.FSharp.Control.CommonExtensions.AddToObservable<MouseButtonEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<MouseButtonEventHandler, MouseButtonEventArgs>(new Assets.EventBindings.MouseDoubleClickAdder(s), new Assets.EventBindings.MouseDoubleClickRemover(s), new Assets.EventBindings.MouseHandlerFactory()), new Assets.EventBindings.CompletionDoubleClickClosure(this));
+          Microsoft.FSharp.Control.CommonExtensions.AddToObservable<KeyEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<KeyEventHandler, KeyEventArgs>(new Assets.EventBindings.PreviewKeyDownAdder(s), new Assets.EventBindings.PreviewKeyDownRemover(s), new Assets.EventBindings.KeyEventHandlerFactory()), new Assets.EventBindings.CompletionKeyDownClosure(this));
+        }
+        return (System.Windows.UIElement)_selector;
+      }
+    }
+    /// Shows the session's selection after it changed from the keyboard or a filter.
+    internal void ShowSelection() {
+      if (_selector == null) return;
+      _selector.SelectedItem = session.SelectedCompletion;
+      if (session.SelectedCompletion != null) ((System.Windows.Controls.ListBox)_selector).ScrollIntoView(session.SelectedCompletion);
+      _current = session.SelectedCompletion == null ? null : session.SelectedCompletion.InsertionText;
+    }
   }
   
 }
@@ -67,6 +87,7 @@ namespace PowerShellSE {
     }
     void IIntellisensePresenter.ReleaseKeyboard() {
     }
+    System.Windows.UIElement IPopupIntellisensePresenter.SurfaceElement { get { return _view.Surface; } }
     internal void OnSurfaceElementChanged() {
       _surfaceElementChanged.Trigger<PowerShellSE.CompletionIntellisensePresenter>(this.@this.contents, System.EventArgs.Empty);
     }
@@ -83,9 +104,11 @@ namespace PowerShellSE {
     internal System.Windows.Controls.Primitives.Selector _selector;
     internal System.Windows.Controls.Primitives.Selector Selector { get { return _selector; } }
     internal System.Windows.Controls.UserControl Surface { get { return _surface; } }
+    internal Microsoft.VisualStudio.Language.Intellisense.ISignatureHelpSession session;
     public Ps1SignatureIntellisenseView(Microsoft.VisualStudio.Language.Intellisense.ISignatureHelpSession session) {
       {
-        _surface = (System.Windows.Controls.UserControl)(global::Lib.LoadItem<System.Windows.Controls.UserControl>("Xaml/SignatureHelpView.xaml"));
+        this.session = session;
+        _surface = (System.Windows.Controls.UserControl)(PowerShellSE.Lib.LoadItem<System.Windows.Controls.UserControl>("Xaml/SignatureHelpView.xaml"));
         _selector = ((System.Windows.Controls.Primitives.Selector)(((object)(_surface.FindName("signList")))));
         {
           var prev = ((RepeatButton)(((object)(_surface.FindName("prev")))));
@@ -136,6 +159,14 @@ namespace PowerShellSE {
     internal void OnSurfaceElementChanged() {
       _surfaceElementChanged.Trigger<PowerShellSE.Ps1SignatureIntellisensePresenter>(this.@this.contents, System.EventArgs.Empty);
     }
+    System.Windows.UIElement IPopupIntellisensePresenter.SurfaceElement { get { return _view.Surface; } }
+    /// The editor's keys go to the signature list while the presenter is shown.
+    internal void CaptureKeyboard() {
+      ((IWpfTextView)session.TextView).VisualElement.PreviewKeyDown += handler;
+    }
+    void IIntellisensePresenter.ReleaseKeyboard() {
+      ((IWpfTextView)session.TextView).VisualElement.PreviewKeyDown -= handler;
+    }
   }
   
 }
@@ -143,8 +174,16 @@ namespace PowerShellSE {
   [System.Serializable]
   [global::Microsoft.FSharp.Core.Sealed]
   [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
-  internal sealed class IntellisensePresenterProvider
+  [global::Microsoft.VisualStudio.AssetSystem.ExtensionProductionAttribute(typeof(Microsoft.VisualStudio.Language.Intellisense.IIntellisensePresenterProvider))]
+  internal sealed class IntellisensePresenterProvider : Microsoft.VisualStudio.Language.Intellisense.IIntellisensePresenterProvider
   {
+    public IIntellisensePresenter GetPresenter(IIntellisenseSession session) {
+      if (session is ICompletionSession) return new PowerShellSE.CompletionIntellisensePresenter((ICompletionSession)session);
+      if (!(session is ISignatureHelpSession)) return null;
+      var presenter = new PowerShellSE.Ps1SignatureIntellisensePresenter((ISignatureHelpSession)session);
+      presenter.CaptureKeyboard();
+      return presenter;
+    }
   }
   
 }
@@ -181,10 +220,69 @@ namespace PowerShellSE {
     internal static Microsoft.VisualStudio.Language.Intellisense.ICompletionBrokerMap CompletionBrokerMap;
     [global::Microsoft.VisualStudio.AssetSystem.ServiceConsumptionAttribute]
     internal static Microsoft.VisualStudio.Language.Intellisense.ISignatureHelpBrokerMap SignatureHelpBrokerMap;
+    internal static int InitState;
     public EditorKeyProcessorProvider() {
       {
         ToolTipProviderFactory = null;
       };
+    }
+    public override KeyProcessor GetAssociatedProcessor(IWpfTextView textView) {
+      return new PowerShellSE.EditorKeyProcessor(textView);
+    }
+  }
+
+  /// Ctrl+Space and the typing of ". $ - [ : \ / <" start completion, "(" and "," signature help; while completion
+  /// is open, Up and Down select, Enter and Tab commit, Escape dismisses and typing filters.
+  internal sealed class EditorKeyProcessor : KeyProcessor
+  {
+    internal readonly IWpfTextView textView;
+    internal EditorKeyProcessor(IWpfTextView textView) { this.textView = textView; }
+
+    ICompletionBroker Completion { get { return EditorKeyProcessorProvider.CompletionBrokerMap.GetBrokerForTextView(textView); } }
+    ISignatureHelpBroker SignatureHelp { get { return EditorKeyProcessorProvider.SignatureHelpBrokerMap.GetBrokerForTextView(textView); } }
+
+    /// Commits the selected completion and lets its provider finish the text.
+    internal static void Commit(ICompletionSession session) {
+      var completion = session.SelectedCompletion;
+      session.Commit();
+      if (completion != null && completion.Source is Lib.ICompletionProviderEx) ((Lib.ICompletionProviderEx)completion.Source).AfterCommit(session.TextView, completion);
+    }
+
+    public override void KeyDown(KeyEventArgs args) {
+      var session = Completion.ActiveSession;
+      if (args.Key == Key.Space && Keyboard.Modifiers == ModifierKeys.Control) {
+        Completion.TriggerCompletion();
+        args.Handled = true;
+      }
+      else if (session != null && (args.Key == Key.Up || args.Key == Key.Down)) {
+        int i = session.Completions.IndexOf(session.SelectedCompletion) + (args.Key == Key.Up ? -1 : 1);
+        if (i >= 0 && i < session.Completions.Count) session.SelectedCompletion = session.Completions[i];
+        ShowSelection(session);
+        args.Handled = true;
+      }
+      else if (session != null && (args.Key == Key.Enter || args.Key == Key.Tab)) { Commit(session); args.Handled = true; }
+      else if (session != null && args.Key == Key.Escape) { session.Dismiss(); args.Handled = true; }
+    }
+
+    static void ShowSelection(ICompletionSession session) {
+      if (session.Presenter is CompletionIntellisensePresenter) ((CompletionIntellisensePresenter)session.Presenter)._view.ShowSelection();
+    }
+
+    /// Acts once the view has put the typed text in.
+    public override void TextInput(TextCompositionEventArgs args) {
+      string text = args.Text;
+      textView.VisualElement.Dispatcher.BeginInvoke(DispatcherPriority.Input, new System.Action(() => AfterTyping(text)));
+    }
+
+    void AfterTyping(string text) {
+      var session = Completion.ActiveSession;
+      if (text == "(" || text == ",") SignatureHelp.TriggerSignatureHelp();
+      else if (text == ")" && SignatureHelp.ActiveSession != null) SignatureHelp.ActiveSession.Dismiss();
+      if (session != null) {
+        session.Filter();
+        if (session.Completions.Count == 0) session.Dismiss(); else ShowSelection(session);
+      }
+      else if (text.Length == 1 && ".$-[:\\/<".IndexOf(text[0]) >= 0) Completion.TriggerCompletion();
     }
   }
   
@@ -230,6 +328,7 @@ namespace PowerShellSE {
     }
     void IMouseBinding.PostprocessMouseMove(System.Windows.Input.MouseEventArgs e) {
       {
+        _timer.Stop();
         _timer.Start();
       };
     }
@@ -249,6 +348,9 @@ namespace PowerShellSE {
       {
         ToolTipProviderFactory = null;
       };
+    }
+    public override IMouseBinding GetAssociatedMouseBinding(IWpfTextView textView) {
+      return new PowerShellSE.EditorMouseBinding(textView, ToolTipProviderFactory.GetToolTipProvider(textView));
     }
   }
   
@@ -291,6 +393,9 @@ namespace PowerShellSE {
     object IValueConverter.Convert(System.Object value, System.Type targetType, System.Object parameter, System.Globalization.CultureInfo culture) {
       return new Assets.ConverterClosures.LocalValueStringConvert(value).Invoke();
     }
+    object IValueConverter.ConvertBack(System.Object value, System.Type targetType, System.Object parameter, System.Globalization.CultureInfo culture) {
+      return System.Windows.Data.Binding.DoNothing;
+    }
   }
   
 }
@@ -302,4 +407,60 @@ namespace PowerShellSE {
     internal static System.IDisposable SharedDisposable { get { return Assets.EntryStatics.SharedDisposable; } }
   }
   
+}
+namespace Assets {
+  internal static class EntryStatics
+  {
+    internal static System.IDisposable SharedDisposable;
+  }
+
+  internal static class ConverterClosures
+  {
+    /// Visible when every value is true or Visible, else Collapsed.
+    internal sealed class MultiVisibilityConvert {
+      public object[] values;
+      internal MultiVisibilityConvert(object[] values) { this.values = values; }
+      internal object Invoke() {
+        foreach (var v in values) if (!(v is bool && (bool)v) && !(v is Visibility && (Visibility)v == Visibility.Visible)) return Visibility.Collapsed;
+        return Visibility.Visible;
+      }
+    }
+
+    /// One-way: the visibility is not taken back.
+    internal sealed class MultiVisibilityConvertBack {
+      internal object[] Invoke() { return null; }
+    }
+
+    /// The icon of a completion's IconDescription, through the platform's mapper, cached per description.
+    internal sealed class ItemMetadataImageConvert {
+      public object value;
+      internal ItemMetadataImageConvert(object value) { this.value = value; }
+      internal object Invoke() {
+        var map = PowerShellSE.ItemMetadataToImageSourceConverter.MapIconDescriptionMethod;
+        if (!(value is IconDescription) || map == null) return null;
+        var cache = PowerShellSE.ItemMetadataToImageSourceConverter.IconsCache ?? (PowerShellSE.ItemMetadataToImageSourceConverter.IconsCache = new Dictionary<IconDescription, object>());
+        object image;
+        if (!cache.TryGetValue((IconDescription)value, out image)) cache[(IconDescription)value] = image = map((IconDescription)value);
+        return image;
+      }
+    }
+
+    internal sealed class ItemMetadataImageConvertBack {
+      internal object Invoke() { return Binding.DoNothing; }
+    }
+
+    /// A local's value as the Locals window shows it: $null, a string as is, the first items of a collection.
+    internal sealed class LocalValueStringConvert {
+      public object value;
+      internal LocalValueStringConvert(object value) { this.value = value; }
+      internal object Invoke() {
+        var v = value is System.Management.Automation.PSObject ? ((System.Management.Automation.PSObject)value).BaseObject : value;
+        if (v == null) return "$null";
+        if (v is string || !(v is IEnumerable)) return v.ToString();
+        var items = new List<string>();
+        foreach (var item in (IEnumerable)v) { if (items.Count == 10) { items.Add("..."); break; } items.Add(item == null ? "$null" : item.ToString()); }
+        return "{" + string.Join(", ", items) + "}";
+      }
+    }
+  }
 }

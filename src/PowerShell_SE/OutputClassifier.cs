@@ -12,9 +12,23 @@ using Microsoft.VisualStudio.Utilities;
 namespace PowerShellSE
 {
     [Serializable]
-    internal sealed class TextOutputClassifierProvider
+    [ExtensionProduction(typeof(IClassifierProviderExtension))]
+    [ContentType("TextOutput")]
+    internal sealed class TextOutputClassifierProvider : IClassifierProvider
     {
         public TextOutputClassifierProvider() : base() { }
+
+        /// The buffer's classifier, created on the first call and kept in the buffer's properties.
+        public IClassifier GetClassifier(ITextBuffer textBuffer)
+        {
+            IClassifier classifier;
+            if (!textBuffer.Properties.TryGetProperty(PowerShellSE.Lib.ClassifierPropertyName, out classifier))
+            {
+                classifier = new TextOutputClassifier(textBuffer);
+                textBuffer.Properties.AddProperty(PowerShellSE.Lib.ClassifierPropertyName, classifier);
+            }
+            return classifier;
+        }
     }
 
     [Serializable]
@@ -28,6 +42,34 @@ namespace PowerShellSE
         internal Dictionary<Base.OutputType, IClassificationType> _tokenClassificationTypeMap;
 
         internal ITextBuffer textBuffer;
+        internal static int staticInitState;
+
+        public TextOutputClassifier(ITextBuffer textBuffer)
+        {
+            this.textBuffer = textBuffer;
+            _classificationChanged = new Base.FastEventHandler<ClassificationChangedEventArgs>();
+            _tokenClassificationTypeMap = new Dictionary<Base.OutputType, IClassificationType>();
+            foreach (Base.OutputType type in Enum.GetValues(typeof(Base.OutputType)))
+            {
+                _tokenClassificationTypeMap[type] = ClassificationTypeRegistry.GetClassificationType("TextOutputClassifier." + type);
+            }
+        }
+
+        /// The typed output spans (the buffer's TextOutputSpansProperty) in the requested span.
+        IList<ClassificationSpan> IClassifier.GetClassificationSpans(SnapshotSpan span)
+        {
+            var spans = new List<ClassificationSpan>();
+            IList<PowerShellSE.Lib.OutputSnapshotSpan> outputSpans;
+            if (textBuffer.Properties.TryGetProperty(PowerShellSE.Lib.TextOutputSpansPropertyName, out outputSpans))
+            {
+                foreach (PowerShellSE.Lib.OutputSnapshotSpan output in outputSpans)
+                {
+                    if (output.Snapshot.OverlapsWith(span) && output.Snapshot.End <= span.Snapshot.Length)
+                        spans.Add(new ClassificationSpan(new SnapshotSpan(span.Snapshot, output.Snapshot.Start, output.Snapshot.Length), _tokenClassificationTypeMap[output.Type]));
+                }
+            }
+            return spans;
+        }
 
         internal void OnClassificationChanged(SnapshotSpan span)
         {
@@ -36,8 +78,8 @@ namespace PowerShellSE
 
         event EventHandler<ClassificationChangedEventArgs> IClassifier.ClassificationChanged
         {
-            add { _classificationChanged.Handler += value; }
-            remove { _classificationChanged.Handler -= value; }
+            add { ((Microsoft.FSharp.Control.IDelegateEvent<EventHandler<ClassificationChangedEventArgs>>)_classificationChanged).AddHandler(value); }
+            remove { ((Microsoft.FSharp.Control.IDelegateEvent<EventHandler<ClassificationChangedEventArgs>>)_classificationChanged).RemoveHandler(value); }
         }
 
         [Name("TextOutput")]

@@ -1,25 +1,77 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
+using System.IO;
 using System.Management.Automation;
+using System.Management.Automation.Internal;
+using System.Management.Automation.Runspaces;
 using System.Reflection;
 using Microsoft.PowerShell.Commands;
 
 namespace PowerShellSE
 {
+    /// Runs the wrapped cmdlet T with the caller's parameters (bound onto it as this cmdlet's dynamic
+    /// parameters) inside this cmdlet's pipeline slot, then refreshes the editor's command list and help index.
     [Serializable]
-    public abstract class CommandProxy<T> : PSCmdlet where T : PSCmdlet, new()
+    public abstract class CommandProxy<T> : PSCmdlet, IDynamicParameters where T : PSCmdlet, new()
     {
+        private const BindingFlags Internal = BindingFlags.Instance | BindingFlags.NonPublic;
         private T _command;
         [NonSerialized]
         private Action _processRecord;
         private PropertyInfo _context;
         private FieldInfo _commandRuntime;
+        // The command's CommandInfo, which T's members read through MyInvocation
         private FieldInfo _runtime;
+        private FieldInfo _parameterSetName;
+
+        protected CommandProxy()
+        {
+            _command = new T();
+            _processRecord = Step("ProcessRecord");
+            _context = CommandUtils.hostpi;
+            _commandRuntime = typeof(InternalCommand).GetField("commandRuntime", Internal);
+            _runtime = typeof(InternalCommand).GetField("_commandInfo", Internal);
+            _parameterSetName = typeof(Cmdlet).GetField("_parameterSetName", Internal);
+        }
 
         internal T Command { get { return _command; } }
+
+        private Action Step(string name)
+        {
+            return (Action)Delegate.CreateDelegate(typeof(Action), _command, typeof(T).GetMethod(name, Internal));
+        }
+
+        public object GetDynamicParameters()
+        {
+            return _command;
+        }
+
+        protected override void BeginProcessing()
+        {
+            _context.SetValue(_command, _context.GetValue(this));
+            _commandRuntime.SetValue(_command, _commandRuntime.GetValue(this));
+            _runtime.SetValue(_command, _runtime.GetValue(this));
+            _parameterSetName.SetValue(_command, ParameterSetName);
+            Step("BeginProcessing")();
+        }
+
+        protected override void ProcessRecord()
+        {
+            _processRecord();
+        }
+
+        protected override void EndProcessing()
+        {
+            Step("EndProcessing")();
+            using (PowerShell ps = PowerShell.Create(RunspaceMode.CurrentRunspace))
+            {
+                Provider.Posh.UpdateIndex(ps);
+            }
+        }
     }
 
     [Serializable]
+    [Cmdlet(VerbsData.Import, "Module", DefaultParameterSetName = "Name")]
     public sealed class IMCProxy : CommandProxy<ImportModuleCommand>
     {
         public IMCProxy()
@@ -27,6 +79,7 @@ namespace PowerShellSE
     }
 
     [Serializable]
+    [Cmdlet(VerbsCommon.Remove, "Module", SupportsShouldProcess = true, ConfirmImpact = ConfirmImpact.Medium)]
     public sealed class RMCProxy : CommandProxy<RemoveModuleCommand>
     {
         public RMCProxy()
@@ -34,6 +87,7 @@ namespace PowerShellSE
     }
 
     [Serializable]
+    [Cmdlet(VerbsCommon.Add, "PSSnapin")]
     public sealed class APSCProxy : CommandProxy<AddPSSnapinCommand>
     {
         public APSCProxy()
@@ -41,6 +95,7 @@ namespace PowerShellSE
     }
 
     [Serializable]
+    [Cmdlet(VerbsCommon.Remove, "PSSnapin")]
     public sealed class RPSCProxy : CommandProxy<RemovePSSnapinCommand>
     {
         public RPSCProxy()
@@ -48,7 +103,9 @@ namespace PowerShellSE
     }
 
 
+    /// Start-Transcript in this host: the host UI copies all it writes to the file.
     [Serializable]
+    [Cmdlet(VerbsLifecycle.Start, "Transcript")]
     public sealed class STTCProxy : PSCmdlet
     {
         private SwitchParameter _append;
@@ -63,12 +120,57 @@ namespace PowerShellSE
             _noClobber = new SwitchParameter();
             _path = null;
         }
+
+        [Parameter(Position = 0)]
+        public string Path { get { return _path; } set { _path = value; } }
+
+        [Parameter]
+        public SwitchParameter Append { get { return _append; } set { _append = value; } }
+
+        /// Writes over a read-only file.
+        [Parameter]
+        public SwitchParameter Force { get { return _force; } set { _force = value; } }
+
+        /// Keeps an existing file.
+        [Parameter]
+        public SwitchParameter NoClobber { get { return _noClobber; } set { _noClobber = value; } }
+
+        protected override void EndProcessing()
+        {
+            string path = GetUnresolvedProviderPathFromPSPath(_path ?? System.IO.Path.Combine(
+                Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
+                "PowerShell_transcript." + DateTime.Now.ToString("yyyyMMddHHmmss") + ".txt"));
+            if (File.Exists(path))
+            {
+                if (_noClobber && !_append)
+                {
+                    ThrowTerminatingError(new ErrorRecord(new IOException("The file " + path + " already exists (NoClobber)."),
+                        "NoClobber", ErrorCategory.ResourceExists, path));
+                }
+                if (_force) File.SetAttributes(path, File.GetAttributes(path) & ~FileAttributes.ReadOnly);
+            }
+            PowerShellSE.Host.Current.PseUI.StartTranscript(path, _append);
+            WriteObject("Transcript started, output file is " + path);
+        }
     }
 
     [Serializable]
+    [Cmdlet(VerbsLifecycle.Stop, "Transcript")]
     public sealed class SPTCProxy : PSCmdlet
     {
         public SPTCProxy()
         { }
+
+        protected override void EndProcessing()
+        {
+            string path = PowerShellSE.Host.Current.PseUI.StopTranscript();
+            if (path == null)
+            {
+                WriteError(new ErrorRecord(new InvalidOperationException("No transcript is running."),
+                    "NotTranscribing", ErrorCategory.InvalidOperation, null));
+                return;
+            }
+            WriteObject("Transcript stopped, output file is " + path);
+        }
     }
 }

@@ -128,7 +128,7 @@ namespace PowerShellSE
       {
         var value = infoCache.Value;
         
-        var ps = value as IEnumerable<PSObject>;
+        var ps = value is object[] ? ((object[])value).OfType<PSObject>() : value as IEnumerable<PSObject>;
         
         if (ps != null)
         {
@@ -310,24 +310,24 @@ namespace PowerShellSE
       /// Triggers the RSProvider.Initialized event.
       internal void OnInitialized ()
       {
-        this._initialized.Trigger<RSProvider>(LanguagePrimitives.IntrinsicFunctions.CheckThis(this.@this.contents), EventArgs.Empty);
+        this._initialized.Trigger<RSProvider>(Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis(this.@this.contents), EventArgs.Empty);
       }
 
       internal void OnStateChanged(PSInvocationStateChangedEventArgs ea)
       {
-        this._stateChanged.Trigger<RSProvider>(LanguagePrimitives.IntrinsicFunctions.CheckThis(this.@this.contents), ea);
+        this._stateChanged.Trigger<RSProvider>(Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis(this.@this.contents), ea);
       }
 
       /// Triggers the RSProvider.DataReady event.
       internal void OnDataReady(PSDataReadyEventArgs<object> data)
       {
-        this._dataReady.Trigger<RSProvider>(LanguagePrimitives.IntrinsicFunctions.CheckThis(this.@this.contents), data);
+        this._dataReady.Trigger<RSProvider>(Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis(this.@this.contents), data);
       }
 
       /// Triggers the RSProvider.Error event.
       internal void OnError(PSDataReadyEventArgs<ErrorRecord> data)
       {
-        this._error.Trigger<RSProvider>(LanguagePrimitives.IntrinsicFunctions.CheckThis(this.@this.contents), data);
+        this._error.Trigger<RSProvider>(Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis(this.@this.contents), data);
       }
 
       /// Extracts and enumerates the set of parameters from the given Get-Help item.

@@ -1,7 +1,7 @@
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;
 using Microsoft.FSharp.Core.CompilerServices;
-using PowerShellSE.Logging;
+using static PowerShellSE.Logging;
 using System;
 using System.Collections.Generic;
 using System.Management.Automation;
@@ -52,7 +52,7 @@ namespace PowerShellSE
                     default:
                         this.logScope = Logger.Instance.LogScope();
                         this.state = 1;
-                        if (!LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<PSObject>(this.item, null))
+                        if (!Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<PSObject>(this.item, null))
                         {
                             this.@enum = Provider.ParametersFromHelpItem(this.item, null).GetEnumerator();
                             this.state = 2;
@@ -70,11 +70,11 @@ namespace PowerShellSE
                 if (this.state != 1)
                 {
                     this.state = 1;
-                    LanguagePrimitives.IntrinsicFunctions.Dispose<IEnumerator<HelpParam>>(this.@enum);
+                    Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.Dispose<IEnumerator<HelpParam>>(this.@enum);
                     this.@enum = null;
                 }
                 this.state = 4;
-                LanguagePrimitives.IntrinsicFunctions.Dispose<IDisposable>(this.logScope);
+                Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.Dispose<IDisposable>(this.logScope);
                 this.logScope = null;
                 this.current = null;
                 return 0;
@@ -90,12 +90,12 @@ namespace PowerShellSE
                         if (this.state != 0 && this.state != 1)
                         {
                             this.state = 1;
-                            LanguagePrimitives.IntrinsicFunctions.Dispose<IEnumerator<HelpParam>>(this.@enum);
+                            Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.Dispose<IEnumerator<HelpParam>>(this.@enum);
                         }
                         if (this.state == 1)
                         {
                             this.state = 4;
-                            LanguagePrimitives.IntrinsicFunctions.Dispose<IDisposable>(this.logScope);
+                            Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.Dispose<IDisposable>(this.logScope);
                         }
                         this.state = 4;
                         this.current = null;
@@ -183,7 +183,7 @@ namespace PowerShellSE
                 {
                     this.assemblyName = null;
                     this.resultCode.contents = this.assemblyEnum.GetNextAssembly(IntPtr.Zero, ref this.assemblyName, 0u);
-                    if (this.resultCode.contents == 0 && !LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<NativeAPI.InternalImpl.IAssemblyName>(this.assemblyName, null))
+                    if (this.resultCode.contents == 0 && !Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<NativeAPI.InternalImpl.IAssemblyName>(this.assemblyName, null))
                     {
                         this.name = ArrayModule.Create<char>(0xff, '\0');
                         this.size = 0xff;

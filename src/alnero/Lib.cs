@@ -203,7 +203,7 @@ namespace PowerShellSE
 
         [AbstractClass]
         [Sealed]
-        internal static class EditorHost
+        internal static partial class EditorHost
         {
             [Microsoft.VisualStudio.AssetSystem.ServiceConsumption]
             internal static Microsoft.VisualStudio.Utilities.IContentTypeRegistry ContentTypeRegistry;
@@ -262,9 +262,7 @@ namespace PowerShellSE
             var res = new NativeAPI.CrossDomainParams();
             try
             {
-                var appDomain = AppDomain.CreateDomain("PSEtmpOpenAsScript");
-                appDomain.DoCallBack(new CrossAppDomainDelegate(new AssemblyScriptLoader(file, res).Invoke));
-                AppDomain.Unload(appDomain);
+                new AssemblyScriptLoader(file, res).Invoke();
             }
             catch (Exception) { }
             return res.Data;

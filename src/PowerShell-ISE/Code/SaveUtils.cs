@@ -59,7 +59,7 @@ namespace PowerShellSE
                 {
                     var result = saveFileDialog1.ShowDialog();
 
-                    if (result == DialogResult.OK)
+                    if (result == System.Windows.Forms.DialogResult.OK)
                     {
                         Provider.Posh.Debugger.RemoveAllBreakpoints(doc.FilePath);
 

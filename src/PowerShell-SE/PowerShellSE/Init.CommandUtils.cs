@@ -35,5 +35,13 @@ namespace Assets
         internal static readonly PropertyInfo ReflectedHostProperty;
         internal static readonly IDisposable ReflectedDisposable;
         internal static int InitCount;
+
+        /// The engine context of a command (InternalCommand.Context), which the cmdlet proxies hand on.
+        static ReflectionStatics()
+        {
+            ReflectedHostProperty = typeof(System.Management.Automation.Internal.InternalCommand)
+                .GetProperty("Context", BindingFlags.Instance | BindingFlags.NonPublic);
+            InitCount = 1;
+        }
     }
 }

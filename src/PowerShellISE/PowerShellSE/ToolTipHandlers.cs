@@ -42,8 +42,36 @@ namespace Assets {
             public IWpfTextView textView;
             public IToolTipProvider toolTipProvider;
             public ToolTipState(IWpfTextView textView, IToolTipProvider toolTipProvider) { this.textView = textView; this.toolTipProvider = toolTipProvider; }
+            /// The hover timer: each tick shows the tip for the token under the mouse.
+            internal object Invoke() {
+                var timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(500) };
+                Microsoft.FSharp.Control.CommonExtensions.AddToObservable(
+                    Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<EventHandler, EventArgs>(new TickSubscriber(timer), new TickUnsubscriber(timer), new EventHandlerFactory()),
+                    new ToolTipTimerState(textView, toolTipProvider, timer));
+                return timer;
+            }
         }
         internal class ToolTipTimerState : FSharpFunc<EventArgs, Unit> { public IWpfTextView textView; public IToolTipProvider toolTipProvider; public DispatcherTimer Timer; internal ToolTipTimerState(IWpfTextView textView, IToolTipProvider toolTipProvider, DispatcherTimer t) { this.textView = textView; this.toolTipProvider = toolTipProvider; this.Timer = t; }
+            public override Unit Invoke(EventArgs e) {
+                Timer.Stop();
+                IClassifier classifier;
+                int? pos = GetPositionAt(textView, System.Windows.Input.Mouse.GetPosition(textView.VisualElement));
+                if (pos.HasValue && textView.TextBuffer.Properties.TryGetProperty(PowerShellSE.Lib.ClassifierPropertyName, out classifier)
+                    && classifier is PowerShellSE.Lib.IPs1Classifier)
+                    ShowToolTipAt(toolTipProvider, textView, classifier, pos, null);
+                return null;
+            }
+        }
+        /// The buffer position of the character at the point of the view, or null past the text.
+        internal static int? GetPositionAt(IWpfTextView textView, System.Windows.Point point) {
+            var snapshot = textView.TextSnapshot;
+            foreach (var line in textView.TextViewLines) {
+                if (point.Y < line.Top || point.Y >= line.Top + line.Height) continue;
+                var textLine = snapshot.GetLineFromPosition(line.Start);
+                for (int k = textLine.Start; k < textLine.End; k++)
+                    if (point.X < textView.GetMarkerGeometry(new SnapshotSpan(snapshot, k, 1)).Bounds.Right) return k;
+            }
+            return null;
         }
         internal static void ShowToolTipAt(IToolTipProvider toolTipProvider,
 		IWpfTextView textView,
@@ -51,7 +79,7 @@ namespace Assets {
 		int? pos,
 		Unit unitVar) {
 	PSToken token = PowerShellSE.Lib.GetTokenAt(pos.Value, (PowerShellSE.Lib.IPs1Classifier)classifier);
-	bool isSupported = !LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(token, (PSToken)null)
+	bool isSupported = !Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(token, (PSToken)null)
 		&& (token.Type == PSTokenType.Command
 			|| token.Type == PSTokenType.CommandParameter
 			|| token.Type == PSTokenType.Variable
@@ -64,7 +92,7 @@ namespace Assets {
 		&& token.Type == PSTokenType.CommandParameter
 		&& token.Content.Length < 2;
 	if (isSupported && !isBareParameter) {
-		toolTipProvider.ShowToolTip(textView.TextSnapshot.CreateTrackingSpan(token.Start, 0, SpanTrackingMode.EdgeExclusive), PowerShellSE.ToolTip.GetToolTipString(token, textView.TextBuffer, (PowerShellSE.Lib.IPs1Classifier)classifier), ToolTipStyles.DismissOnMouseLeaveText);
+		toolTipProvider.ShowToolTip(textView.TextSnapshot.CreateTrackingSpan(token.Start, token.Length, SpanTrackingMode.EdgeExclusive), PowerShellSE.ToolTip.GetToolTipString(token, textView.TextBuffer, (PowerShellSE.Lib.IPs1Classifier)classifier), ToolTipStyles.DismissOnMouseLeaveText);
 	}
 }
 

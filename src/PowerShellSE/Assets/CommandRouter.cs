@@ -99,7 +99,7 @@ namespace Assets
 				Window window = Application.Current.MainWindow;
 				return window != null && window.WindowState != WindowState.Minimized;
 			}
-			return false;
+			return CanExecuteEdit(args, command, null);
 		}
 
 		internal static bool CanExecutePaste(CanExecuteRoutedEventArgs args, RoutedUICommand command, Unit unitVar)

@@ -135,6 +135,14 @@ namespace PowerShellSE
             this.description = description;
         }
 
+        /// A parameter of a help item: its name and the text of its description.
+        public HelpParam(System.Management.Automation.PSObject param)
+            : this(Convert.ToString(param.Properties["name"]?.Value),
+                   string.Join(Environment.NewLine, (param.Properties["description"]?.Value as IEnumerable<System.Management.Automation.PSObject> ?? new System.Management.Automation.PSObject[0])
+                       .Select(d => Convert.ToString(d.Properties["Text"]?.Value))))
+        {
+        }
+
         public string Name
         {
             get
@@ -162,6 +170,31 @@ namespace PowerShellSE
         internal Dictionary<string, HelpParam> _parameters;
 
         internal string synopsis;
+
+        public HelpInfo(CommandKey command, HelpCategory category, string synopsis, Dictionary<string, HelpParam> parameters)
+        {
+            this.command = command;
+            this.category = category;
+            this.synopsis = synopsis;
+            this._parameters = parameters;
+        }
+
+        /// The full help object of the topic (Get-Help), when the index has it: syntax, description and links of its page.
+        internal System.Management.Automation.PSObject item;
+
+        public HelpInfo(CommandKey command, HelpCategory category, string synopsis, Dictionary<string, HelpParam> parameters, System.Management.Automation.PSObject item)
+            : this(command, category, synopsis, parameters)
+        {
+            this.item = item;
+        }
+
+        public System.Management.Automation.PSObject Item
+        {
+            get
+            {
+                return this.item;
+            }
+        }
 
         public string Name
         {
@@ -276,6 +309,11 @@ namespace PowerShellSE
             {
                 return this._lineNumber;
             }
+            set
+            {
+                this._lineNumber = value;
+                OnPropertyChanged("LineNumber");
+            }
         }
         
         public string ColumnNumber
@@ -284,6 +322,11 @@ namespace PowerShellSE
             {
                 return this._columnNumber;
             }
+            set
+            {
+                this._columnNumber = value;
+                OnPropertyChanged("ColumnNumber");
+            }
         }
 
         public string Status
@@ -291,6 +334,11 @@ namespace PowerShellSE
             get
             {
                 return this._status;
+            }
+            set
+            {
+                this._status = value;
+                OnPropertyChanged("Status");
             }
         }
 
@@ -301,6 +349,19 @@ namespace PowerShellSE
     {
         internal bool _isOn = false;
         public DebuggerInfoModel(){ }
+
+        public bool IsOn
+        {
+            get
+            {
+                return this._isOn;
+            }
+            set
+            {
+                this._isOn = value;
+                OnPropertyChanged("IsOn");
+            }
+        }
 
 
     }
@@ -339,6 +400,11 @@ namespace PowerShellSE
             {
                 return this._name;
             }
+            set
+            {
+                this._name = value;
+                OnPropertyChanged("Name");
+            }
         }
 
         public object Value
@@ -347,6 +413,11 @@ namespace PowerShellSE
             {
                 return this._value;
             }
+            set
+            {
+                this._value = value;
+                OnPropertyChanged("Value");
+            }
         }
 
         public bool IsDirty
@@ -354,6 +425,11 @@ namespace PowerShellSE
             get
             {
                 return this._isDirty;
+            }
+            set
+            {
+                this._isDirty = value;
+                OnPropertyChanged("IsDirty");
             }
         }
     }
@@ -366,6 +442,14 @@ namespace PowerShellSE
         public LocalsModel()
         {
             this._items = new ObservableCollection<WatchItemModel>();
+        }
+
+        public ObservableCollection<WatchItemModel> Items
+        {
+            get
+            {
+                return this._items;
+            }
         }
 
 
@@ -396,6 +480,11 @@ namespace PowerShellSE
             {
                 return this._isEnabled;
             }
+            set
+            {
+                this._isEnabled = value;
+                OnPropertyChanged("IsEnabled");
+            }
         }
 
         public string Expression
@@ -403,6 +492,11 @@ namespace PowerShellSE
             get
             {
                 return this._expression;
+            }
+            set
+            {
+                this._expression = value;
+                OnPropertyChanged("Expression");
             }
         }
         
@@ -412,6 +506,11 @@ namespace PowerShellSE
             {
                 return this._isTrueCondition;
             }
+            set
+            {
+                this._isTrueCondition = value;
+                OnPropertyChanged("IsTrueCondition");
+            }
         }
         
         public bool HasChangedCondition
@@ -419,6 +518,11 @@ namespace PowerShellSE
             get
             {
                 return this._hasChangedCondition;
+            }
+            set
+            {
+                this._hasChangedCondition = value;
+                OnPropertyChanged("HasChangedCondition");
             }
         }
     }
@@ -447,6 +551,11 @@ namespace PowerShellSE
             {
                 return this._selectedIndex;
             }
+            set
+            {
+                this._selectedIndex = value;
+                OnPropertyChanged("SelectedIndex");
+            }
         }
         
         public int StopHitCount
@@ -455,6 +564,11 @@ namespace PowerShellSE
             {
                 return this._stopHitCount;
             }
+            set
+            {
+                this._stopHitCount = value;
+                OnPropertyChanged("StopHitCount");
+            }
         }
         
         public int CurrentHitCount
@@ -462,6 +576,11 @@ namespace PowerShellSE
             get
             {
                 return this._currentHitCount;
+            }
+            set
+            {
+                this._currentHitCount = value;
+                OnPropertyChanged("CurrentHitCount");
             }
         }
     }
@@ -528,6 +647,11 @@ namespace PowerShellSE
             {
                 return this._findWhat;
             }
+            set
+            {
+                this._findWhat = value;
+                OnPropertyChanged("FindWhat");
+            }
         }
 
         public string ReplaceWith
@@ -535,6 +659,11 @@ namespace PowerShellSE
             get
             {
                 return this._replaceWith;
+            }
+            set
+            {
+                this._replaceWith = value;
+                OnPropertyChanged("ReplaceWith");
             }
         }
 
@@ -544,6 +673,11 @@ namespace PowerShellSE
             {
                 return this._matchCase;
             }
+            set
+            {
+                this._matchCase = value;
+                OnPropertyChanged("MatchCase");
+            }
         }
 
         public bool WholeWord
@@ -551,6 +685,24 @@ namespace PowerShellSE
             get
             {
                 return this._wholeWord;
+            }
+            set
+            {
+                this._wholeWord = value;
+                OnPropertyChanged("WholeWord");
+            }
+        }
+
+        public bool SearchReverse
+        {
+            get
+            {
+                return this._searchReverse;
+            }
+            set
+            {
+                this._searchReverse = value;
+                OnPropertyChanged("SearchReverse");
             }
         }
 
@@ -560,6 +712,11 @@ namespace PowerShellSE
             {
                 return this._useRegularExpression;
             }
+            set
+            {
+                this._useRegularExpression = value;
+                OnPropertyChanged("UseRegularExpression");
+            }
         }
 
         public bool IsVisible
@@ -567,6 +724,11 @@ namespace PowerShellSE
             get
             {
                 return this._visible;
+            }
+            set
+            {
+                this._visible = value;
+                OnPropertyChanged("IsVisible");
             }
         }
     }
@@ -609,6 +771,11 @@ namespace PowerShellSE
             {
                 return this._visible;
             }
+            set
+            {
+                this._visible = value;
+                OnPropertyChanged("IsVisible");
+            }
         }
         
         public Func<string, string, object> ExpressionCallback
@@ -616,6 +783,11 @@ namespace PowerShellSE
             get
             {
                 return this._expressionCallback;
+            }
+            set
+            {
+                this._expressionCallback = value;
+                OnPropertyChanged("ExpressionCallback");
             }
         }
         
@@ -648,6 +820,11 @@ namespace PowerShellSE
             {
                 return this._visible;
             }
+            set
+            {
+                this._visible = value;
+                OnPropertyChanged("IsVisible");
+            }
         }
     
     }
@@ -673,6 +850,11 @@ namespace PowerShellSE
             {
                 return this._content;
             }
+            set
+            {
+                this._content = value;
+                OnPropertyChanged("Content");
+            }
         }
         
         public string Error
@@ -680,6 +862,11 @@ namespace PowerShellSE
             get
             {
                 return this._error;
+            }
+            set
+            {
+                this._error = value;
+                OnPropertyChanged("Error");
             }
         }
     }
@@ -690,6 +877,7 @@ namespace PowerShellSE
     {
         internal double _current;
         internal string[] _dscales;
+        internal static int StaticInitState;
         [Microsoft.VisualStudio.AssetSystem.ServiceConsumption]
         internal static IClassificationTypeRegistry ClassificationTypeRegistry;
         [Microsoft.VisualStudio.AssetSystem.ServiceConsumption]
@@ -725,6 +913,22 @@ namespace PowerShellSE
             get
             {
                 return ZoomToString(_current);
+            }
+        }
+
+        /// The current zoom, a factor of the font size set in the settings.
+        public double Zoom
+        {
+            get
+            {
+                return this._current;
+            }
+            set
+            {
+                this._current = value;
+                OnPropertyChanged("Zoom");
+                OnPropertyChanged("FontSize");
+                OnPropertyChanged("Caption");
             }
         }
 
@@ -774,6 +978,16 @@ namespace PowerShellSE
             get
             {
                 return this.markType;
+            }
+        }
+
+        // The 1-based line of the mark's start in its buffer's current text, as PowerShell numbers breakpoint lines.
+        public int LineNumber
+        {
+            get
+            {
+                var snapshot = this.span.TextBuffer.CurrentSnapshot;
+                return snapshot.GetLineFromPosition(this.span.GetSpan(snapshot).Start).LineNumber + 1;
             }
         }
         

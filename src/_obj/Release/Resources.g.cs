@@ -126,7 +126,7 @@ namespace PowerShellSE {
             }
             
             internal void Invoke(object obj) {
-                System.Diagnostics.Process process = System.Diagnostics.Process.Start(PowerShellSE.Resources.MailToUrl);
+                System.Diagnostics.Process process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(PowerShellSE.Resources.MailToUrl) { UseShellExecute = true });
             }
         }
         

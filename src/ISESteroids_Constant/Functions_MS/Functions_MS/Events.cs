@@ -375,5 +375,105 @@ namespace Assets
                 return new SelectionChangedEventHandler(new EventBindings.SelectionChangedForwarder(callback).Invoke);
             }
         }
+
+        /// Signature help's previous button: selects the signature before the selected one.
+        internal class PrevButtonClickClosure : FSharpFunc<RoutedEventArgs, Unit>
+        {
+            public PowerShellSE.Ps1SignatureIntellisenseView view;
+            internal PrevButtonClickClosure(PowerShellSE.Ps1SignatureIntellisenseView view) { this.view = view; }
+
+            public override Unit Invoke(RoutedEventArgs e)
+            {
+                if (view.Selector.SelectedIndex > 0) view.Selector.SelectedIndex--;
+                return null;
+            }
+        }
+
+        /// Signature help's next button: selects the signature after the selected one.
+        internal class NextButtonClickClosure : FSharpFunc<RoutedEventArgs, Unit>
+        {
+            public PowerShellSE.Ps1SignatureIntellisenseView view;
+            internal NextButtonClickClosure(PowerShellSE.Ps1SignatureIntellisenseView view) { this.view = view; }
+
+            public override Unit Invoke(RoutedEventArgs e)
+            {
+                if (view.Selector.SelectedIndex < view.Selector.Items.Count - 1) view.Selector.SelectedIndex++;
+                return null;
+            }
+        }
+
+        /// The selected signature becomes the session's; the buttons are enabled while there is one before or after it.
+        internal class SignListSelectionClosure : FSharpFunc<SelectionChangedEventArgs, Unit>
+        {
+            public PowerShellSE.Ps1SignatureIntellisenseView view;
+            public RepeatButton prev;
+            public RepeatButton next;
+            internal SignListSelectionClosure(PowerShellSE.Ps1SignatureIntellisenseView view, RepeatButton prev, RepeatButton next) { this.view = view; this.prev = prev; this.next = next; }
+
+            public override Unit Invoke(SelectionChangedEventArgs e)
+            {
+                var s = view.Selector;
+                if (s.SelectedItem is Microsoft.VisualStudio.Language.Intellisense.ISignature) view.session.SelectedSignature = (Microsoft.VisualStudio.Language.Intellisense.ISignature)s.SelectedItem;
+                prev.IsEnabled = s.SelectedIndex > 0;
+                next.IsEnabled = s.SelectedIndex < s.Items.Count - 1;
+                return null;
+            }
+        }
+
+        /// Keys of the editor while signature help is open: Up and Down change the signature, Escape closes it.
+        internal sealed class KeyDownHandlerClosure
+        {
+            public PowerShellSE.Ps1SignatureIntellisensePresenter presenter;
+            internal KeyDownHandlerClosure(PowerShellSE.Ps1SignatureIntellisensePresenter presenter) { this.presenter = presenter; }
+
+            internal void Invoke(object sender, KeyEventArgs e)
+            {
+                var s = presenter._view.Selector;
+                if (e.Key == Key.Up && s.SelectedIndex > 0) { s.SelectedIndex--; e.Handled = true; }
+                else if (e.Key == Key.Down && s.SelectedIndex < s.Items.Count - 1) { s.SelectedIndex++; e.Handled = true; }
+                else if (e.Key == Key.Escape) { presenter.session.Dismiss(); e.Handled = true; }
+            }
+        }
+
+        /// A click in the completion list selects the item under the mouse.
+        internal class CompletionMouseDownClosure : FSharpFunc<MouseButtonEventArgs, Unit>
+        {
+            public PowerShellSE.CompletionIntellisenseView view;
+            internal CompletionMouseDownClosure(PowerShellSE.CompletionIntellisenseView view) { this.view = view; }
+
+            public override Unit Invoke(MouseButtonEventArgs e)
+            {
+                var item = ItemsControl.ContainerFromElement(view.Selector, (DependencyObject)e.OriginalSource) as FrameworkElement;
+                if (item != null) view.session.SelectedCompletion = item.DataContext as Microsoft.VisualStudio.Language.Intellisense.ICompletion;
+                return null;
+            }
+        }
+
+        /// A double click in the completion list commits the selected item.
+        internal class CompletionDoubleClickClosure : FSharpFunc<MouseButtonEventArgs, Unit>
+        {
+            public PowerShellSE.CompletionIntellisenseView view;
+            internal CompletionDoubleClickClosure(PowerShellSE.CompletionIntellisenseView view) { this.view = view; }
+
+            public override Unit Invoke(MouseButtonEventArgs e)
+            {
+                PowerShellSE.EditorKeyProcessor.Commit(view.session);
+                return null;
+            }
+        }
+
+        /// Keys in the completion list: Enter and Tab commit, Escape dismisses.
+        internal class CompletionKeyDownClosure : FSharpFunc<KeyEventArgs, Unit>
+        {
+            public PowerShellSE.CompletionIntellisenseView view;
+            internal CompletionKeyDownClosure(PowerShellSE.CompletionIntellisenseView view) { this.view = view; }
+
+            public override Unit Invoke(KeyEventArgs e)
+            {
+                if (e.Key == Key.Enter || e.Key == Key.Tab) { PowerShellSE.EditorKeyProcessor.Commit(view.session); e.Handled = true; }
+                else if (e.Key == Key.Escape) { view.session.Dismiss(); e.Handled = true; }
+                return null;
+            }
+        }
     }
 }

@@ -11,7 +11,7 @@ using Microsoft.VisualStudio.Text;
 namespace PowerShellSE;
 
 [CompilationMapping(SourceConstructFlags.Module)]
-internal static class XmlCompletion {
+internal static partial class XmlCompletion {
   [Serializable]
   [CompilationMapping(SourceConstructFlags.ObjectType)]
   internal partial class XmlCompletionProvider : ICompletionProvider, Lib.ICompletionProviderEx {
@@ -228,7 +228,24 @@ internal static class XmlCompletion {
   [Serializable]
   [Sealed]
   [CompilationMapping(SourceConstructFlags.ObjectType)]
- internal sealed class XmlCompletionProviderFactory {
+  [Microsoft.VisualStudio.AssetSystem.ExtensionProduction(typeof(ICompletionProviderFactory))]
+  [Microsoft.VisualStudio.Utilities.ContentType("Xml")]
+  [Microsoft.VisualStudio.Utilities.ContentType("Xaml")]
+  [Microsoft.VisualStudio.Utilities.ContentType("Ps1Xml")]
+ internal sealed class XmlCompletionProviderFactory : ICompletionProviderFactory {
 
-    public XmlCompletionProviderFactory() {  } }
+    public XmlCompletionProviderFactory() {  }
+
+    /// The provider for the buffer's content type, one per buffer.
+    public ICompletionProvider GetCompletionProvider(ITextBuffer textBuffer) {
+      ICompletionProvider provider;
+      if (!textBuffer.Properties.TryGetProperty(typeof(XmlCompletionProviderFactory), out provider)) {
+        string type = textBuffer.ContentType.TypeName;
+        provider = type == Base.ContentType.Xaml.ToString() ? new XamlCompletionProvider(textBuffer)
+          : type == Base.ContentType.Ps1Xml.ToString() ? new Ps1XmlCompletionProvider(textBuffer)
+          : (ICompletionProvider)new XmlCompletionProvider(textBuffer);
+        textBuffer.Properties.AddProperty(typeof(XmlCompletionProviderFactory), provider);
+      }
+      return provider;
+    } }
 }

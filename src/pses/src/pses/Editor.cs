@@ -714,6 +714,13 @@ namespace Assets
                 this.ct = ct;
                 this.xe = xe;
             }
+            internal void Invoke()
+            {
+                if (!this.ct.IsCancellationRequested)
+                {
+                    global::PowerShellSE.Logging.LogException(this.xe, global::System.Diagnostics.TraceLevel.Verbose, null);
+                }
+            }
         }
         [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
         [global::System.Runtime.CompilerServices.SpecialName]

@@ -16,7 +16,7 @@ using Microsoft.VisualStudio.Text;
 using System.ComponentModel.Composition;
 using Microsoft.Win32;
 using Microsoft.VisualStudio.Text.Tagging;
-using Lib;
+using static PowerShellSE.Lib;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Linq;
 
@@ -54,6 +54,31 @@ namespace PowerShellSE
 
                 Microsoft.FSharp.Control.CommonExtensions.AddToObservable<Microsoft.VisualStudio.Text.Editor.TextViewLayoutChangedEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<System.EventHandler<Microsoft.VisualStudio.Text.Editor.TextViewLayoutChangedEventArgs>, Microsoft.VisualStudio.Text.Editor.TextViewLayoutChangedEventArgs>(new Assets.LayoutEventBridge.LayoutChangedSubscriber(textView), new Assets.LayoutEventBridge.LayoutChangedUnsubscriber(textView), new Assets.LayoutEventBridge.LayoutChangedHandlerFactory()), new Assets.LayoutEventBridge.LayoutChangedObserver(this, textView));
             }
+        }
+
+        /// The provider's marks changed: take the current ones and draw them.
+        internal void SetAdornments(IWpfTextView textView, IList<IAdornment> adornments)
+        {
+            _dic.Clear();
+            foreach (IAdornment adornment in adornments)
+                _dic[adornment] = null;
+            Relayout(textView);
+        }
+
+        /// Recomputes each mark's outline for the view's current layout and redraws.
+        internal void Relayout(IWpfTextView textView)
+        {
+            foreach (IAdornment adornment in new List<IAdornment>(_dic.Keys))
+                _dic[adornment] = new[] { textView.GetMarkerGeometry(adornment.Span.GetSpan(textView.TextSnapshot)) };
+            InvalidateVisual();
+        }
+
+        protected override void OnRender(DrawingContext dc)
+        {
+            base.OnRender(dc);
+            foreach (Geometry[] geometries in _dic.Values)
+                foreach (Geometry geometry in geometries)
+                    dc.DrawGeometry(_brush, _pen, geometry);
         }
 
         Geometry IAdornmentSurface.GetAdornmentsGeometry()
@@ -99,6 +124,23 @@ namespace PowerShellSE
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     internal sealed class BraceMarkerAdornmentFactory : IBraceMarkerProviderFactory
     {
+        /// One provider per view: it follows the caret, and on a WPF view a surface draws its marks.
+        public IBraceMarkerProvider GetBraceMarkerProvider(ITextView textView)
+        {
+            if (textView.Properties.TryGetProperty(typeof(Ps1BraceMarkerProvider), out Ps1BraceMarkerProvider provider))
+                return provider;
+            provider = new Ps1BraceMarkerProvider(textView);
+            textView.Properties.AddProperty(typeof(Ps1BraceMarkerProvider), provider);
+            textView.Caret.PositionChanged += (sender, e) => provider.MatchBraces(e.NewPosition);
+            if (textView is IWpfTextView wpfView)
+            {
+                var surface = new BraceMarkerSurface(wpfView);
+                wpfView.AddAdornmentSurface(surface);
+                ((IAdornmentProvider)provider).AdornmentsChanged += (sender, e) =>
+                    surface.SetAdornments(wpfView, ((IAdornmentProvider)provider).GetAdornments(new SnapshotSpan(wpfView.TextSnapshot, 0, wpfView.TextSnapshot.Length)));
+            }
+            return provider;
+        }
     }
     #endregion BraceMarkerAdornment Factory
 }

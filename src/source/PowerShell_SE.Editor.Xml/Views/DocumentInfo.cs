@@ -52,6 +52,8 @@ namespace PowerShellSE
 
         internal static string Delimiter;
 
+        internal static int StaticInitState;
+
         static DocumentInfo()
         {
             Assets.DocumentSetup.Placeholder = 0;

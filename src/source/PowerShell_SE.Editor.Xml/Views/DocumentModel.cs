@@ -18,6 +18,11 @@ namespace PowerShellSE
                 this._doc = global::PowerShellSE.Documents.GetDocument(info);
             }
         }
+
+        public override FlowDocument Content
+        {
+            get { return this._doc; }
+        }
     }
 
     #endregion PowerShellSE.HelpDocumentModel
@@ -35,6 +40,11 @@ namespace PowerShellSE
             {
                 this._doc = global::PowerShellSE.Documents.GetNotFoundDocument(request);
             }
+        }
+
+        public override FlowDocument Content
+        {
+            get { return this._doc; }
         }
     }
 

@@ -5,7 +5,7 @@ using System.Windows.Threading;
 using System.Management.Automation;
 using System.Collections.ObjectModel;
 using Microsoft.FSharp.Core;
-using Lib;
+using static PowerShellSE.Lib;
 using Microsoft.FSharp.Control;
 using System.Reflection;
 
@@ -143,13 +143,71 @@ namespace PowerShellSE
 
                 return result;
             }
+
+            set
+            {
+                lock (this._sync)
+                {
+                    Assets.HelpFilters2.SetSearchInProgress(this, value, null);
+                }
+            }
         }
 
+        /// The search text. Setting it cancels the running search and starts a new one over the help index.
         public string Request
         {
             get
             {
                 return this._request;
+            }
+
+            set
+            {
+                this._cancel.Cancel();
+                this._cancel = new CancellationTokenSource();
+                this._items.Clear();
+                this._extensions.Clear();
+                this._request = value ?? string.Empty;
+                this.OnPropertyChanged("Request");
+                this.SearchInProgress = true;
+                FSharpAsync.Start(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new Assets.HelpFilters2.LoggedScopeAsync(this)), FSharpOption<CancellationToken>.Some(this._cancel.Token));
+            }
+        }
+
+        /// True for a topic whose name contains the search text, or its synopsis, parameters or description when those are searched.
+        internal bool HelpIndexFilterFunc(HelpInfo help)
+        {
+            bool matchCase = Settings.GetProperty<bool>(Settings.Property.MatchCase);
+            string text = this._request;
+            return string.IsNullOrEmpty(text)
+                || Assets.HelpFilters2.ContainsText(matchCase, text, help.Name)
+                || (Settings.GetProperty<bool>(Settings.Property.SearchInSynopsis) && Assets.HelpFilters2.ContainsText(matchCase, text, help.Synopsis))
+                || (Settings.GetProperty<bool>(Settings.Property.SearchInParameters) && help.Params != null
+                    && System.Linq.Enumerable.Any(help.Params.Values, p => Assets.HelpFilters2.ContainsText(matchCase, text, p.Name) || Assets.HelpFilters2.ContainsText(matchCase, text, p.Description)))
+                || (Settings.GetProperty<bool>(Settings.Property.SearchInContent) && Assets.HelpFilters2.ContainsText(matchCase, text, Documents.TextOf(help.Item, "description")));
+        }
+
+        /// Adds a found topic; grouped by module, it also goes into the module's entry of LoadedExtensions (built-in commands share one).
+        internal void UpdateCollection(HelpInfo help)
+        {
+            this._items.Add(help);
+            if (Settings.GetProperty<bool>(Settings.Property.GroupByModule))
+            {
+                string module = help.Command.ModuleName;
+                ExtensionInfo ext = module == null
+                    ? System.Linq.Enumerable.FirstOrDefault(this._extensions, x => x._type == ExtensionType.Unspecified)
+                    : System.Linq.Enumerable.FirstOrDefault(this._extensions, new Assets.HelpFilters2.ExtensionModuleMatch(help).Invoke);
+                if (ext == null)
+                {
+                    ext = new ExtensionInfo();
+                    if (module != null)
+                    {
+                        ext._name = module;
+                        ext._type = ExtensionType.Module;
+                    }
+                    this._extensions.Add(ext);
+                }
+                ext._items.Add(help);
             }
         }
 
@@ -189,6 +247,12 @@ namespace PowerShellSE
             get
             {
                 return this._selectedItem;
+            }
+
+            set
+            {
+                this._selectedItem = value;
+                this.OnPropertyChanged("SelectedItem");
             }
         }
     }

@@ -4,7 +4,7 @@ using Microsoft.FSharp.Core;
 using Microsoft.VisualStudio.AssetSystem.CommonAttributes;
 using Microsoft.VisualStudio.Text;
 using Microsoft.VisualStudio.Utilities;
-using Lib;
+using static PowerShellSE.Lib;
 
 namespace PowerShellSE
 {
@@ -20,6 +20,7 @@ namespace PowerShellSE
         [DisplayName("Ps1Xml")]
 
         internal static Microsoft.VisualStudio.AssetSystem.DataExtension ContentTypeExtension;
+        internal static int StaticInitState;
 
         internal Ps1Classifier _ps1Classifier;
 

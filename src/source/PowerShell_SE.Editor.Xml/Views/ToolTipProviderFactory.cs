@@ -8,13 +8,13 @@ using Microsoft.VisualStudio.Text.Editor;
 using Microsoft.VisualStudio.Utilities;
 using System.Windows;
 using Microsoft.VisualStudio.AssetSystem.ServiceManagement;
-using Base;
+using static PowerShellSE.Base;
 using System.Windows.Controls;
 using Microsoft.VisualStudio.Text;
 using Microsoft.VisualStudio.Text.Tagging;
 using System.Management.Automation.Language;
-using TraceEventType = Base.TraceEventType;
-using Lib;
+using TraceEventType = PowerShellSE.Base.TraceEventType;
+using static PowerShellSE.Lib;
 
 namespace PowerShellSE
 {
@@ -25,7 +25,16 @@ namespace PowerShellSE
     [Sealed]
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     internal sealed class ToolTipProviderFactory : IToolTipProviderFactory
-    { }
+    {
+        /// One provider per view, kept in the view's properties.
+        public IToolTipProvider GetToolTipProvider(IWpfTextView textView)
+        {
+            ToolTipProvider provider;
+            if (!textView.Properties.TryGetProperty(typeof(ToolTipProvider), out provider))
+                textView.Properties.AddProperty(typeof(ToolTipProvider), provider = new ToolTipProvider(textView));
+            return provider;
+        }
+    }
 
     #endregion This module implements tool tips (IToolTipProvider)
 }

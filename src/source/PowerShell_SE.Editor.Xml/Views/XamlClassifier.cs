@@ -4,7 +4,7 @@ using Microsoft.FSharp.Core;
 using Microsoft.VisualStudio.AssetSystem.CommonAttributes;
 using Microsoft.VisualStudio.Text;
 using Microsoft.VisualStudio.Utilities;
-using Lib;
+using static PowerShellSE.Lib;
 
 namespace PowerShellSE
 {
@@ -20,6 +20,7 @@ namespace PowerShellSE
         [DisplayName("Xaml")]
 
         internal static Microsoft.VisualStudio.AssetSystem.DataExtension ContentTypeExtension;
+        internal static int StaticInitState;
 
         public XamlClassifier(Microsoft.VisualStudio.Text.ITextBuffer textBuffer) : base(textBuffer)
         { }

@@ -4,7 +4,7 @@ using System.Xml.Linq;
 
 namespace PowerShellSE
 {
-    internal static class ToolTip
+    internal static partial class ToolTip
     {
         internal static SortedDictionary<string, XElement> DocumentationTree
         {

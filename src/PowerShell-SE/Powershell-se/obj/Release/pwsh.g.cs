@@ -144,7 +144,7 @@ namespace Assets {
             DialogWindow dialogWindow = LanguagePrimitives.IntrinsicFunctions.UnboxGeneric<DialogWindow>((object)ea.Parameter);
             DialogType type = dialogWindow.Type;
             ICommand command = ea.Command;
-            if ((type == DialogType.OkCancel || type == DialogType.Normal) && IsCommand(command, 2, DialogWindow.OKCommand)) {
+            if ((type == DialogType.OkCancel || type == DialogType.Ok) && IsCommand(command, 2, DialogWindow.OKCommand)) {
                 dialogWindow.Result = DialogResult.OK;
             } else if (type == DialogType.YesNoCancel && IsCommand(command, 4, DialogWindow.YesCommand)) {
                 dialogWindow.Result = DialogResult.Yes;

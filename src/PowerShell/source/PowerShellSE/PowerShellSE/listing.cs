@@ -5,7 +5,7 @@ using System.Media;
 
 namespace Assets
 {
-    static class EventBindings2
+    static partial class EventBindings2
     {
         internal static readonly PowerShellSE.HelpContent CachedHelp;
         internal static readonly IDisposable Subscription;
@@ -123,6 +123,12 @@ namespace Assets
                 this.Viewer = viewer;
                 this.ownerType = ownerType;
             }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Input.RoutedUICommand command)
+            {
+                System.Windows.Input.CommandManager.RegisterClassCommandBinding(ownerType, new System.Windows.Input.CommandBinding(command, new ExecutedCommandRouter(Viewer).Invoke, new QueryEnabledRouter(Viewer).Invoke));
+                return null;
+            }
         }
 
         [global::System.Serializable]
@@ -203,6 +209,26 @@ namespace Assets
             {
                 this.Viewer = viewer;
             }
+
+            /// Keeps the page of the document left, shows the new one and goes to its page once it is paginated.
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.DependencyPropertyChangedEventArgs e)
+            {
+                PowerShellSE.DocumentModel old = e.OldValue as PowerShellSE.DocumentModel;
+                if (old != null && Viewer.Document == old.Content)
+                {
+                    old.CurrentPage = Viewer.MasterPageNumber;
+                }
+                PowerShellSE.DocumentModel model = e.NewValue as PowerShellSE.DocumentModel;
+                if (model != null)
+                {
+                    Viewer._pageNumber = model.CurrentPage;
+                    Viewer._current = model.Content;
+                    Viewer.Document = model.Content;
+                    System.Windows.Documents.DynamicDocumentPaginator paginator = (System.Windows.Documents.DynamicDocumentPaginator)((System.Windows.Documents.IDocumentPaginatorSource)model.Content).DocumentPaginator;
+                    Microsoft.FSharp.Control.CommonExtensions.AddToObservable(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<System.EventHandler, System.EventArgs>(new PaginationCompletedSubscriber(paginator), new PaginationCompletedUnsubscriber(paginator), new GenericEventHandlerFactory()), new ViewerEventCarrier(Viewer));
+                }
+                return null;
+            }
         }
 
         internal class PaginationCompletedSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.EventHandler, Microsoft.FSharp.Core.Unit>
@@ -278,6 +304,17 @@ namespace Assets
             internal ViewerEventCarrier(PowerShellSE.FlowDocumentTwoPageViewer viewer)
             {
                 this.Viewer = viewer;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.EventArgs e)
+            {
+                if (Viewer.Document == Viewer._current && Viewer._pageNumber > 1)
+                {
+                    Viewer.GoToPage(System.Math.Min(Viewer._pageNumber, Viewer.PageCount));
+                }
+                Viewer._pageNumber = 0;
+                Viewer.CoerceValue(System.Windows.Controls.Primitives.DocumentViewerBase.CanGoToNextPageProperty);
+                return null;
             }
         }
 
@@ -1034,6 +1071,13 @@ namespace Assets
             {
                 this._timer = _timer;
             }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Controls.TextChangedEventArgs e)
+            {
+                _timer.Stop();
+                _timer.Start();
+                return null;
+            }
         }
 
         internal class PopupCloseSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.EventHandler, Microsoft.FSharp.Core.Unit>
@@ -1171,6 +1215,12 @@ namespace Assets
         {
             internal FragmentNavigationNoOp()
             {
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Navigation.FragmentNavigationEventArgs e)
+            {
+                e.Handled = true;
+                return null;
             }
         }
 
@@ -1412,6 +1462,14 @@ namespace Assets
             internal NavigationFailedNoOp()
             {
             }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Navigation.NavigationFailedEventArgs e)
+            {
+                e.Handled = true;
+                Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Core.Unit> show = CreateNavigationErrorDialog<Microsoft.FSharp.Core.Unit>(e);
+                PowerShellSE.Lib.DispatcherInvoke(System.Windows.Threading.DispatcherPriority.Background, () => show.Invoke(null), true);
+                return null;
+            }
         }
 
         internal class PopupDismissSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.EventHandler, Microsoft.FSharp.Core.Unit>
@@ -1598,6 +1656,12 @@ namespace Assets
             {
                 this.findLabel = findLabel;
             }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.DependencyPropertyChangedEventArgs e)
+            {
+                findLabel.FontWeight = (bool)e.NewValue ? System.Windows.FontWeights.Bold : System.Windows.FontWeights.Normal;
+                return null;
+            }
         }
 
         internal class ToolbarTextChangedSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventHandler, Microsoft.FSharp.Core.Unit>
@@ -1674,6 +1738,12 @@ namespace Assets
             {
                 this.TextBox = textBox;
                 this.findLabel = findLabel;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Controls.TextChangedEventArgs e)
+            {
+                findLabel.Visibility = string.IsNullOrEmpty(TextBox.Text) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
+                return null;
             }
         }
 
@@ -1815,6 +1885,12 @@ namespace Assets
             {
                 this.replaceLabel = replaceLabel;
             }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.DependencyPropertyChangedEventArgs e)
+            {
+                replaceLabel.FontWeight = (bool)e.NewValue ? System.Windows.FontWeights.Bold : System.Windows.FontWeights.Normal;
+                return null;
+            }
         }
 
         internal class ReplaceKeyDownSubscriber : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventHandler, Microsoft.FSharp.Core.Unit>
@@ -1879,6 +1955,184 @@ namespace Assets
             public override System.Windows.Input.KeyEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
                 return new System.Windows.Input.KeyEventHandler(new EventBindings2.ReplaceKeyDownDispatcher(callback).Invoke);
+            }
+        }
+
+        /// FindToolBar: attaches the bar to the viewer its host shows.
+        internal class FindToolBarOpener : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            public PowerShellSE.FindToolBar @this;
+            public System.Windows.Controls.ContentControl host;
+
+            internal FindToolBarOpener(PowerShellSE.FindToolBar bar, System.Windows.Controls.ContentControl host)
+            {
+                this.@this = bar;
+                this.host = host;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedEventArgs args)
+            {
+                @this._viewer = host.Content as PowerShellSE.FlowDocumentTwoPageViewer;
+                return null;
+            }
+        }
+
+        /// FindToolBar: Enter finds the next match (Shift+Enter the previous one) and tells when there is none; Esc clears the text.
+        internal class FindKeyHandler : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            public PowerShellSE.FindToolBar @this;
+            public System.Windows.Controls.TextBox findTextBox;
+
+            internal FindKeyHandler(PowerShellSE.FindToolBar bar, System.Windows.Controls.TextBox findTextBox)
+            {
+                this.@this = bar;
+                this.findTextBox = findTextBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Input.KeyEventArgs e)
+            {
+                if (e.Key == System.Windows.Input.Key.Enter && @this._viewer != null)
+                {
+                    e.Handled = true;
+                    @this.FindText = findTextBox.Text;
+                    @this._findMessage.IsOpen = !PowerShellSE.DocumentHelper.Find(@this._viewer, (System.Windows.Input.Keyboard.Modifiers & System.Windows.Input.ModifierKeys.Shift) != 0);
+                }
+                else if (e.Key == System.Windows.Input.Key.Escape)
+                {
+                    e.Handled = true;
+                    findTextBox.Clear();
+                }
+                return null;
+            }
+        }
+
+        /// FindToolBar: the find box selects its text when it gets the focus.
+        internal class FindFocusHandler : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            public System.Windows.Controls.TextBox findTextBox;
+
+            internal FindFocusHandler(System.Windows.Controls.TextBox findTextBox)
+            {
+                this.findTextBox = findTextBox;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.DependencyPropertyChangedEventArgs e)
+            {
+                if ((bool)e.NewValue)
+                {
+                    findTextBox.SelectAll();
+                }
+                return null;
+            }
+        }
+
+        /// FindToolBar: opening the options shows the viewer's current find options.
+        internal class FindOptionsOpener : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            public PowerShellSE.FindToolBar @this;
+            public System.Windows.Controls.CheckBox matchCase;
+            public System.Windows.Controls.CheckBox wholeWord;
+
+            internal FindOptionsOpener(PowerShellSE.FindToolBar bar, System.Windows.Controls.CheckBox matchCase, System.Windows.Controls.CheckBox wholeWord)
+            {
+                this.@this = bar;
+                this.matchCase = matchCase;
+                this.wholeWord = wholeWord;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedEventArgs args)
+            {
+                matchCase.IsChecked = (@this.FindTextOptions & PowerShellSE.FindFlags.MatchCase) != 0;
+                wholeWord.IsChecked = (@this.FindTextOptions & PowerShellSE.FindFlags.FindWholeWordsOnly) != 0;
+                return null;
+            }
+        }
+
+        /// HelpContent: the search pause is over; search for the text, listing the topics by module when so set.
+        internal class SearchTimerTick : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            public PowerShellSE.HelpContent @this;
+            public System.Windows.Threading.DispatcherTimer _timer;
+            public System.Windows.Controls.TextBox search;
+            public System.Windows.Controls.TreeView tree;
+
+            internal SearchTimerTick(PowerShellSE.HelpContent help, System.Windows.Threading.DispatcherTimer timer, System.Windows.Controls.TextBox search, System.Windows.Controls.TreeView tree)
+            {
+                this.@this = help;
+                this._timer = timer;
+                this.search = search;
+                this.tree = tree;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.EventArgs e)
+            {
+                _timer.Stop();
+                @this.PendingRefresh = 0;
+                tree.ItemsSource = PowerShellSE.Settings.GetProperty<bool>(PowerShellSE.Settings.Property.GroupByModule) ? (System.Collections.IEnumerable)@this._model.LoadedExtensions : @this._model.Items;
+                @this._model.Request = search.Text;
+                return null;
+            }
+        }
+
+        /// HelpContent: shows the page of the chosen topic.
+        internal class HelpSelectionHandler : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedPropertyChangedEventArgs<object>, Microsoft.FSharp.Core.Unit>
+        {
+            public PowerShellSE.HelpContent @this;
+
+            internal HelpSelectionHandler(PowerShellSE.HelpContent help)
+            {
+                this.@this = help;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedPropertyChangedEventArgs<object> e)
+            {
+                PowerShellSE.HelpInfo help = e.NewValue as PowerShellSE.HelpInfo;
+                @this._model.SelectedItem = help;
+                if (help != null)
+                {
+                    @this.Show(new PowerShellSE.HelpDocumentModel(help));
+                }
+                return null;
+            }
+        }
+
+        /// HelpContent: a web link of a page opens in the browser instead of the help window.
+        internal class HelpNavigatingHandler : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigatingCancelEventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            internal HelpNavigatingHandler()
+            {
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Navigation.NavigatingCancelEventArgs e)
+            {
+                if (e.Uri != null && e.Uri.IsAbsoluteUri)
+                {
+                    e.Cancel = true;
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
+                }
+                return null;
+            }
+        }
+
+        /// HelpContent: a link to another topic opens its page (or the "not found" page).
+        internal class HelpLinkHandler : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>
+        {
+            public PowerShellSE.HelpContent @this;
+
+            internal HelpLinkHandler(PowerShellSE.HelpContent help)
+            {
+                this.@this = help;
+            }
+
+            public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.RoutedEventArgs e)
+            {
+                System.Windows.Documents.Hyperlink link = e.OriginalSource as System.Windows.Documents.Hyperlink;
+                if (link != null && link.NavigateUri == null)
+                {
+                    e.Handled = true;
+                    @this.ShowTopic((string)link.Tag);
+                }
+                return null;
             }
         }
     }

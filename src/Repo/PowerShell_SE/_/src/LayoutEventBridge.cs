@@ -63,4 +63,21 @@ internal LayoutChangedUnsubscriber(IWpfTextView textView) {
         public override EventHandler<TextViewLayoutChangedEventArgs> Invoke(FSharpFunc<object,FSharpFunc<TextViewLayoutChangedEventArgs,Unit>> callback) => 
                                                                                   new EventHandler<TextViewLayoutChangedEventArgs>(new LayoutChangedInvoker(callback).Invoke);
  }
+
+  [Serializable]
+ internal sealed class LayoutChangedObserver : FSharpFunc<TextViewLayoutChangedEventArgs,Unit> {
+
+    public PowerShellSE.BraceMarkerSurface surface;
+
+    public IWpfTextView textView;
+
+internal LayoutChangedObserver(PowerShellSE.BraceMarkerSurface surface, IWpfTextView textView) {
+      this.surface=surface;
+      this.textView=textView;
+     }
+        public override Unit Invoke(TextViewLayoutChangedEventArgs e) {
+                  surface.Relayout(textView);
+                  return null;
+        }
+ }
 }

@@ -77,6 +77,20 @@ internal TextViewLayoutUnsubscriber(IWpfTextView eventTarget) {
  }
 
   [Serializable]
+ internal sealed class TextViewLayoutObserver : FSharpFunc<TextViewLayoutChangedEventArgs,Unit> {
+
+    public TextViewMarkMargin margin;
+
+internal TextViewLayoutObserver(TextViewMarkMargin margin) {
+      this.margin=margin;
+     }
+        public override Unit Invoke(TextViewLayoutChangedEventArgs e) {
+                  margin.UpdateMarks();
+                  return null;
+        }
+ }
+
+  [Serializable]
  [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
  [SpecialName]
  [CompilationMapping(SourceConstructFlags.Closure)]
@@ -188,7 +202,14 @@ internal BreakpointToggleState(UIElement markView,Breakpoint breakpoint,Breakpoi
       this.markView=markView;
       this.breakpoint=breakpoint;
       this.breakpointModel=breakpointModel;
-     } }
+     }
+        /// Enables a disabled breakpoint or disables an enabled one; the margin redraws its glyph and menu.
+        public override Unit Invoke(RoutedEventArgs e) {
+                  Provider.Posh.Debugger.EnableBreakpoint(breakpoint, !breakpoint.Enabled);
+                  ((TextViewMarkMargin)((FrameworkElement)markView).Parent).UpdateMarks();
+                  return null;
+        }
+ }
 
   internal class MenuItemClickSubscriberAlt : FSharpFunc<RoutedEventHandler,Unit> {
 
@@ -257,7 +278,17 @@ internal BreakpointRemoveState(UIElement markView,Breakpoint breakpoint,Breakpoi
       this.markView=markView;
       this.breakpoint=breakpoint;
       this.breakpointModel=breakpointModel;
-     } }
+     }
+        /// Removes the breakpoint from the debugger (and its data), its mark from the work item, its glyph from the margin.
+        public override Unit Invoke(RoutedEventArgs e) {
+                  TextViewMarkMargin margin = (TextViewMarkMargin)((FrameworkElement)markView).Parent;
+                  Provider.Posh.Debugger.RemoveBreakpoint(breakpoint);
+                  WorkItem item = Controls.FindWorkItem(margin.textView);
+                  if (item != null) item.Marks.Remove(((MarkInfoView)markView).Info);
+                  margin.UpdateMarks();
+                  return null;
+        }
+ }
 
   [Serializable]
   [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Management.Automation;
+using System.Management.Automation.Runspaces;
+using Microsoft.VisualStudio.AssetSystem;
+using Microsoft.VisualStudio.Language.Intellisense;
+using Microsoft.VisualStudio.Text;
+using Microsoft.VisualStudio.Text.Classification;
+using Microsoft.VisualStudio.Utilities;
+using Xunit;
+
+namespace PowerShellSE.Tests
+{
+    public class CompletionTests
+    {
+        // The classifier's part that completion reads: the buffer's tokens.
+        sealed class TokenClassifier : Lib.IPs1Classifier
+        {
+            public TokenClassifier(string text) { Tokens = PSParser.Tokenize(text, out Collection<PSParseError> errors); }
+            public event EventHandler<ClassificationChangedEventArgs> ClassificationChanged { add { } remove { } }
+            public Base.ContentType Type => Base.ContentType.PowerShell;
+            public IList<PSToken> Tokens { get; set; }
+            public int GetTokenIndexAt(int position) => Tokens.ToList().FindIndex(t => t.Start <= position && position < t.Start + t.Length);
+            public PSToken GetTokenAt(int position) => Tokens.FirstOrDefault(t => t.Start <= position && position < t.Start + t.Length);
+            public IClassificationType GetClassificationType(PSTokenType type) => null;
+        }
+
+        static readonly Runspace Runspace = OpenRunspace();
+
+        // The provider's command list, as its index fills it.
+        static Runspace OpenRunspace()
+        {
+            var rs = RunspaceFactory.CreateRunspace();
+            rs.Open();
+            Provider.Posh._allCommands = new[] { "Get-ChildItem", "Get-Content", "Get-Command" }.ToDictionary(
+                n => new CommandKey(n), n => rs.SessionStateProxy.InvokeCommand.GetCommand(n, CommandTypes.Cmdlet));
+            Provider.Posh._allHelpIndex = new Dictionary<CommandKey, HelpInfo>();
+            return rs;
+        }
+
+        static ITextBuffer Buffer(string text, string contentType = "PowerShell")
+        {
+            var type = AssetHost.GetService<IContentTypeRegistry>().AddContentType(contentType, null, null);
+            var buffer = AssetHost.GetService<ITextBufferFactory>().CreateTextBuffer(text, type);
+            if (contentType == "PowerShell") buffer.Properties.AddProperty(Lib.ClassifierPropertyName, new TokenClassifier(text));
+            return buffer;
+        }
+
+        static List<string> Complete(string text)
+        {
+            Assert.NotNull(Runspace);
+            var provider = new Ps1Completion.Ps1CompletionProvider(Buffer(text));
+            return provider.GetCompletions(text.Length).Select(c => c.InsertionText).ToList();
+        }
+
+        [Fact]
+        public void CommandNamesComeFromTheProvidersCommandList()
+        {
+            Assert.Equal(new[] { "Get-ChildItem", "Get-Command", "Get-Content" }, Complete("Get-C"));
+        }
+
+        [Fact]
+        public void ParametersOfTheCommandIncludeTheCommonOnes()
+        {
+            Assert.Contains("-Recurse", Complete("Get-ChildItem -Re"));
+            Assert.Contains("-Verbose", Complete("Get-ChildItem -Verb"));
+            Assert.Empty(Complete("Get-Nothing -Re"));
+        }
+
+        [Fact]
+        public void VariablesOfTheScriptAreOffered()
+        {
+            Assert.Contains("abc", Complete("$abc = 1; $ab"));
+        }
+
+        [Fact]
+        public void StaticAndInstanceMembers()
+        {
+            Assert.Contains("Empty", Complete("[string]::Emp"));
+            Assert.Contains("Length", Complete("$x = 'abc'; 'abc'.Len"));
+        }
+
+        [Fact]
+        public void TypeNamesComeFromTheTreeOfLoadedTypes()
+        {
+            Ps1Completion.UpdateCompletionTree();
+            var buffer = Buffer("[System.Text.StringBui");
+            var items = new Ps1Completion.Ps1CompletionProvider(buffer).GetCompletions(buffer.CurrentSnapshot.Length);
+            var item = Assert.Single(items, c => c.DisplayText == "StringBuilder");
+            Assert.Equal("System.Text.StringBuilder", item.InsertionText);
+        }
+
+        [Fact]
+        public void PathsAreTheChildrenOfTheTypedContainer()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllText(Path.Combine(dir, "alpha.txt"), "");
+            Assert.Equal(new[] { "alpha.txt" }, Complete("Get-Content " + dir + "/al"));
+        }
+
+        [Fact]
+        public void XmlOffersTheDocumentsElementAndAttributeNames()
+        {
+            string text = "<root><item key=\"1\"/><it";
+            var provider = new XmlCompletion.XmlCompletionProvider(Buffer(text, "Xml"));
+            Assert.Equal(new[] { "item" }, provider.GetCompletions(text.Length).Select(c => c.InsertionText));
+            text = "<root><item key=\"1\"/><item k";
+            provider = new XmlCompletion.XmlCompletionProvider(Buffer(text, "Xml"));
+            Assert.Equal(new[] { "key" }, provider.GetCompletions(text.Length).Select(c => c.InsertionText));
+        }
+
+        [Fact]
+        public void SignaturesAreTheMethodsOverloads()
+        {
+            string text = "[Math]::Round(";
+            var signatures = new Ps1Completion.Ps1SignatureHelpProvider(Buffer(text)).GetSignatures(text.Length);
+            Assert.True(signatures.Count > 1);
+            Assert.All(signatures, s => Assert.StartsWith("Double Round(", s.Content.Replace("Decimal", "Double")));
+            Assert.Contains(signatures, s => s.Parameters.Count == 2 && s.Parameters[0].Signature == s);
+        }
+
+        [Fact]
+        public void ToolTipsOfACommandAndAKeyword()
+        {
+            Assert.NotNull(Runspace);
+            string text = "foreach ($f in Get-ChildItem) { }";
+            var buffer = Buffer(text);
+            var classifier = (Lib.IPs1Classifier)buffer.Properties.GetProperty<IClassifier>(Lib.ClassifierPropertyName);
+            Assert.Equal("Cmdlet Get-ChildItem", ToolTip.GetToolTipString(classifier.GetTokenAt(16), buffer, classifier));
+            Assert.StartsWith("foreach\nRuns the statement block once for each item", ToolTip.GetToolTipString(classifier.GetTokenAt(0), buffer, classifier));
+        }
+    }
+}
