@@ -45,6 +45,7 @@ namespace PowerShellSE
             CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler<Provider.PSDataReadyEventArgs<object>>, Provider.PSDataReadyEventArgs<object>>(new DataReadyAttacher(), new DataReadyDetacher(), new DataReadyHandlerFactory()), new DataReadyNoopFunc());
             CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler<Provider.PSDataReadyEventArgs<System.Management.Automation.ErrorRecord>>, Provider.PSDataReadyEventArgs<System.Management.Automation.ErrorRecord>>(new ErrorAttacher(), new ErrorDetacher(), new ErrorHandlerFactory()), new ErrorNoopFunc());
             CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler<PSInvocationStateChangedEventArgs>, PSInvocationStateChangedEventArgs>(new StateChangedAttacher(), new StateChangedDetacher(), new StateChangedRelayFactory()), new TimerStateChangedHandler(timer));
+            EditorShell.CreateLocalsView(EditorShell.Windows);
             Provider.Posh.Init();
         }
 

@@ -61,6 +61,8 @@ namespace PowerShellSE
                 this._editor = Lib.EditorHost.TextEditorFactory.CreateTextViewHost(view);
                 this._region = null;
                 Lib.EditorHost.BraceMarkerProviderFactory.GetBraceMarkerProvider(view);
+                WatchEdits(this, doc.TextBuffer);
+                view.VisualElement.SetBinding(System.Windows.Documents.TextElement.FontSizeProperty, new System.Windows.Data.Binding("FontSize") { Source = Lib.EditorHost._zoom });
                 ((Decorator)this._page.Content).Child = this._editor.HostControl;
                 List<TextViewMarkInfo> marks = this._marks.Select(new MarkTrackingMapper(this).Invoke).ToList();
                 this._marks.Clear();

@@ -193,12 +193,13 @@ namespace Assets
 			Provider.Posh.Run(script, 0, debug, false, false);
 		}
 
-		/// Stops the running script; stopped at a breakpoint, the debugger resumes with Stop.
+		/// Stops the running script; stopped at a breakpoint, the debugger then resumes with Stop.
 		static void Stop()
 		{
-			if (Provider.Posh.Debugger.InBreakpoint)
-				Provider.Posh.Debugger.Resume(DebuggerResumeAction.Stop);
+			bool stopped = Provider.Posh.Debugger.InBreakpoint;
 			Provider.Posh.Stop();
+			if (stopped)
+				Provider.Posh.Debugger.Stop();
 		}
 
 		static void ToggleFullScreen(Window window)

@@ -145,8 +145,12 @@ namespace PowerShellSE
             var menu = new ContextMenu();
             menu.Items.Add(toggle);
             menu.Items.Add(remove);
-            menu.Items.Add(new MenuItem { Header = "Condition...", DataContext = model });
-            menu.Items.Add(new MenuItem { Header = "Hit Count...", DataContext = model });
+            var condition = new MenuItem { Header = "Condition...", DataContext = model };
+            var hitCount = new MenuItem { Header = "Hit Count...", DataContext = model };
+            condition.Click += (sender, e) => Breakpoints.EditCondition(bp);
+            hitCount.Click += (sender, e) => Breakpoints.EditHitCount(bp);
+            menu.Items.Add(condition);
+            menu.Items.Add(hitCount);
             return menu;
         }
 
