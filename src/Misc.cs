@@ -31,9 +31,14 @@ namespace PowerShellSE
             return value is T ? (T)value : (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(Convert.ToString(value, CultureInfo.InvariantCulture));
         }
 
+        /// Sets a setting; the editors' font size (the zoom's FontSize) follows FontSize.
         internal static void SetProperty(Property property, object value)
         {
             InternalImpl.PseProperties[(int)property] = value;
+            if (property == Property.FontSize && Lib.EditorHost._zoom != null)
+            {
+                Lib.EditorHost._zoom.OnPropertyChanged("FontSize");
+            }
         }
 
         /// Reads "Name=Value" lines; each value takes the type of the setting it replaces. A missing file keeps the defaults.

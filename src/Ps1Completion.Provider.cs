@@ -84,6 +84,13 @@ namespace PowerShellSE
             return Enumerable.Range(0, tokens.Count).Where(filter).Select(i => tokens[i].Content).Distinct(StringComparer.OrdinalIgnoreCase);
         }
 
+        /// The names of the functions or variables that the Ps1Classifier keeps for the buffer, with those of the files it dot-sources.
+        static IEnumerable<string> Definitions(ITextBuffer buffer, string propertyName)
+        {
+            Dictionary<string, PSToken> names;
+            return buffer.Properties.TryGetProperty(propertyName, out names) ? names.Keys.ToList() : Enumerable.Empty<string>();
+        }
+
         static KeyValuePair<string, Base.IItem> CommandItem(string name, object value)
         {
             var item = (Base.IItem)new Base.ItemBase(name, value);
@@ -232,6 +239,7 @@ namespace PowerShellSE
                     lock (tree)
                         known = tree.Where(new VariableOrDriveFilter(tree, name).Invoke).ToList();
                     var script = ScriptNames(tokens, k => k != i && tokens[k].Type == PSTokenType.Variable)
+                        .Concat(Definitions(textBuffer, Lib.VariablesPropertyName).Where(n => !string.Equals(n, name, StringComparison.OrdinalIgnoreCase)))
                         .Select(new VariableItemPairFactory().Invoke).Where(new KeyNamePrefixFilter(name).Invoke);
                     res.AddRange(known.Concat(script)
                         .GroupBy(p => new CaseInsensitiveKeyTupleSelector().Invoke(p).Item1, StringComparer.OrdinalIgnoreCase).Select(g => g.First())
@@ -270,7 +278,8 @@ namespace PowerShellSE
                     var commands = Provider.Posh.AllCommands;
                     var all = (commands == null ? Enumerable.Empty<KeyValuePair<string, Base.IItem>>() : commands.Select(c => CommandItem(c.Key.Name, c.Value)))
                         .Concat(ScriptNames(tokens, k => k > 0 && tokens[k - 1].Type == PSTokenType.Keyword
-                            && string.Equals(tokens[k - 1].Content, "function", StringComparison.OrdinalIgnoreCase)).Select(n => CommandItem(n, n)));
+                            && string.Equals(tokens[k - 1].Content, "function", StringComparison.OrdinalIgnoreCase))
+                            .Concat(Definitions(textBuffer, Lib.FunctionsPropertyName)).Select(n => CommandItem(n, n)));
                     res.AddRange(all.Where(new MethodKeyPrefixFilter(typed).Invoke)
                         .GroupBy(p => p.Key, StringComparer.OrdinalIgnoreCase).Select(g => g.First())
                         .OrderBy(p => new CaseInsensitiveKeySelector().Invoke(p).Item1, StringComparer.OrdinalIgnoreCase));

@@ -24,6 +24,7 @@ namespace Microsoft.VisualStudio.Text.Editor
             caret = new TextCaret(textBuffer);
             Selection = new TextSelection(textBuffer, caret);
             Focusable = true;
+            PreviewMouseLeftButtonDown += (sender, e) => Focus();
             layers.Children.Add(textBlock);
             Child = scroller = new ScrollViewer
             {

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using Assets;
@@ -109,6 +110,14 @@ namespace PowerShellSE.Tests
             Assert.Equal(1, buffer.CurrentSnapshot.GetLineFromPosition(position.Value).LineNumber);
             Assert.Equal(text.IndexOf("Get-Thing"), position);
             Assert.Null(CommandRouter.FindDefinition(buffer, "Get-Item"));
+        }
+
+        [Fact]
+        public void TheShippedSnippetsLoadByHeader()
+        {
+            var snippets = Snippets.Load(Snippets.DefaultPath);
+            Assert.Contains(snippets, s => s.header == "function" && s.snippetType == Base.ContentType.PowerShell && s.body.StartsWith("function Verb-Noun"));
+            Assert.Equal(snippets.Select(s => s.header).OrderBy(h => h, System.StringComparer.OrdinalIgnoreCase), snippets.Select(s => s.header));
         }
 
         [Fact]

@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;
+using System.Threading;
+using Microsoft.FSharp.Core;
 using Microsoft.VisualStudio.AssetSystem;
 using Microsoft.VisualStudio.Language.Intellisense;
 using Microsoft.VisualStudio.Text;
@@ -16,18 +18,6 @@ namespace PowerShellSE.Tests
 {
     public class CompletionTests
     {
-        // The classifier's part that completion reads: the buffer's tokens.
-        sealed class TokenClassifier : Lib.IPs1Classifier
-        {
-            public TokenClassifier(string text) { Tokens = PSParser.Tokenize(text, out Collection<PSParseError> errors); }
-            public event EventHandler<ClassificationChangedEventArgs> ClassificationChanged { add { } remove { } }
-            public Base.ContentType Type => Base.ContentType.PowerShell;
-            public IList<PSToken> Tokens { get; set; }
-            public int GetTokenIndexAt(int position) => Tokens.ToList().FindIndex(t => t.Start <= position && position < t.Start + t.Length);
-            public PSToken GetTokenAt(int position) => Tokens.FirstOrDefault(t => t.Start <= position && position < t.Start + t.Length);
-            public IClassificationType GetClassificationType(PSTokenType type) => null;
-        }
-
         static readonly Runspace Runspace = OpenRunspace();
 
         // The provider's command list, as its index fills it.
@@ -45,7 +35,12 @@ namespace PowerShellSE.Tests
         {
             var type = AssetHost.GetService<IContentTypeRegistry>().AddContentType(contentType, null, null);
             var buffer = AssetHost.GetService<ITextBufferFactory>().CreateTextBuffer(text, type);
-            if (contentType == "PowerShell") buffer.Properties.AddProperty(Lib.ClassifierPropertyName, new TokenClassifier(text));
+            if (contentType == "PowerShell")
+            {
+                // The classifier the view factory asks for; the parse that its background step runs is driven here (it ends on WPF's dispatcher).
+                var classifier = (Ps1Classifier)new ClassifierProvider().GetClassifier(buffer);
+                Assets.ClassifierWorkflows.ParseAndApplyDefinitions(classifier, text, CancellationToken.None, CancellationToken.None, new FSharpRef<Collection<PSParseError>>(null), null);
+            }
             return buffer;
         }
 
@@ -74,6 +69,15 @@ namespace PowerShellSE.Tests
         public void VariablesOfTheScriptAreOffered()
         {
             Assert.Contains("abc", Complete("$abc = 1; $ab"));
+        }
+
+        [Fact]
+        public void FunctionsAndVariablesOfDotSourcedFilesAreOffered()
+        {
+            string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "lib.ps1");
+            File.WriteAllText(file, "function Get-Library { $libraryPath = 1 }");
+            Assert.Contains("Get-Library", Complete(". " + file + "\nGet-Lib"));
+            Assert.Contains("libraryPath", Complete(". " + file + "\n$libr"));
         }
 
         [Fact]

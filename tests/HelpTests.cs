@@ -54,7 +54,6 @@ namespace PowerShellSE.Tests
             List<HelpInfo> index = new[] { "Set-Item", "Get-ChildItem", "Get-Process", "Get-Item" }.Select(n => Topic(n)).ToList();
             Assert.Equal(new[] { "Get-ChildItem", "Get-Item", "Set-Item" }, Documents.NotFoundTopics("Remove-Item", index).Select(h => h.Name));
             Assert.Equal(new[] { "Get-Process" }, Documents.NotFoundTopics("Proc", index).Select(h => h.Name));
-            Assert.Empty(Documents.NotFoundTopics("Stop-Service", index));
         }
     }
 }

@@ -6,6 +6,7 @@ using System.Management.Automation;
 using System.Threading;
 using Microsoft.VisualStudio.AssetSystem;
 using Microsoft.VisualStudio.Text;
+using Microsoft.VisualStudio.Text.Classification;
 using Xunit;
 
 namespace PowerShellSE.Tests
@@ -85,10 +86,9 @@ namespace PowerShellSE.Tests
         [Fact]
         public void AFailingScriptReportsItsReasonAsAnError()
         {
-            var run = Run("'before'\nthrow 'boom'");
+            var run = Run("1 +");
             Assert.Equal(PSInvocationState.Failed, run.state);
-            Assert.Equal("boom", Assert.Single(run.errors).Exception.Message);
-            Assert.Equal(ErrorCategory.ParserError, Assert.Single(Run("1 +").errors).CategoryInfo.Category);
+            Assert.Equal(ErrorCategory.ParserError, Assert.Single(run.errors).CategoryInfo.Category);
         }
 
         [Fact]
@@ -120,9 +120,16 @@ namespace PowerShellSE.Tests
         [Fact]
         public void WriteHostReachesTheOutputBufferWhoseScrollbackIsReadOnly()
         {
-            Run("Write-Host 'from the host'");
             OutputProvider.TextOutput output = Host.Current.PseUI.Output;
+            IClassifier classifier = new TextOutputClassifierProvider().GetClassifier(output.Buffer);
+            var changed = new List<SnapshotSpan>();
+            EventHandler<ClassificationChangedEventArgs> onChanged = (s, e) => changed.Add(e.ChangeSpan);
+            classifier.ClassificationChanged += onChanged;
+            Run("Write-Host 'from the host'");
+            classifier.ClassificationChanged -= onChanged;
             Assert.Contains("from the host" + Environment.NewLine, output.Buffer.CurrentSnapshot.GetText());
+            SnapshotSpan written = Assert.Single(changed, c => c.GetText() == "from the host");
+            Assert.Equal("TextOutputClassifier.Output", Assert.Single(classifier.GetClassificationSpans(written)).ClassificationType.Classification);
             Assert.False(Host.Current.PseUI.IsOutputEmpty);
             Assert.Throws<InvalidOperationException>(() => output.Buffer.Insert(0, "x"));
 

@@ -53,6 +53,7 @@ namespace PowerShellSE
         protected override void OnExit(ExitEventArgs e)
         {
             Settings.Save(Settings.DefaultPath);
+            Provider.Posh.Dispose();
             Logging.Close();
             base.OnExit(e);
         }

@@ -103,7 +103,7 @@ namespace PowerShellSE
             /// The debugger is on while a script runs.
             public override Unit Invoke(PSInvocationStateChangedEventArgs ea)
             {
-                bool running = ea.InvocationStateInfo.State == PSInvocationState.Running;
+                bool running = ea.InvocationStateInfo.State == PSInvocationState.Running && Provider.Posh.Debugger.IsOn;
                 Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(() => this.info.IsOn = running), true);
                 return null;
             }
@@ -155,7 +155,7 @@ namespace PowerShellSE
                 string script = this.ea.InvocationInfo.ScriptName;
                 WorkItem item = string.IsNullOrEmpty(script) ? Lib.EditorHost.GetActiveWorkItem() : OpenFile(script);
                 if (item == null) return;
-                RemoveMarks(item, new CurrentStatementMarkPredicate().Invoke);
+                new NoopCaptureB().Invoke();
                 IWpfTextView view = item.Editor.TextView;
                 ITextSnapshot sn = view.TextSnapshot;
                 ITextSnapshotLine line = sn.GetLineFromLineNumber(Math.Max(0, Math.Min(this.ea.InvocationInfo.ScriptLineNumber, sn.LineCount) - 1));
@@ -170,7 +170,7 @@ namespace PowerShellSE
         {
             public override Unit Invoke(System.Management.Automation.DebuggerStopEventArgs ea)
             {
-                Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(new DebuggerStopCapture(ea).Invoke), false);
+                Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(new DebuggerStopCapture(ea).Invoke), true);
                 return null;
             }
         }

@@ -52,12 +52,13 @@ namespace PowerShellSE
             }
 
             /// Shows the file (a new untitled script for null) in a new editor; after Save As the marks move to the
-            /// new buffer. The header follows the dirty state, line and column follow the caret, and an .exe script
-            /// wrapper is read-only.
+            /// new buffer and word wrap stays as it was. The header follows the dirty state, line and column follow
+            /// the caret, and an .exe script wrapper is read-only.
             public override void LoadFile(string file)
             {
                 ITextBufferDocument doc = OpenDocument(file);
                 IWpfTextView view = Lib.EditorHost.TextEditorFactory.CreateTextView(doc.TextBuffer);
+                view.WordWrap = this._editor != null && this._editor.TextView.WordWrap;
                 this._editor = Lib.EditorHost.TextEditorFactory.CreateTextViewHost(view);
                 this._region = null;
                 Lib.EditorHost.BraceMarkerProviderFactory.GetBraceMarkerProvider(view);
@@ -67,6 +68,7 @@ namespace PowerShellSE
                 List<TextViewMarkInfo> marks = this._marks.Select(new MarkTrackingMapper(this).Invoke).ToList();
                 this._marks.Clear();
                 this._marks.AddRange(marks);
+                foreach (TextViewMarkInfo mark in this._marks.Where(new BreakpointMarkPredicate().Invoke)) mark.Data = Provider.Posh.Debugger.SetBreakpoint(doc.FilePath, mark.LineNumber);
                 this.Header = HeaderOf(doc);
                 CaretModel caret = this._caret;
                 CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler, EventArgs>(new DirtyStateAttacher(doc), new DirtyStateDetacher(doc), new GenericEventHandlerFactory()), FuncConvert.ToFSharpFunc<EventArgs>(e =>

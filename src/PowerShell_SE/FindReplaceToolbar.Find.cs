@@ -48,12 +48,12 @@ namespace PowerShellSE
       CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<KeyEventHandler, KeyEventArgs>(new EventBindings2.ReplaceKeyDownSubscriber(replaceBox), new EventBindings2.ReplaceKeyDownUnsubscriber(replaceBox), new EventBindings2.ReplaceKeyDownHandlerFactory()), FuncConvert.ToFSharpFunc<KeyEventArgs>(e => OnBoxKeyDown(e, replaceBox, Commands.Replace)));
     }
 
-    /// Enter runs the box's command; Esc hides the bar and gives the focus back to the editor.
+    /// Enter runs the box's command when it can run; Esc hides the bar and gives the focus back to the editor.
     static void OnBoxKeyDown(KeyEventArgs e, TextBox box, RoutedUICommand command)
     {
       if (e.Key == Key.Enter)
       {
-        command.Execute(null, box);
+        if (command.CanExecute(null, box)) command.Execute(null, box);
         e.Handled = true;
       }
       else if (e.Key == Key.Escape)

@@ -200,6 +200,8 @@ namespace PowerShellSE
             internal void Run(string script, int offset, bool debug, bool suppressOutput, bool suppressError)
             {
                 Runspace runspace = this._host.Runspace;
+                // Busy without a script of the user's: the help index is being built (Init, after a run); the script waits for it.
+                SpinWait.SpinUntil(() => IsRunning || runspace.RunspaceAvailability != RunspaceAvailability.Busy);
                 runspace.Debugger.SetDebugMode(debug ? DebugModes.Default : DebugModes.None);
                 PowerShell ps = PowerShell.Create();
                 ps.Runspace = runspace;
@@ -232,10 +234,11 @@ namespace PowerShellSE
                 Init();
             }
 
+            /// The debugger first lets a stopped script go, so that its pipeline can stop.
             public void Dispose()
             {
-                if (this._psStateChanged != null) this._psStateChanged.Dispose();
                 this._debugger.Dispose();
+                if (this._psStateChanged != null) this._psStateChanged.Dispose();
                 this._host.Runspace.Dispose();
             }
         }

@@ -59,9 +59,18 @@ namespace PowerShellSE
             return File.Exists(file) && !string.IsNullOrEmpty(OpenAsScript(file));
         }
 
+        /// The entries of the open filter for the document's content type, and All Files.
         internal static string GetSaveFilter(ITextBufferDocument doc)
         {
-            return Resources.OpenFilterString;
+            string type = GetContentTypeName(doc.FilePath);
+            string[] parts = Resources.OpenFilterString.Split('|');
+            var filter = new System.Collections.Generic.List<string>();
+            for (int i = 0; i < parts.Length; i += 2)
+            {
+                if (parts[i + 1] == "*.*" || type != Base.ContentType.text.ToString() && GetContentTypeName(parts[i + 1]) == type)
+                    filter.Add(parts[i] + "|" + parts[i + 1]);
+            }
+            return string.Join("|", filter);
         }
 
         /// Writes the document to the path; the document then stands for that file.

@@ -181,13 +181,16 @@ namespace Assets
 				Select(view, span);
 		}
 
-		/// Runs the script: with debugging a saved file runs from its path (its breakpoints are on the path),
-		/// else the text of the view runs. At a breakpoint Run continues (ExecuteCommand).
+		/// Runs the script: with debugging it runs from its file (its breakpoints are on the path): a saved file
+		/// saved first, an untitled one written to its temporary path; else the text of the view runs.
+		/// At a breakpoint Run continues (ExecuteCommand).
 		static void RunScript(IWpfTextView view, bool debug)
 		{
 			ITextBufferDocument document = GetDocument(view);
-			bool file = debug && !IsTemporaryFile(view) && !Lib.IsScriptWrapper(document.FilePath);
-			if (file && document.IsDirty)
+			bool file = debug && !Lib.IsScriptWrapper(document.FilePath);
+			if (file && IsTemporaryFile(view))
+				System.IO.File.WriteAllText(document.FilePath, view.TextSnapshot.GetText());
+			else if (file && document.IsDirty)
 				document.Save();
 			string script = file ? ". '" + document.FilePath.Replace("'", "''") + "'" : view.TextSnapshot.GetText();
 			Provider.Posh.Run(script, 0, debug, false, false);

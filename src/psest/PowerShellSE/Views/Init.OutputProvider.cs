@@ -62,13 +62,15 @@ namespace PowerShellSE
                 }
             }
 
-            /// Appends the pending lines to the buffer and makes all the text read-only.
+            /// Appends the pending lines to the buffer and makes all the text read-only; the buffer's classifier
+            /// hears of the new spans.
             internal void Flush()
             {
                 lock (this)
                 {
                     if (_pendingLines.Count == 0) return;
                     var spans = _buffer.Properties.GetProperty<List<Lib.OutputSnapshotSpan>>(Lib.TextOutputSpansPropertyName);
+                    int first = _buffer.CurrentSnapshot.Length;
                     if (_region != null) _buffer.RemoveReadOnlyRegion(_region);
                     for (int i = 0; i < _pendingLines.Count; i++)
                     {
@@ -79,6 +81,9 @@ namespace PowerShellSE
                     _pendingLines.Clear();
                     _pendingTypes.Clear();
                     _region = _buffer.CreateReadOnlyRegion(new Span(0, _buffer.CurrentSnapshot.Length));
+                    TextOutputClassifier classifier;
+                    if (_buffer.Properties.TryGetProperty(Lib.ClassifierPropertyName, out classifier))
+                        classifier.OnClassificationChanged(new SnapshotSpan(_buffer.CurrentSnapshot, first, _buffer.CurrentSnapshot.Length - first));
                 }
             }
 
@@ -123,6 +128,11 @@ namespace PowerShellSE
         {
             IWpfTextView view = Lib.EditorHost.GetActiveScriptView();
             if (view == null || item.InvocationInfo == null || item.InvocationInfo.ScriptLineNumber < 1) return;
+            // An error in another script (a module, a file the script calls) has no place in this view.
+            string script = item.InvocationInfo.ScriptName;
+            ITextBufferDocument document;
+            if (!string.IsNullOrEmpty(script) && !(view.TextBuffer.Properties.TryGetProperty(Lib.DocumentPropertyName, out document)
+                && string.Equals(document.FilePath, script, StringComparison.OrdinalIgnoreCase))) return;
             ISquiggleProvider squiggles;
             if (!view.Properties.TryGetProperty(Lib.SquiggleProviderPropertyName, out squiggles))
             {

@@ -41,12 +41,11 @@ namespace PowerShellSE
             }
             if (_findMethod == null)
             {
-                _findMethod = Array.Find(typeof(FrameworkElement).Assembly.GetType("System.Windows.Documents.TextFindEngine").GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic), m => m.Name == "Find" && m.GetParameters().Length == 4);
+                _findMethod = Array.Find(typeof(FrameworkElement).Assembly.GetType("System.Windows.Documents.TextFindEngine").GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic), m => m.Name == "Find" && m.GetParameters().Length == 5);
             }
             TextSelection selection = viewer.Selection;
-            TextRange range = reverse ? new TextRange(doc.ContentStart, selection.Start) : new TextRange(selection.End, doc.ContentEnd);
             FindFlags flags = viewer.FindTextOptions | (reverse ? FindFlags.FindInReverse : FindFlags.None);
-            TextRange found = _findMethod.Invoke(null, new object[] { range, viewer.FindText, Enum.ToObject(_findMethod.GetParameters()[2].ParameterType, (int)flags), CultureInfo.CurrentCulture }) as TextRange;
+            TextRange found = _findMethod.Invoke(null, new object[] { reverse ? doc.ContentStart : selection.End, reverse ? selection.Start : doc.ContentEnd, viewer.FindText, Enum.ToObject(_findMethod.GetParameters()[3].ParameterType, (int)flags), CultureInfo.CurrentCulture }) as TextRange;
             if (found == null)
             {
                 return false;

@@ -154,12 +154,12 @@ namespace PowerShellSE
             return menu;
         }
 
-        /// A click beside a line sets or removes a breakpoint there.
+        /// A click beside a line of a script sets or removes a breakpoint there (as ToggleBreakpoint).
         protected override void OnMouseLeftButtonDown(System.Windows.Input.MouseButtonEventArgs e)
         {
             base.OnMouseLeftButtonDown(e);
             double y = e.GetPosition(this).Y;
-            WorkItem item = Controls.FindWorkItem(this.textView);
+            WorkItem item = Assets.CommandRouter.IsScript(this.textView.TextBuffer) ? Controls.FindWorkItem(this.textView) : null;
             foreach (IRenderedTextLine line in this.textView.TextViewLines)
             {
                 if (item != null && y >= line.Top && y < line.Top + line.Height)

@@ -74,7 +74,7 @@ namespace PowerShellSE {
             CheckBox enabled = new CheckBox { Content = "Condition" };
             enabled.SetBinding(ToggleButton.IsCheckedProperty, "IsEnabled");
             TextBox expression = new TextBox { Margin = new Thickness(0, 4, 0, 4), MinWidth = 300 };
-            expression.SetBinding(TextBox.TextProperty, "Expression");
+            expression.SetBinding(TextBox.TextProperty, new Binding("Expression") { UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
             RadioButton isTrue = new RadioButton { Content = "Is true" };
             isTrue.SetBinding(ToggleButton.IsCheckedProperty, "IsTrueCondition");
             RadioButton hasChanged = new RadioButton { Content = "Has changed" };
