@@ -44,7 +44,16 @@ namespace PowerShellSE
         Provider.PSDebugger debugger = Provider.Posh.Debugger;
         debugger.DebuggerStop += (s, stop) => ThreadPool.QueueUserWorkItem(state =>
         {
-          Collection<PSObject> locals = debugger.GetLocals();
+          Collection<PSObject> locals;
+          try
+          {
+            locals = debugger.GetLocals();
+          }
+          catch (Exception ex)
+          {
+            Logging.LogException(ex, System.Diagnostics.TraceLevel.Warning, "locals of a stop that ended");
+            return;
+          }
           Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(() => ShowLocals(x, new Func<string, string, object>((item, expression) => Evaluate(debugger, expression)), locals)), true);
         });
       };

@@ -70,6 +70,16 @@ namespace PowerShellSE.Tests
         }
 
         [Fact]
+        public void AScriptRunWhileTheHelpIndexIsBuiltWaitsForIt()
+        {
+            Posh().Init();
+            Assert.True(SpinWait.SpinUntil(() => Host.Current.Runspace.RunspaceAvailability == System.Management.Automation.Runspaces.RunspaceAvailability.Busy, 30000));
+            var run = Run("'after'");
+            Assert.Equal(PSInvocationState.Completed, run.state);
+            Assert.Equal(new[] { "after" }, run.output);
+        }
+
+        [Fact]
         public void AnErrorOfASelectionIsPlacedInTheDocument()
         {
             const string document = "$a = 1\nGet-Date\n  Get-Nothing -x\n";

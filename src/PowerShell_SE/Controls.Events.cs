@@ -158,7 +158,8 @@ namespace PowerShellSE
                 new NoopCaptureB().Invoke();
                 IWpfTextView view = item.Editor.TextView;
                 ITextSnapshot sn = view.TextSnapshot;
-                ITextSnapshotLine line = sn.GetLineFromLineNumber(Math.Max(0, Math.Min(this.ea.InvocationInfo.ScriptLineNumber, sn.LineCount) - 1));
+                int first = string.IsNullOrEmpty(script) ? sn.GetLineFromPosition(Math.Min(Provider.Posh.Offset, sn.Length)).LineNumber : 0;
+                ITextSnapshotLine line = sn.GetLineFromLineNumber(Math.Max(0, Math.Min(first + this.ea.InvocationInfo.ScriptLineNumber, sn.LineCount) - 1));
                 TextViewMarkInfo mark = CreateLineMark(sn, line.Start, TextViewMarks.currentstatement, null);
                 item.Marks.Add(mark);
                 item.UpdateMarks();
