@@ -9,7 +9,7 @@ using Microsoft.VisualStudio.Text.Editor;
 
 namespace PowerShellSE
 {
-    /// The hover tip of a view: a popup at the mouse, closed when the mouse leaves the span (or the view).
+    /// The hover tip of a view: a popup at the mouse, closed when the mouse leaves the text of the span's line (or the view).
     internal partial class ToolTipProvider
     {
         public ToolTipProvider(IWpfTextView view)
@@ -25,8 +25,8 @@ namespace PowerShellSE
         bool IsOverSpan()
         {
             if (_style != ToolTipStyles.DismissOnMouseLeaveText) return true;
-            var span = _span.GetSpan(view.TextSnapshot);
-            return view.GetMarkerGeometry(span).Bounds.Contains(_getPoint());
+            var line = view.TextSnapshot.GetLineFromPosition(_span.GetSpan(view.TextSnapshot).Start);
+            return view.GetMarkerGeometry(line.Extent).Bounds.Contains(_getPoint());
         }
 
         public void ShowToolTip(ITrackingSpan span, object toolTipContent, ToolTipStyles style)

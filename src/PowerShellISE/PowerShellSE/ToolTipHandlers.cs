@@ -92,7 +92,7 @@ namespace Assets {
 		&& token.Type == PSTokenType.CommandParameter
 		&& token.Content.Length < 2;
 	if (isSupported && !isBareParameter) {
-		toolTipProvider.ShowToolTip(textView.TextSnapshot.CreateTrackingSpan(token.Start, token.Length, SpanTrackingMode.EdgeExclusive), PowerShellSE.ToolTip.GetToolTipString(token, textView.TextBuffer, (PowerShellSE.Lib.IPs1Classifier)classifier), ToolTipStyles.DismissOnMouseLeaveText);
+		toolTipProvider.ShowToolTip(textView.TextSnapshot.CreateTrackingSpan(token.Start, 0, SpanTrackingMode.EdgeExclusive), PowerShellSE.ToolTip.GetToolTipString(token, textView.TextBuffer, (PowerShellSE.Lib.IPs1Classifier)classifier), ToolTipStyles.DismissOnMouseLeaveText);
 	}
 }
 
