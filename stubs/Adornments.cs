@@ -19,9 +19,7 @@ namespace Microsoft.VisualStudio.Text.Adornments
 
     public interface IToolTipProvider
     {
-        void ShowToolTip(ITrackingSpan span, object toolTipContent, ToolTipStyles style)
-        {
-        }
+        void ShowToolTip(ITrackingSpan span, object toolTipContent, ToolTipStyles style);
     }
 
     public interface IToolTipProviderFactory

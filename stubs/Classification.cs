@@ -53,7 +53,6 @@ namespace Microsoft.VisualStudio.Text.Classification
     public interface IClassificationFormatMap
     {
         // Null when the classification has no format entry.
-        PropertyCollection GetFormat(string classification);
         // Returns the existing entry when there is one.
         PropertyCollection AddFormat(string classification);
     }
@@ -121,11 +120,6 @@ namespace Microsoft.VisualStudio.Text.Classification
     internal sealed class ClassificationFormatMap : IClassificationFormatMap
     {
         readonly Dictionary<string, PropertyCollection> formats = new Dictionary<string, PropertyCollection>(StringComparer.OrdinalIgnoreCase);
-
-        public PropertyCollection GetFormat(string classification)
-        {
-            lock (formats) return formats.TryGetValue(classification, out PropertyCollection format) ? format : null;
-        }
 
         public PropertyCollection AddFormat(string classification)
         {

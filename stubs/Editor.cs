@@ -48,7 +48,6 @@ namespace Microsoft.VisualStudio.Text.Editor
     public interface ITextSelection
     {
         bool IsEmpty { get; }
-        bool IsReversed { get; }
         // An empty selection gives an empty span at the caret.
         SnapshotSpan SelectionSpan { get; }
         void Select(SnapshotSpan selectionSpan, bool isReversed);
@@ -248,7 +247,6 @@ namespace Microsoft.VisualStudio.Text.Editor
         }
 
         public bool IsEmpty => SelectionSpan.Length == 0;
-        public bool IsReversed { get; private set; }
 
         public SnapshotSpan SelectionSpan =>
             selected != null
@@ -258,13 +256,11 @@ namespace Microsoft.VisualStudio.Text.Editor
         public void Select(SnapshotSpan selectionSpan, bool isReversed)
         {
             selected = selectionSpan.Snapshot.CreateTrackingSpan(selectionSpan.Span, SpanTrackingMode.EdgeExclusive);
-            IsReversed = isReversed;
         }
 
         public void Clear()
         {
             selected = null;
-            IsReversed = false;
         }
     }
 }

@@ -35,7 +35,6 @@ namespace Microsoft.VisualStudio.Language.Intellisense
         // The buffer position of the caret when the session was triggered.
         int TriggerPosition { get; }
         IIntellisensePresenter Presenter { get; }
-        bool IsDismissed { get; }
         void Dismiss();
         event EventHandler Dismissed;
     }
@@ -49,7 +48,6 @@ namespace Microsoft.VisualStudio.Language.Intellisense
         void Filter();
         // Replaces the selected completion's span with its insertion text and dismisses the session.
         void Commit();
-        event EventHandler Committed;
     }
 
     public interface ISignatureHelpProvider

@@ -70,8 +70,6 @@ namespace Microsoft.VisualStudio.Language.Intellisense
         public ReadOnlyObservableCollection<ICompletion> Completions { get; }
         public ICompletion SelectedCompletion { get; set; }
 
-        public event EventHandler Committed;
-
         // False when no provider has completions here.
         internal bool Start()
         {
@@ -104,7 +102,6 @@ namespace Microsoft.VisualStudio.Language.Intellisense
             {
                 ITextBuffer buffer = TextView.TextBuffer;
                 buffer.Replace(completion.ApplicableTo.GetSpan(buffer.CurrentSnapshot).Span, completion.InsertionText);
-                Committed?.Invoke(this, EventArgs.Empty);
             }
             Dismiss();
         }

@@ -98,11 +98,6 @@ namespace Microsoft.VisualStudio.Text
             value = default(T);
             return false;
         }
-
-        public bool ContainsProperty(object key)
-        {
-            lock (properties) return properties.ContainsKey(key);
-        }
     }
 
     public interface ITextBuffer : IPropertyOwner

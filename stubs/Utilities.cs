@@ -10,7 +10,6 @@ namespace Microsoft.VisualStudio.Utilities
     {
         string TypeName { get; }
         string DisplayName { get; }
-        IEnumerable<IContentType> BaseTypes { get; }
         // True for this type and every type it derives from.
         bool IsOfType(string type);
     }
@@ -76,7 +75,6 @@ namespace Microsoft.VisualStudio.Utilities
 
         public string TypeName { get; }
         public string DisplayName { get; }
-        public IEnumerable<IContentType> BaseTypes => baseTypes;
 
         public bool IsOfType(string type) =>
             string.Equals(TypeName, type, StringComparison.OrdinalIgnoreCase) || baseTypes.Any(b => b.IsOfType(type));

@@ -51,6 +51,13 @@ namespace PowerShellSE
         [Serializable]
         internal sealed class FastEventHandler<TArgs> : HandlerList<EventHandler<TArgs>>
         {
+            /// The event itself, for callers that subscribe with += and -=.
+            internal event EventHandler<TArgs> Handler
+            {
+                add { ((IDelegateEvent<EventHandler<TArgs>>)this).AddHandler(value); }
+                remove { ((IDelegateEvent<EventHandler<TArgs>>)this).RemoveHandler(value); }
+            }
+
             internal void Trigger<TSender>(TSender sender, TArgs args)
             {
                 foreach (var handler in _handlers) handler(sender, args);

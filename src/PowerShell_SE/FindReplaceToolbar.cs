@@ -328,7 +328,6 @@ namespace PowerShellSE {
     }
     void IMouseBinding.PostprocessMouseMove(System.Windows.Input.MouseEventArgs e) {
       {
-        _timer.Stop();
         _timer.Start();
       };
     }

@@ -78,8 +78,8 @@ namespace PowerShellSE
 
         event EventHandler<ClassificationChangedEventArgs> IClassifier.ClassificationChanged
         {
-            add { ((Microsoft.FSharp.Control.IDelegateEvent<EventHandler<ClassificationChangedEventArgs>>)_classificationChanged).AddHandler(value); }
-            remove { ((Microsoft.FSharp.Control.IDelegateEvent<EventHandler<ClassificationChangedEventArgs>>)_classificationChanged).RemoveHandler(value); }
+            add { _classificationChanged.Handler += value; }
+            remove { _classificationChanged.Handler -= value; }
         }
 
         [Name("TextOutput")]
