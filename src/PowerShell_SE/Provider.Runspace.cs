@@ -94,6 +94,8 @@ namespace PowerShellSE
         {
             // The user's pipeline: the one running or the last one run
             internal PowerShell _pipeline;
+            // Held while the help index is built on the runspace, so that a script started meanwhile waits for it
+            internal readonly object _indexBuild = new object();
 
             public RSProvider()
             {
@@ -161,6 +163,14 @@ namespace PowerShellSE
             /// a new one on an idle runspace, or a nested one from inside a running command.
             internal void UpdateIndex(PowerShell ps)
             {
+                lock (this._indexBuild)
+                {
+                    BuildIndex(ps);
+                }
+            }
+
+            private void BuildIndex(PowerShell ps)
+            {
                 var commands = new Dictionary<CommandKey, CommandInfo>();
                 var index = new Dictionary<CommandKey, HelpInfo>();
                 var all = ps.AddCommand("Get-Command").Invoke<CommandInfo>();
@@ -200,8 +210,8 @@ namespace PowerShellSE
             internal void Run(string script, int offset, bool debug, bool suppressOutput, bool suppressError)
             {
                 Runspace runspace = this._host.Runspace;
-                // Busy without a script of the user's: the help index is being built (Init, after a run); the script waits for it.
-                SpinWait.SpinUntil(() => IsRunning || runspace.RunspaceAvailability != RunspaceAvailability.Busy);
+                // The help index being built (Init, after a run): the script waits for it.
+                lock (this._indexBuild) { }
                 runspace.Debugger.SetDebugMode(debug ? DebugModes.Default : DebugModes.None);
                 PowerShell ps = PowerShell.Create();
                 ps.Runspace = runspace;
