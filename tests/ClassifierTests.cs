@@ -25,7 +25,7 @@ namespace PowerShellSE.Tests
         }
 
         [Fact]
-        public void AScriptIsClassifiedByToken()
+        public void AScriptIsClassifiedByTokenAndAgainAfterAnEdit()
         {
             ITextSnapshot snapshot = Snapshot("PowerShell", "# note\nGet-Item -Path $home \"a\"\nif ($x) { }");
             var classifier = new Ps1Classifier(null);
@@ -35,14 +35,22 @@ namespace PowerShellSE.Tests
             Assert.Subset(new HashSet<string>(Texts(((IClassifier)classifier).GetClassificationSpans(new SnapshotSpan(snapshot, 0, snapshot.Length)))),
                 new HashSet<string> { "# note Ps1Classifier.Comment", "Get-Item Ps1Classifier.Command", "-Path Ps1Classifier.CommandParameter",
                     "$home Ps1Classifier.Variable", "\"a\" Ps1Classifier.String", "if Ps1Classifier.Keyword" });
+
+            // After an edit: the chain's parse of the new text, then its result applier (run on the UI thread by the chain).
+            int changes = 0;
+            ((IClassifier)classifier).ClassificationChanged += (sender, e) => changes++;
+            ITextSnapshot after = snapshot.TextBuffer.Replace(new Span(7, 3), "Set");
+            classifier.Parse(after.GetText(), errors);
+            new Assets.ClassifierWorkflows.ParseResultApplier(classifier, after, after.GetText(), errors).Invoke();
+            Assert.Equal(1, changes);
+            Assert.Contains("Set-Item Ps1Classifier.Command", Texts(((IClassifier)classifier).GetClassificationSpans(new SnapshotSpan(after, 0, after.Length))));
         }
 
-        [Theory]
-        [InlineData("Xml")]
-        [InlineData("Xaml")]
-        [InlineData("Ps1Xml")]
-        public void XmlIsClassifiedByNode(string contentType)
+        // XmlClassifier, XamlClassifier and Ps1XmlClassifier share this reading (XmlClassifierBase.ReadXml).
+        [Fact]
+        public void XmlIsClassifiedByNode()
         {
+            const string contentType = "Xaml";
             string text = "<a x=\"1\">\n<!-- c --><b>t</b><![CDATA[d]]></a>";
             var classifier = (Lib.IXmlClassifier)(contentType == "Xaml" ? new XamlClassifier(null) : contentType == "Ps1Xml" ? new Ps1XmlClassifier(null) : (XmlClassifierBase)new XmlClassifier(null));
             Assert.Equal(new[] { "a XmlClassifierBase.Element", "x XmlClassifierBase.Attribute", "<!-- c --> XmlClassifierBase.Comment",

@@ -84,10 +84,13 @@ namespace PowerShellSE.Tests
         [Fact]
         public void StepOverIntoAndOutThenStopEndsTheScript()
         {
-            Debugger().SetBreakpoint(Script, 5);
-            var actions = new Queue<Action<Provider.PSDebugger>>(new Action<Provider.PSDebugger>[] { d => d.StepOver(), d => d.StepInto(), d => d.StepInto(), d => d.StepOut(), d => { Provider.Posh.Stop(); d.Stop(); } });
+            Debugger().SetBreakpoint(Script, 6);
+            var over = new Queue<Action<Provider.PSDebugger>>(new Action<Provider.PSDebugger>[] { d => d.StepOver(), d => d.Continue() });
+            Assert.Equal(new[] { 6, 7 }, Debug((debugger, line) => over.Dequeue()(debugger)).lines);
+            Debugger().SetBreakpoint(Script, 6);
+            var actions = new Queue<Action<Provider.PSDebugger>>(new Action<Provider.PSDebugger>[] { d => d.StepInto(), d => d.StepInto(), d => d.StepOut(), d => { Provider.Posh.Stop(); d.Stop(); } });
             var run = Debug((debugger, line) => actions.Dequeue()(debugger));
-            Assert.Equal(new[] { 5, 6, 1, 2, 7 }, run.lines);
+            Assert.Equal(new[] { 6, 1, 2, 7 }, run.lines);
             Assert.Equal(PSInvocationState.Stopped, run.state);
         }
 

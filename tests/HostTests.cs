@@ -118,6 +118,7 @@ namespace PowerShellSE.Tests
             EventHandler onInit = (s, e) => initialized.Set();
             posh.Initialized += onInit;
             var old = Host.Current.Runspace;
+            posh._allCommands = new System.Collections.Generic.Dictionary<CommandKey, System.Management.Automation.CommandInfo>();
             posh.Reset();
             Assert.True(initialized.Wait(TimeSpan.FromSeconds(120)));
             posh.Initialized -= onInit;
@@ -172,6 +173,7 @@ namespace PowerShellSE.Tests
             var run = Run("Start-Transcript -Path '" + file + "'\nWrite-Host 'noted'\nStop-Transcript");
             Assert.Empty(run.errors);
             Assert.Contains("noted", File.ReadAllText(file));
+            Assert.Matches(@"Start time: \d\d \w{3} \d{4} \d\d:\d\d:\d\d", File.ReadAllText(file));
             Assert.Single(Run("Stop-Transcript").errors);
         }
     }
