@@ -37,6 +37,9 @@ namespace PowerShellSE
         internal static Runspace GetRunspace(PSEditorHost host)
         {
             InitialSessionState state = InitialSessionState.CreateDefault2();
+            // The policy pwsh ships in its powershell.config.json, which this host has none of
+            // (execution policies are Windows's only).
+            if (OperatingSystem.IsWindows()) state.ExecutionPolicy = Microsoft.PowerShell.ExecutionPolicy.RemoteSigned;
             ProxyCommands.Register(state);
             Runspace runspace = RunspaceFactory.CreateRunspace(host, state);
             runspace.Open();
