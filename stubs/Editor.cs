@@ -253,14 +253,19 @@ namespace Microsoft.VisualStudio.Text.Editor
                 ? selected.GetSpan(buffer.CurrentSnapshot)
                 : new SnapshotSpan(buffer.CurrentSnapshot, caret.Position, 0);
 
+        // Raised on Select and Clear; the view shows the selection.
+        internal event EventHandler Changed;
+
         public void Select(SnapshotSpan selectionSpan, bool isReversed)
         {
             selected = selectionSpan.Snapshot.CreateTrackingSpan(selectionSpan.Span, SpanTrackingMode.EdgeExclusive);
+            Changed?.Invoke(this, EventArgs.Empty);
         }
 
         public void Clear()
         {
             selected = null;
+            Changed?.Invoke(this, EventArgs.Empty);
         }
     }
 }
