@@ -164,6 +164,7 @@ namespace PowerShellSE
                 item.Marks.Add(mark);
                 item.UpdateMarks();
                 Lib.DispatcherInvoke(DispatcherPriority.Background, new Action(new TrackingSpanCapture(view, sn, mark.span).Invoke), true);
+                CommandManager.InvalidateRequerySuggested();
             }
         }
 

@@ -136,7 +136,7 @@ namespace PowerShellSE
             /// The variables (PSVariable) of the stopped scope, without the engine's own.
             internal Collection<PSObject> GetLocals()
             {
-                return Invoke("Get-Variable -Scope 0 | Where-Object { -not $_.Description -and $_.Options -eq 'None' }");
+                return Invoke("Get-Variable -Scope 0 | Where-Object { -not $_.Description -and $_.Options -eq 'None' -and $_.Name -notin '$', '^', '?' }");
             }
 
             /// Runs the script with the arguments in the stopped scope; on the pipeline thread only.
