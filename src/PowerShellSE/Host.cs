@@ -33,10 +33,11 @@ namespace PowerShellSE
             get { return Assets.EditorHostStatics.SharedHost; }
         }
 
-        /// Creates and opens a runspace for the host, with the editor's proxy cmdlets in place of the engine's.
+        /// Creates and opens a runspace for the host, with the built-in commands loaded (so that the help index
+        /// describes them whole) and the editor's proxy cmdlets in place of the engine's.
         internal static Runspace GetRunspace(PSEditorHost host)
         {
-            InitialSessionState state = InitialSessionState.CreateDefault2();
+            InitialSessionState state = InitialSessionState.CreateDefault();
             // The policy pwsh ships in its powershell.config.json, which this host has none of
             // (execution policies are Windows's only).
             if (OperatingSystem.IsWindows()) state.ExecutionPolicy = Microsoft.PowerShell.ExecutionPolicy.RemoteSigned;
