@@ -134,30 +134,15 @@ namespace Microsoft.VisualStudio.Language.Intellisense
     // Names a completion icon; equal descriptions are equal keys.
     public readonly record struct IconDescription(string Group, string Item);
 
-    // One broker per view, kept in the view's properties.
     internal sealed class CompletionBrokerMap : ICompletionBrokerMap
     {
-        public ICompletionBroker GetBrokerForTextView(ITextView textView)
-        {
-            lock (textView.Properties)
-            {
-                if (!textView.Properties.TryGetProperty(typeof(ICompletionBroker), out ICompletionBroker broker))
-                    textView.Properties.AddProperty(typeof(ICompletionBroker), broker = new CompletionBroker(textView));
-                return broker;
-            }
-        }
+        public ICompletionBroker GetBrokerForTextView(ITextView textView) =>
+            SessionBroker<CompletionSession>.For<ICompletionBroker>(textView, view => new CompletionBroker(view));
     }
 
     internal sealed class SignatureHelpBrokerMap : ISignatureHelpBrokerMap
     {
-        public ISignatureHelpBroker GetBrokerForTextView(ITextView textView)
-        {
-            lock (textView.Properties)
-            {
-                if (!textView.Properties.TryGetProperty(typeof(ISignatureHelpBroker), out ISignatureHelpBroker broker))
-                    textView.Properties.AddProperty(typeof(ISignatureHelpBroker), broker = new SignatureHelpBroker(textView));
-                return broker;
-            }
-        }
+        public ISignatureHelpBroker GetBrokerForTextView(ITextView textView) =>
+            SessionBroker<SignatureHelpSession>.For<ISignatureHelpBroker>(textView, view => new SignatureHelpBroker(view));
     }
 }

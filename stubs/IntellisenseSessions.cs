@@ -33,6 +33,9 @@ namespace Microsoft.VisualStudio.Language.Intellisense
 
         public event EventHandler Dismissed;
 
+        // False when no provider has items here.
+        internal abstract bool Start();
+
         // The factories exported for the buffer's content type, in their export order.
         internal static IEnumerable<T> ProvidersFor<T>(ITextBuffer buffer) where T : class =>
             AssetHost.GetExtensions(typeof(T)).OfType<T>().Where(factory =>
@@ -71,7 +74,7 @@ namespace Microsoft.VisualStudio.Language.Intellisense
         public ICompletion SelectedCompletion { get; set; }
 
         // False when no provider has completions here.
-        internal bool Start()
+        internal override bool Start()
         {
             foreach (ICompletionProviderFactory factory in ProvidersFor<ICompletionProviderFactory>(TextView.TextBuffer))
                 all.AddRange(factory.GetCompletionProvider(TextView.TextBuffer)?.GetCompletions(this) ?? (IList<ICompletion>)new ICompletion[0]);
@@ -119,7 +122,7 @@ namespace Microsoft.VisualStudio.Language.Intellisense
         public ReadOnlyObservableCollection<ISignature> Signatures { get; }
         public ISignature SelectedSignature { get; set; }
 
-        internal bool Start()
+        internal override bool Start()
         {
             foreach (ISignatureHelpProviderFactory factory in ProvidersFor<ISignatureHelpProviderFactory>(TextView.TextBuffer))
                 foreach (ISignature signature in factory.GetSignatureHelpProvider(TextView.TextBuffer)?.GetSignatures(this) ?? (IList<ISignature>)new ISignature[0])
@@ -131,49 +134,54 @@ namespace Microsoft.VisualStudio.Language.Intellisense
         }
     }
 
-    // A new trigger dismisses the session before it.
-    internal sealed class CompletionBroker : ICompletionBroker
+    // One broker per view, kept in the view's properties; a new trigger dismisses the session before it.
+    internal abstract class SessionBroker<TSession> where TSession : IntellisenseSession
     {
-        readonly ITextView textView;
+        protected readonly ITextView textView;
 
-        internal CompletionBroker(ITextView textView)
+        protected SessionBroker(ITextView textView)
         {
             this.textView = textView;
         }
 
-        public ICompletionSession ActiveSession { get; private set; }
+        protected TSession Active { get; private set; }
 
-        public ICompletionSession TriggerCompletion()
+        internal static TBroker For<TBroker>(ITextView textView, Func<ITextView, TBroker> create)
         {
-            ActiveSession?.Dismiss();
-            var session = new CompletionSession(textView);
-            session.Dismissed += (sender, e) => { if (ActiveSession == sender) ActiveSession = null; };
-            ActiveSession = session;
+            lock (textView.Properties)
+            {
+                if (!textView.Properties.TryGetProperty(typeof(TBroker), out TBroker broker))
+                    textView.Properties.AddProperty(typeof(TBroker), broker = create(textView));
+                return broker;
+            }
+        }
+
+        protected TSession Trigger(TSession session)
+        {
+            Active?.Dismiss();
+            session.Dismissed += (sender, e) => { if (Active == sender) Active = null; };
+            Active = session;
             if (!session.Start()) session.Dismiss();
-            return ActiveSession;
+            return Active;
         }
     }
 
-    internal sealed class SignatureHelpBroker : ISignatureHelpBroker
+    internal sealed class CompletionBroker : SessionBroker<CompletionSession>, ICompletionBroker
     {
-        readonly ITextView textView;
+        internal CompletionBroker(ITextView textView) : base(textView) { }
 
-        internal SignatureHelpBroker(ITextView textView)
-        {
-            this.textView = textView;
-        }
+        public ICompletionSession ActiveSession => Active;
 
-        public ISignatureHelpSession ActiveSession { get; private set; }
+        public ICompletionSession TriggerCompletion() => Trigger(new CompletionSession(textView));
+    }
 
-        public ISignatureHelpSession TriggerSignatureHelp()
-        {
-            ActiveSession?.Dismiss();
-            var session = new SignatureHelpSession(textView);
-            session.Dismissed += (sender, e) => { if (ActiveSession == sender) ActiveSession = null; };
-            ActiveSession = session;
-            if (!session.Start()) session.Dismiss();
-            return ActiveSession;
-        }
+    internal sealed class SignatureHelpBroker : SessionBroker<SignatureHelpSession>, ISignatureHelpBroker
+    {
+        internal SignatureHelpBroker(ITextView textView) : base(textView) { }
+
+        public ISignatureHelpSession ActiveSession => Active;
+
+        public ISignatureHelpSession TriggerSignatureHelp() => Trigger(new SignatureHelpSession(textView));
     }
 
     // Shows a presenter's surface under the caret; it follows the presenter's surface changes.
