@@ -7,6 +7,7 @@ using System.Management.Automation.Runspaces;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
 using Microsoft.VisualStudio.Language.Intellisense;
 using Microsoft.VisualStudio.Text;
 using Microsoft.VisualStudio.Text.Classification;
@@ -127,9 +128,19 @@ namespace PowerShellSE
             string parent = path.Substring(0, cut);
             var rs = CompletionRunspace;
             if (rs == null || rs.RunspaceAvailability != RunspaceAvailability.Available) return Enumerable.Empty<KeyValuePair<string, Base.IItem>>();
-            var children = rs.SessionStateProxy.InvokeProvider.ChildItem.Get(parent.Length == 0 ? "." : parent, false);
+            Collection<PSObject> children;
+            try { children = rs.SessionStateProxy.InvokeProvider.ChildItem.Get(parent.Length == 0 ? "." : parent, false); }
+            catch (SessionStateException) { return Enumerable.Empty<KeyValuePair<string, Base.IItem>>(); }
             return children.Select(new PsObjectNameSelector().Invoke).Where(n => n != null)
                 .Where(new StringPrefixFilter(leaf).Invoke).Select(new StringItemPairFactory(parent).Invoke).ToList();
+        }
+
+        /// The buffer's classifier with the tokens of its text as it is now: the background parse of the last key may not have run yet.
+        static Lib.IPs1Classifier ParsedClassifier(ITextBuffer buffer)
+        {
+            var classifier = buffer.Properties.GetProperty<IClassifier>(Lib.ClassifierPropertyName) as Ps1Classifier;
+            if (classifier != null) classifier.Parse(buffer.CurrentSnapshot.GetText(), new FSharpRef<Collection<PSParseError>>(null));
+            return classifier;
         }
 
         internal partial class Ps1CompletionProvider
@@ -191,7 +202,7 @@ namespace PowerShellSE
                             .OrderBy(p => new CaseInsensitiveNameSelector().Invoke(p).Item1, StringComparer.OrdinalIgnoreCase).ToList());
                     return position - name.Length;
                 }
-                var classifier = textBuffer.Properties.GetProperty<IClassifier>(Lib.ClassifierPropertyName) as Lib.IPs1Classifier;
+                var classifier = ParsedClassifier(textBuffer);
                 var tokens = classifier == null ? new List<PSToken>() : classifier.Tokens;
                 int i = tokens.Count - 1;
                 while (i >= 0 && tokens[i].Start >= position) i--;
@@ -220,7 +231,7 @@ namespace PowerShellSE
                     CollectCompletions(token, textBuffer, res, name, null);
                     return position - name.Length;
                 }
-                if (token.Type == PSTokenType.Variable)
+                if (token.Type == PSTokenType.Variable || typed == "$")
                 {
                     string name = typed.Substring(1);
                     var parts = name.Split(':');
@@ -313,7 +324,7 @@ namespace PowerShellSE
             internal ReadOnlyCollection<ISignature> GetSignatures(int position)
             {
                 var res = new List<ISignature>();
-                var classifier = textBuffer.Properties.GetProperty<IClassifier>(Lib.ClassifierPropertyName) as Lib.IPs1Classifier;
+                var classifier = ParsedClassifier(textBuffer);
                 if (classifier == null) return res.AsReadOnly();
                 var tokens = classifier.Tokens;
                 int i = tokens.Count - 1;

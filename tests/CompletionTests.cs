@@ -81,6 +81,29 @@ namespace PowerShellSE.Tests
         }
 
         [Fact]
+        public void CompletionAfterAnEditReadsTheEditedText()
+        {
+            // The edit starts the classifier's background parse, which has not run when the key asks for completion.
+            var buffer = Buffer("Get-ChildItem");
+            buffer.Insert(buffer.CurrentSnapshot.Length, " -");
+            var items = new Ps1Completion.Ps1CompletionProvider(buffer).GetCompletions(buffer.CurrentSnapshot.Length).Select(c => c.InsertionText);
+            Assert.Contains("-Recurse", items);
+        }
+
+        [Fact]
+        public void ABareDollarOffersTheVariables()
+        {
+            Assert.Contains("abc", Complete("$abc = 1\n$"));
+        }
+
+        [Fact]
+        public void APathThatDoesNotExistOffersNothing()
+        {
+            Assert.Empty(Complete("[Math]:"));
+            Assert.Empty(Complete("Get-Content " + Path.Combine(Path.GetTempPath(), "no-such-dir", "al")));
+        }
+
+        [Fact]
         public void StaticAndInstanceMembers()
         {
             Assert.Contains("Empty", Complete("[string]::Emp"));
