@@ -30,10 +30,11 @@ namespace PowerShellSE.Tests
             return Provider.Posh.Debugger;
         }
 
-        /// Runs the script with debugging; at each stop, atStop gets the debugger and the stop line and resumes it.
-        /// Gives the stop lines and the last state; the script's breakpoints are removed at the end.
-        static (List<int> lines, PSInvocationState state) Debug(Action<Provider.PSDebugger, int> atStop)
+        /// Runs the script file with debugging, as Run does; at each stop, atStop gets the debugger and the stop line and
+        /// resumes it. Gives the stop lines and the last state; the script's breakpoints are removed at the end.
+        static (List<int> lines, PSInvocationState state) Debug(Action<Provider.PSDebugger, int> atStop, string script = null)
         {
+            script = script ?? Script;
             var posh = Provider.Posh;
             var debugger = posh.Debugger;
             var lines = new List<int>();
@@ -50,7 +51,7 @@ namespace PowerShellSE.Tests
             posh.StateChanged += onState;
             try
             {
-                posh.Run(". '" + Script + "'", 0, true, false, false);
+                posh.Run(Assets.CommandRouter.DotSourceCommand(script, Path.GetExtension(script) == ".tmp"), 0, true, false, false);
                 DateTime end = DateTime.Now.AddSeconds(60);
                 while (!done.IsSet && DateTime.Now < end)
                 {
@@ -66,9 +67,32 @@ namespace PowerShellSE.Tests
             {
                 debugger.DebuggerStop -= onStop;
                 posh.StateChanged -= onState;
-                debugger.RemoveAllBreakpoints(Script);
+                debugger.RemoveAllBreakpoints(script);
             }
             return (lines, state);
+        }
+
+        [Fact]
+        public void AnUntitledScriptRunsFromItsTmpFileAndStopsAtItsBreakpoint()
+        {
+            // An untitled document's text, written to its temporary path as Run does.
+            string path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "untitled.tmp");
+            File.WriteAllText(path, "'hello'\n$n = 2\n'after'\n");
+            var output = new List<string>();
+            EventHandler<Provider.PSDataReadyEventArgs<object>> onData = (s, e) => { lock (output) output.AddRange(e.data.Select(o => o.ToString())); };
+            Debugger().SetBreakpoint(path, 2);
+            Provider.Posh.DataReady += onData;
+            try
+            {
+                var run = Debug((debugger, line) => debugger.Continue(), path);
+                Assert.Equal(new[] { 2 }, run.lines);
+                Assert.Equal(PSInvocationState.Completed, run.state);
+            }
+            finally
+            {
+                Provider.Posh.DataReady -= onData;
+            }
+            Assert.Equal(new[] { "hello", "after" }, output);
         }
 
         [Fact]

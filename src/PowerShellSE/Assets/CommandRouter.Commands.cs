@@ -192,8 +192,16 @@ namespace Assets
 				System.IO.File.WriteAllText(document.FilePath, view.TextSnapshot.GetText());
 			else if (file && document.IsDirty)
 				document.Save();
-			string script = file ? ". '" + document.FilePath.Replace("'", "''") + "'" : view.TextSnapshot.GetText();
+			string script = file ? DotSourceCommand(document.FilePath, IsTemporaryFile(view)) : view.TextSnapshot.GetText();
 			Provider.Posh.Run(script, 0, debug, false, false);
+		}
+
+		/// Runs the script file in the runspace's scope. PowerShell starts an untitled script's .tmp file as a program:
+		/// its text is parsed with the path as its file name instead, so that the line breakpoints on that path bind.
+		internal static string DotSourceCommand(string path, bool temporary)
+		{
+			string quoted = "'" + path.Replace("'", "''") + "'";
+			return temporary ? ". ([System.Management.Automation.Language.Parser]::ParseFile(" + quoted + ", [ref]$null, [ref]$null).GetScriptBlock())" : ". " + quoted;
 		}
 
 		/// Stops the running script; stopped at a breakpoint, the debugger then resumes with Stop.
