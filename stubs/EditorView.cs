@@ -94,7 +94,13 @@ namespace Microsoft.VisualStudio.Text.Editor
             foreach (KeyProcessor processor in Microsoft.VisualStudio.AssetSystem.AssetHost.GetExtensions(typeof(IKeyProcessorFactoryExtension))
                          .OfType<KeyProcessorFactory>().Select(factory => factory.GetAssociatedProcessor(this)).Where(p => p != null))
             {
-                PreviewKeyDown += (sender, e) => { if (!e.Handled) processor.KeyDown(e); };
+                PreviewKeyDown += (sender, e) =>
+                {
+                    if (!e.Handled) processor.KeyDown(e);
+                    // The box types a space on its key, with no text input: the processors get the space as typed text.
+                    if (!e.Handled && e.Key == Key.Space && Keyboard.Modifiers == ModifierKeys.None)
+                        processor.TextInput(new TextCompositionEventArgs(e.KeyboardDevice, new TextComposition(InputManager.Current, this, " ")));
+                };
                 PreviewTextInput += (sender, e) => { if (!e.Handled) processor.TextInput(e); };
             }
             foreach (IMouseBinding binding in Microsoft.VisualStudio.AssetSystem.AssetHost.GetExtensions(typeof(IMouseBindingFactoryExtension))
