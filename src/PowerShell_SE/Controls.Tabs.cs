@@ -326,7 +326,11 @@ namespace PowerShellSE
             if (!model.IsVisible) return;
             try
             {
-                model.Content = System.Windows.Markup.XamlReader.Parse(doc.TextBuffer.CurrentSnapshot.GetText());
+                object root = System.Windows.Markup.XamlReader.Parse(doc.TextBuffer.CurrentSnapshot.GetText());
+                // A Window cannot be a child: the view shows what it holds.
+                Window window = root as Window;
+                if (window != null) { root = window.Content; window.Content = null; window.Close(); }
+                model.Content = root;
                 model.Error = string.Empty;
             }
             catch (Exception ex)
