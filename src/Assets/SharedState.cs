@@ -31,7 +31,7 @@ namespace Assets
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void SetPanelBlur()
         {
-            typeof(SharedState).GetField(nameof(PanelBlur), BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new BlurEffect { Radius = 3 });
+            typeof(SharedState).GetField(nameof(PanelBlur), BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new BlurEffect { Radius = 3 }.GetAsFrozen());
         }
     }
 }
