@@ -34,7 +34,10 @@ namespace PowerShellSE
       GridView columns = new GridView();
       columns.Columns.Add(new GridViewColumn { Header = "Name", Width = 150, CellTemplate = new DataTemplate { VisualTree = name } });
       columns.Columns.Add(new GridViewColumn { Header = "Value", Width = 250, DisplayMemberBinding = new Binding("Value") });
-      ListView view = new ListView { View = columns };
+      // The cells take their column's width (a row's cells are as wide as their content otherwise), so an empty name can be double-clicked.
+      Style rows = new Style(typeof(ListViewItem));
+      rows.Setters.Add(new Setter(Control.HorizontalContentAlignmentProperty, HorizontalAlignment.Stretch));
+      ListView view = new ListView { View = columns, ItemContainerStyle = rows };
       view.SetBinding(ItemsControl.ItemsSourceProperty, "Items");
       x.Locals.Parent.DataContext = model;
       x.Locals.Parent.Child = view;
