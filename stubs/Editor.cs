@@ -213,7 +213,8 @@ namespace Microsoft.VisualStudio.Text.Editor
             buffer.Changed += (sender, e) => Moved(place.GetSpan(e.After).Start);
         }
 
-        public int Position => position;
+        // Read from the tracking point, so it is inside the text while an edit's other handlers run before the caret's.
+        public int Position => place.GetSpan(buffer.CurrentSnapshot).Start;
 
         public event EventHandler<CaretPositionChangedEventArgs> PositionChanged;
 
