@@ -179,10 +179,11 @@ namespace PowerShellSE
 
         internal sealed partial class NoopCaptureB
         {
-            /// No tab shows a current statement.
+            /// No tab shows a current statement, and the help view searches the new index.
             internal void Invoke()
             {
                 foreach (WorkItem item in WorkItems) RemoveMarks(item, new CurrentStatementMarkFilter().Invoke);
+                HelpView._model.Request = HelpView._model.Request;
             }
         }
 
