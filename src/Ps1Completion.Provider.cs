@@ -178,7 +178,8 @@ namespace PowerShellSE
             static string Describe(object value)
             {
                 if (value is Type) return ((Type)value).FullName;
-                if (value is ParameterMetadata) return "[" + ((ParameterMetadata)value).ParameterType.Name + "] " + ((ParameterMetadata)value).Name;
+                // A common parameter that the command lacks has no type.
+                if (value is ParameterMetadata) return (((ParameterMetadata)value).ParameterType == null ? "" : "[" + ((ParameterMetadata)value).ParameterType.Name + "] ") + ((ParameterMetadata)value).Name;
                 if (value is CommandInfo) return ((CommandInfo)value).CommandType + " " + ((CommandInfo)value).Name;
                 return value == null ? null : value.ToString();
             }

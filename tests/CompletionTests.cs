@@ -66,6 +66,21 @@ namespace PowerShellSE.Tests
         }
 
         [Fact]
+        public void ParametersOfAFunctionWithoutCmdletBindingIncludeTheCommonOnes()
+        {
+            using (var ps = PowerShell.Create())
+            {
+                ps.Runspace = Runspace;
+                ps.AddScript("function Get-Widget { param([string]$Name, [int]$Size) }").Invoke();
+            }
+            Provider.Posh._allCommands[new CommandKey("Get-Widget")] = Runspace.SessionStateProxy.InvokeCommand.GetCommand("Get-Widget", CommandTypes.Function);
+            var items = Complete("Get-Widget -");
+            Assert.Contains("-Name", items);
+            Assert.Contains("-Size", items);
+            Assert.Contains("-Verbose", items);
+        }
+
+        [Fact]
         public void VariablesOfTheScriptAreOffered()
         {
             Assert.Contains("abc", Complete("$abc = 1; $ab"));
@@ -137,6 +152,22 @@ namespace PowerShellSE.Tests
             text = "<root><item key=\"1\"/><item k";
             provider = new XmlCompletion.XmlCompletionProvider(Buffer(text, "Xml"));
             Assert.Equal(new[] { "key" }, provider.GetCompletions(text.Length).Select(c => c.InsertionText));
+        }
+
+        [Fact]
+        public void XamlOffersTheElementTypesWithoutAPowerShellCompletionBefore()
+        {
+            // The type tree is the program's one, which other tests fill: emptied here, so that only the XAML provider's
+            // first request can fill it. WPF does not load in the tests: a type of the loaded assemblies stands for Button.
+            var tree = Ps1Completion.GetCompletionTree();
+            lock (tree)
+            {
+                tree.Clear();
+                Lib.TypesDic.Clear();
+            }
+            string text = "<StackPanel>\n<StringBui";
+            var provider = new XmlCompletion.XamlCompletionProvider(Buffer(text, "Xaml"));
+            Assert.Contains("StringBuilder", provider.GetCompletions(text.Length).Select(c => c.InsertionText));
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using Microsoft.FSharp.Control;
 using Microsoft.VisualStudio.Language.Intellisense;
 using Microsoft.VisualStudio.Text;
 using Microsoft.VisualStudio.Text.Editor;
@@ -121,6 +122,11 @@ internal static partial class XmlCompletion {
     ReadOnlyCollection<ICompletion> ICompletionProvider.GetCompletions(ICompletionSession session) => GetCompletions(session.TriggerPosition);
 
     internal ReadOnlyCollection<ICompletion> GetCompletions(int position) {
+      // The first request builds the type tree that the PowerShell provider's first request starts, and waits for it.
+      if (version == 1) {
+        version = 2;
+        FSharpAsync.RunSynchronously(new Ps1Completion.LoggedCompletionInitializer().Invoke(null), null, null);
+      }
       string text = textBuffer.CurrentSnapshot.GetText();
       var ctx = GetContext(text, position);
       return ctx == null ? new List<ICompletion>().AsReadOnly() : ToCompletions(textBuffer, position, ctx, XamlNames(ctx), this);
