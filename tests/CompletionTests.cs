@@ -84,6 +84,8 @@ namespace PowerShellSE.Tests
         public void VariablesOfTheScriptAreOffered()
         {
             Assert.Contains("abc", Complete("$abc = 1; $ab"));
+            // A bare $ is no variable token.
+            Assert.Contains("abc", Complete("$abc = 1\n$"));
         }
 
         [Fact]
@@ -103,12 +105,6 @@ namespace PowerShellSE.Tests
             buffer.Insert(buffer.CurrentSnapshot.Length, " -");
             var items = new Ps1Completion.Ps1CompletionProvider(buffer).GetCompletions(buffer.CurrentSnapshot.Length).Select(c => c.InsertionText);
             Assert.Contains("-Recurse", items);
-        }
-
-        [Fact]
-        public void ABareDollarOffersTheVariables()
-        {
-            Assert.Contains("abc", Complete("$abc = 1\n$"));
         }
 
         [Fact]
