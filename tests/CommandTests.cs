@@ -70,6 +70,8 @@ namespace PowerShellSE.Tests
         public void ReplaceAllWithMatchCaseWholeWordAndRegularExpression()
         {
             ITextBuffer buffer = Buffer("$a = $A + $ab");
+            // Text between matches (" + ") keeps its marks: each match is its own edit.
+            ITrackingSpan between = buffer.CurrentSnapshot.CreateTrackingSpan(7, 3, SpanTrackingMode.EdgeExclusive);
             var model = new FindReplaceModel { FindWhat = "$a", ReplaceWith = "$x", WholeWord = true };
             Assert.Equal(1, CommandRouter.ReplaceAll(Lib.EditorHost.FindLogic, model, buffer));
             Assert.Equal("$x = $A + $ab", Text(buffer));
@@ -80,6 +82,7 @@ namespace PowerShellSE.Tests
             model.ReplaceWith = "$$v_$1";
             Assert.Equal(2, CommandRouter.ReplaceAll(Lib.EditorHost.FindLogic, model, buffer));
             Assert.Equal("$x = $v_A + $v_ab", Text(buffer));
+            Assert.Equal(" + ", between.GetText(buffer.CurrentSnapshot));
         }
 
         [Fact]

@@ -109,15 +109,8 @@ namespace Assets
 			IList<SnapshotSpan> matches = find.FindAll(snapshot, model.FindWhat, options);
 			if (matches.Count == 0)
 				return 0;
-			StringBuilder text = new StringBuilder();
-			int end = matches[0].Start;
-			foreach (SnapshotSpan match in matches)
-			{
-				text.Append(snapshot.GetText(end, match.Start - end));
-				text.Append(find.GetReplacement(match, model.FindWhat, model.ReplaceWith, options));
-				end = match.End;
-			}
-			buffer.Replace(Span.FromBounds(matches[0].Start, end), text.ToString());
+			for (int i = matches.Count - 1; i >= 0; i--)
+				buffer.Replace(matches[i].Span, find.GetReplacement(matches[i], model.FindWhat, model.ReplaceWith, options));
 			return matches.Count;
 		}
 
