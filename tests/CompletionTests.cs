@@ -119,6 +119,8 @@ namespace PowerShellSE.Tests
         {
             Assert.Contains("Empty", Complete("[string]::Emp"));
             Assert.Contains("Length", Complete("$x = 'abc'; 'abc'.Len"));
+            // A member after a static one: the members of its type.
+            Assert.Contains("CompareTo", Complete("[Math]::PI.Comp"));
         }
 
         [Fact]

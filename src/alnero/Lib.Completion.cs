@@ -30,14 +30,14 @@ namespace PowerShellSE
         }
 
         /// The owner's text and the member names after it, the last one being the part typed at token:
-        /// "$x.Foo.Le" gives ["$x", "Foo", "Le"], "$x." gives ["$x", ""].
+        /// "$x.Foo.Le" gives ["$x", "Foo", "Le"], "$x." gives ["$x", ""], "[Math]::PI.Co" gives ["[Math]", "PI", "Co"].
         internal static string[] GetOwnerPath(ITextBuffer textBuffer, PSToken ownerToken, PSToken token)
         {
             var snapshot = textBuffer.CurrentSnapshot;
             int ownerEnd = ownerToken.Start + ownerToken.Length;
             string owner = snapshot.GetText(ownerToken.Start, ownerToken.Length);
             string members = snapshot.GetText(ownerEnd, token.Start + token.Length - ownerEnd);
-            return new[] { owner }.Concat(members.Split('.').Skip(1).Select(m => m.Trim(':'))).ToArray();
+            return new[] { owner }.Concat(members.Split(new[] { ".", "::" }, StringSplitOptions.None).Skip(1).Select(m => m.Trim(':'))).ToArray();
         }
 
         /// The names of a live value's members, adapted and extended ones included, without duplicates.

@@ -68,8 +68,10 @@ namespace Assets {
             foreach (var line in textView.TextViewLines) {
                 if (point.Y < line.Top || point.Y >= line.Top + line.Height) continue;
                 var textLine = snapshot.GetLineFromPosition(line.Start);
-                for (int k = textLine.Start; k < textLine.End; k++)
-                    if (point.X < textView.GetMarkerGeometry(new SnapshotSpan(snapshot, k, 1)).Bounds.Right) return k;
+                for (int k = textLine.Start; k < textLine.End; k++) {
+                    var bounds = textView.GetMarkerGeometry(new SnapshotSpan(snapshot, k, 1)).Bounds;
+                    if (point.Y >= bounds.Top && point.Y < bounds.Bottom && point.X < bounds.Right) return k;
+                }
             }
             return null;
         }
