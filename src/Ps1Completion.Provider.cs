@@ -368,7 +368,6 @@ namespace PowerShellSE
                 var owner = Lib.GetOwnerToken(method, classifier);
                 if (owner == null) return null;
                 var path = Lib.GetOwnerPath(textBuffer, owner, method);
-                if (owner.Type == PSTokenType.Type && path.Length == 1) return Lib.GetTypeByName(owner.Content);
                 var ownerPath = path.Take(path.Length - 1).ToArray();
                 var value = Provider.GetOwnerValue(owner, ownerPath);
                 return value != null ? PSObject.AsPSObject(value).BaseObject.GetType() : Provider.GetTypeByPath(owner, ownerPath, classifier.Tokens);

@@ -37,7 +37,7 @@ namespace PowerShellSE
             int ownerEnd = ownerToken.Start + ownerToken.Length;
             string owner = snapshot.GetText(ownerToken.Start, ownerToken.Length);
             string members = snapshot.GetText(ownerEnd, token.Start + token.Length - ownerEnd);
-            return new[] { owner }.Concat(members.Split(new[] { ".", "::" }, StringSplitOptions.None).Skip(1).Select(m => m.Trim(':'))).ToArray();
+            return new[] { owner }.Concat(members.Split(new[] { ".", "::" }, StringSplitOptions.None).Skip(1)).ToArray();
         }
 
         /// The names of a live value's members, adapted and extended ones included, without duplicates.
