@@ -13,19 +13,19 @@ namespace Assets
 
         internal static bool IsNextPageAvailable(DependencyObject d, Microsoft.FSharp.Core.Unit unitVar)
         {
-            PowerShellSE.FlowDocumentTwoPageViewer FlowDocumentTwoPageViewer = (PowerShellSE.FlowDocumentTwoPageViewer)d;
+            PowerShellSE.FlowDocumentTwoPageViewer viewer = (PowerShellSE.FlowDocumentTwoPageViewer)d;
 
-            if (FlowDocumentTwoPageViewer.IsTwoPageViewEnabled)
+            if (viewer.IsTwoPageViewEnabled)
             {
-                if (FlowDocumentTwoPageViewer.MasterPageNumber < (FlowDocumentTwoPageViewer.PageCount - 2))
+                if (viewer.MasterPageNumber < (viewer.PageCount - 2))
                 {
                     return true;
                 }
-                else if (FlowDocumentTwoPageViewer.MasterPageNumber == (FlowDocumentTwoPageViewer.PageCount - 2)
-                && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<System.Windows.Documents.IDocumentPaginatorSource>(FlowDocumentTwoPageViewer.Document, null) == false
-                && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<System.Windows.Documents.DocumentPaginator>(FlowDocumentTwoPageViewer.Document.DocumentPaginator, null) == false)
+                else if (viewer.MasterPageNumber == (viewer.PageCount - 2)
+                && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<System.Windows.Documents.IDocumentPaginatorSource>(viewer.Document, null) == false
+                && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<System.Windows.Documents.DocumentPaginator>(viewer.Document.DocumentPaginator, null) == false)
                 {
-                    return FlowDocumentTwoPageViewer.Document.DocumentPaginator.IsPageCountValid;
+                    return viewer.Document.DocumentPaginator.IsPageCountValid;
                 }
                 else
                 {
@@ -34,15 +34,15 @@ namespace Assets
             }
             else
             {
-                if (FlowDocumentTwoPageViewer.MasterPageNumber < (FlowDocumentTwoPageViewer.PageCount - 1))
+                if (viewer.MasterPageNumber < (viewer.PageCount - 1))
                 {
                     return true;
                 }
-                else if (FlowDocumentTwoPageViewer.MasterPageNumber == (FlowDocumentTwoPageViewer.PageCount - 1)
-                && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<System.Windows.Documents.IDocumentPaginatorSource>(FlowDocumentTwoPageViewer.Document, null) == false
-                && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<System.Windows.Documents.DocumentPaginator>(FlowDocumentTwoPageViewer.Document.DocumentPaginator, null) == false)
+                else if (viewer.MasterPageNumber == (viewer.PageCount - 1)
+                && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<System.Windows.Documents.IDocumentPaginatorSource>(viewer.Document, null) == false
+                && Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<System.Windows.Documents.DocumentPaginator>(viewer.Document.DocumentPaginator, null) == false)
                 {
-                    return FlowDocumentTwoPageViewer.Document.DocumentPaginator.IsPageCountValid;
+                    return viewer.Document.DocumentPaginator.IsPageCountValid;
                 }
                 else
                 {
@@ -1438,15 +1438,13 @@ namespace Assets
                 PowerShellSE.DialogWindow dialog = new PowerShellSE.DialogWindow(PowerShellSE.DialogType.Ok);
                 dialog.Title = "Error";
 
-                PowerShellSE.DialogWindow target = dialog;
                 TextBlock message = new TextBlock();
-                TextBlock textBlock = message;
 
-                textBlock.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
-                textBlock.VerticalAlignment = System.Windows.VerticalAlignment.Center;
-                textBlock.Text = ErrorArgs.Exception.Message;
+                message.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
+                message.VerticalAlignment = System.Windows.VerticalAlignment.Center;
+                message.Text = ErrorArgs.Exception.Message;
 
-                target.Content = (System.Windows.UIElement)message;
+                dialog.Content = message;
 
                 SystemSounds.Hand.Play();
                 dialog.Show();
@@ -1548,7 +1546,7 @@ namespace Assets
 
             public override Microsoft.FSharp.Core.Unit Invoke(System.EventArgs args)
             {
-                bool focused = TextBox.Focus();
+                TextBox.Focus();
                 return null;
             }
         }
