@@ -225,7 +225,7 @@ namespace Assets
                     Viewer._current = model.Content;
                     Viewer.Document = model.Content;
                     System.Windows.Documents.DynamicDocumentPaginator paginator = (System.Windows.Documents.DynamicDocumentPaginator)((System.Windows.Documents.IDocumentPaginatorSource)model.Content).DocumentPaginator;
-                    Microsoft.FSharp.Control.CommonExtensions.AddToObservable(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<System.EventHandler, System.EventArgs>(new PaginationCompletedSubscriber(paginator), new PaginationCompletedUnsubscriber(paginator), new GenericEventHandlerFactory()), new ViewerEventCarrier(Viewer));
+                    Microsoft.FSharp.Control.CommonExtensions.AddToObservable(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<System.EventHandler, System.EventArgs>(new PaginationCompletedSubscriber(paginator), new PaginationCompletedUnsubscriber(paginator), new GenericEventHandlerFactory()), new PaginationCompletedHandler(Viewer));
                 }
                 return null;
             }
@@ -297,11 +297,11 @@ namespace Assets
         }
 
         [global::System.Serializable]
-        internal class ViewerEventCarrier : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>
+        internal class PaginationCompletedHandler : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>
         {
             public PowerShellSE.FlowDocumentTwoPageViewer Viewer;
 
-            internal ViewerEventCarrier(PowerShellSE.FlowDocumentTwoPageViewer viewer)
+            internal PaginationCompletedHandler(PowerShellSE.FlowDocumentTwoPageViewer viewer)
             {
                 this.Viewer = viewer;
             }
