@@ -11,8 +11,8 @@ namespace Assets
     {
         internal static void SimulateKeyDown(Unit unitVar0)
         {
-            KeyEventArgs e = ( new KeyEventArgs(Keyboard.PrimaryDevice, Keyboard.PrimaryDevice.ActiveSource, 0, System.Windows.Input.Key.Back) { RoutedEvent = Keyboard.KeyDownEvent });
-            bool a = InputManager.Current.ProcessInput(e);
+            KeyEventArgs e = new KeyEventArgs(Keyboard.PrimaryDevice, Keyboard.PrimaryDevice.ActiveSource, 0, System.Windows.Input.Key.Back) { RoutedEvent = Keyboard.KeyDownEvent };
+            InputManager.Current.ProcessInput(e);
         }
 
         internal class PreviewMouseDownAdder : FSharpFunc<MouseButtonEventHandler, Unit>
