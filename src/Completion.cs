@@ -24,8 +24,8 @@ namespace Assets
     {
         internal static string CurrentSelection = string.Empty;
         internal static readonly List<KeyValuePair<string, PowerShellSE.Base.IItem>> FilterItems = new List<KeyValuePair<string, PowerShellSE.Base.IItem>>();
-        internal static SortedDictionary<string, PowerShellSE.Base.IItem> SortedItems = new SortedDictionary<string, PowerShellSE.Base.IItem>();
-        internal static bool IsActive = true;
+        internal static SortedDictionary<string, PowerShellSE.Base.IItem> CompletionTree = new SortedDictionary<string, PowerShellSE.Base.IItem>();
+        internal static bool IsFirstTime = true;
         internal static PowerShellSE.Ps1Completion.Types CompletionType = PowerShellSE.Ps1Completion.Types.None;
         internal static PSToken CurrentToken = null;
         internal static int CurrentIndex;

@@ -74,7 +74,7 @@ namespace PowerShellSE
             FSharpAsync.Start(new LoggedCompletionInitializer().Invoke(null), null);
         }
 
-        internal static KeyValuePair<string, Base.IItem> CreateParameteItem(string name, ParameterMetadata md)
+        internal static KeyValuePair<string, Base.IItem> CreateParameterItem(string name, ParameterMetadata md)
         {
             return new KeyValuePair<string, Base.IItem>("-" + name, new Base.ItemBase("-" + name, md));
         }
@@ -147,9 +147,9 @@ namespace PowerShellSE
         {
             ReadOnlyCollection<ICompletion> ICompletionProvider.GetCompletions(ICompletionSession session)
             {
-                if (cax == 1)
+                if (treeStage == 1)
                 {
-                    cax = 2;
+                    treeStage = 2;
                     StartCompletionTree();
                 }
                 return GetCompletions(session.TriggerPosition);

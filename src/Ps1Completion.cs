@@ -72,26 +72,26 @@ namespace PowerShellSE
             string name, 
             Unit unitVar) 
         {
-            var classifier = textBuffer.Properties.GetProperty<IClassifier>("ClassifierProperty");
+            var classifier = textBuffer.Properties.GetProperty<IClassifier>(Lib.ClassifierPropertyName);
             if (classifier is Lib.IPs1Classifier) {
                 var ownerToken = Lib.GetOwnerToken(token, (Lib.IPs1Classifier)classifier);
                 if (!Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<PSToken>(ownerToken, null)) {
                     var ownerPath = Lib.GetOwnerPath(textBuffer, ownerToken, token);
                     if (ownerPath.Length > 1) {
-                        var newPath = ownerPath
-                            .Take(ownerPath.Length - (1))
+                        var parentPath = ownerPath
+                            .Take(ownerPath.Length - 1)
                             .ToArray();
-                        var ownerValue = Provider.GetOwnerValue(ownerToken, newPath);
+                        var ownerValue = Provider.GetOwnerValue(ownerToken, parentPath);
                         if (!Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<object>(ownerValue, null)) {
                             res.AddRange(Lib.GetMembersFor(ownerValue)
                                 .Where(new StringPrefixMatcher(name).Invoke)
                                 .Select(new ValueItemPairFactory(ownerValue).Invoke));
                         }
                         else {
-                            var ownerType = Provider.GetTypeByPath(ownerToken, newPath, ((Lib.IPs1Classifier)classifier).Tokens);
+                            var ownerType = Provider.GetTypeByPath(ownerToken, parentPath, ((Lib.IPs1Classifier)classifier).Tokens);
                             if (!Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<Type>(ownerType, null)) {
-                                var mems = Lib.FilterMemberNames(Lib.GetMembers(ownerType.ToString(), false));
-                                res.AddRange(mems
+                                var members = Lib.FilterMemberNames(Lib.GetMembers(ownerType.ToString(), false));
+                                res.AddRange(members
                                     .Where(new MemberNamePrefixFilter(name).Invoke)
                                     .Select(new MemberItemPairMapper().Invoke));
                             }
@@ -347,11 +347,10 @@ namespace PowerShellSE
 
             public int CompareTo(object obj, IComparer comp)
             {
-                object obj2 = obj;
                 int result;
                 if (this == null)
                 {
-                    if ((Ps1Completion.Types)obj2 == null)
+                    if ((Ps1Completion.Types)obj == null)
                     {
                         result = 0;
                     }
@@ -360,17 +359,17 @@ namespace PowerShellSE
                         result = -1;
                     }
                 }
-                else if ((Ps1Completion.Types)obj2 == null)
+                else if ((Ps1Completion.Types)obj == null)
                 {
                     result = 1;
                 }
-                else if (_tag == ((Ps1Completion.Types)obj2)._tag)
+                else if (_tag == ((Ps1Completion.Types)obj)._tag)
                 {
                     result = 0;
                 }
                 else
                 {
-                    result = _tag - ((Ps1Completion.Types)obj2)._tag;
+                    result = _tag - ((Ps1Completion.Types)obj)._tag;
                 }
                 return result;
             }
@@ -427,14 +426,13 @@ namespace PowerShellSE
 
             public bool Equals(object obj, IEqualityComparer comp)
             {
-                bool flag = this != null;
                 bool result;
-                if (flag)
+                if (this != null)
                 {
-                    object obj3 = obj as Ps1Completion.Types;
-                    if (obj3 != null)
+                    var other = obj as Ps1Completion.Types;
+                    if (other != null)
                     {
-                        result = (_tag == ((Ps1Completion.Types)obj3)._tag);
+                        result = (_tag == other._tag);
                     }
                     else
                     {
@@ -450,9 +448,8 @@ namespace PowerShellSE
 
             public bool Equals(Ps1Completion.Types obj)
             {
-                bool flag = this != null;
                 bool result;
-                if (flag)
+                if (this != null)
                 {
                     if (obj != null)
                     {
@@ -473,7 +470,7 @@ namespace PowerShellSE
             {
                 Ps1Completion.Types types = obj as Ps1Completion.Types;
                 bool result;
-                if ((object)types != null)
+                if (types != null)
                 {
                     result = Equals(types);
                 }
@@ -557,9 +554,9 @@ namespace PowerShellSE
             {
             }
 
-            public override Unit Invoke(AssemblyLoadEventArgs ea)
+            public override Unit Invoke(AssemblyLoadEventArgs eventArgs)
             {
-                Ps1Completion.ExtractTypesFromAssembly(Ps1Completion.GetCompletionTree(), ea.LoadedAssembly, null);
+                Ps1Completion.ExtractTypesFromAssembly(Ps1Completion.GetCompletionTree(), eventArgs.LoadedAssembly, null);
                 return null;
             }
         }
@@ -571,7 +568,7 @@ namespace PowerShellSE
             {
             }
 
-            public override FSharpAsync<Unit> Invoke(IDisposable _arg63)
+            public override FSharpAsync<Unit> Invoke(IDisposable logScope)
             {
                 Ps1Completion.UpdateCompletionTree();
                 if (Ps1Completion.InternalImpl.IsFirstTime)
@@ -617,11 +614,11 @@ namespace PowerShellSE
                 this.token = token;
             }
 
-            internal bool Invoke(KeyValuePair<string, Base.IItem> arg)
+            internal bool Invoke(KeyValuePair<string, Base.IItem> entry)
             {
-                return arg.Key.StartsWith(token, StringComparison.OrdinalIgnoreCase)
-                    && arg.Value.Attributes.ContainsKey("type")
-                    && (Base.AttributeType)arg.Value.Attributes["type"] == Base.AttributeType.Method;
+                return entry.Key.StartsWith(token, StringComparison.OrdinalIgnoreCase)
+                    && entry.Value.Attributes.ContainsKey("type")
+                    && (Base.AttributeType)entry.Value.Attributes["type"] == Base.AttributeType.Method;
             }
         }
 
@@ -636,9 +633,9 @@ namespace PowerShellSE
                 this.token = token;
             }
 
-            internal bool Invoke(KeyValuePair<string, Base.IItem> arg)
+            internal bool Invoke(KeyValuePair<string, Base.IItem> entry)
             {
-                return arg.Key.StartsWith(token, StringComparison.OrdinalIgnoreCase);
+                return entry.Key.StartsWith(token, StringComparison.OrdinalIgnoreCase);
             }
         }
 
@@ -650,9 +647,9 @@ namespace PowerShellSE
             {
             }
 
-            internal Tuple<string, StringComparer> Invoke(KeyValuePair<string, Base.IItem> arg)
+            internal Tuple<string, StringComparer> Invoke(KeyValuePair<string, Base.IItem> entry)
             {
-                return new Tuple<string, StringComparer>(arg.Key, StringComparer.OrdinalIgnoreCase);
+                return new Tuple<string, StringComparer>(entry.Key, StringComparer.OrdinalIgnoreCase);
             }
         }
 
@@ -664,9 +661,9 @@ namespace PowerShellSE
             {
             }
 
-            internal bool Invoke(KeyValuePair<string, Base.IItem> arg)
+            internal bool Invoke(KeyValuePair<string, Base.IItem> entry)
             {
-                var item = arg.Value;
+                var item = entry.Value;
                 if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<Base.IItem>(item, null)
                     || !item.Attributes.ContainsKey("type"))
                 {
@@ -694,10 +691,10 @@ namespace PowerShellSE
                 this.names = names;
             }
 
-            internal bool Invoke(KeyValuePair<string, Base.IItem> arg)
+            internal bool Invoke(KeyValuePair<string, Base.IItem> entry)
             {
-                return arg.Key.StartsWith(token, StringComparison.OrdinalIgnoreCase)
-                    && arg.Key.Split('.').Length == names.Length;
+                return entry.Key.StartsWith(token, StringComparison.OrdinalIgnoreCase)
+                    && entry.Key.Split('.').Length == names.Length;
             }
         }
 
@@ -709,9 +706,9 @@ namespace PowerShellSE
             {
             }
 
-            internal Tuple<string, StringComparer> Invoke(KeyValuePair<string, Base.IItem> arg)
+            internal Tuple<string, StringComparer> Invoke(KeyValuePair<string, Base.IItem> entry)
             {
-                return new Tuple<string, StringComparer>(arg.Key, StringComparer.OrdinalIgnoreCase);
+                return new Tuple<string, StringComparer>(entry.Key, StringComparer.OrdinalIgnoreCase);
             }
         }
 
@@ -726,9 +723,9 @@ namespace PowerShellSE
                 this.name = name;
             }
 
-            internal bool Invoke(KeyValuePair<string, ParameterMetadata> arg)
+            internal bool Invoke(KeyValuePair<string, ParameterMetadata> entry)
             {
-                return string.IsNullOrEmpty(name) || arg.Key.StartsWith(name, StringComparison.OrdinalIgnoreCase);
+                return string.IsNullOrEmpty(name) || entry.Key.StartsWith(name, StringComparison.OrdinalIgnoreCase);
             }
         }
 
@@ -740,9 +737,9 @@ namespace PowerShellSE
             {
             }
 
-            internal KeyValuePair<string, Base.IItem> Invoke(KeyValuePair<string, ParameterMetadata> arg)
+            internal KeyValuePair<string, Base.IItem> Invoke(KeyValuePair<string, ParameterMetadata> entry)
             {
-                return Ps1Completion.CreateParameteItem(arg.Key, arg.Value);
+                return Ps1Completion.CreateParameterItem(entry.Key, entry.Value);
             }
         }
 
@@ -757,9 +754,9 @@ namespace PowerShellSE
                 this.name = name;
             }
 
-            internal bool Invoke(KeyValuePair<string, ParameterMetadata> arg)
+            internal bool Invoke(KeyValuePair<string, ParameterMetadata> entry)
             {
-                return string.IsNullOrEmpty(name) || arg.Key.StartsWith(name, StringComparison.OrdinalIgnoreCase);
+                return string.IsNullOrEmpty(name) || entry.Key.StartsWith(name, StringComparison.OrdinalIgnoreCase);
             }
         }
 
@@ -771,9 +768,9 @@ namespace PowerShellSE
             {
             }
 
-            internal KeyValuePair<string, Base.IItem> Invoke(KeyValuePair<string, ParameterMetadata> arg)
+            internal KeyValuePair<string, Base.IItem> Invoke(KeyValuePair<string, ParameterMetadata> entry)
             {
-                return Ps1Completion.CreateParameteItem(arg.Key, arg.Value);
+                return Ps1Completion.CreateParameterItem(entry.Key, entry.Value);
             }
         }
 
@@ -785,9 +782,9 @@ namespace PowerShellSE
             {
             }
 
-            internal Tuple<string, StringComparer> Invoke(KeyValuePair<string, Base.IItem> arg)
+            internal Tuple<string, StringComparer> Invoke(KeyValuePair<string, Base.IItem> entry)
             {
-                return new Tuple<string, StringComparer>(arg.Key, StringComparer.OrdinalIgnoreCase);
+                return new Tuple<string, StringComparer>(entry.Key, StringComparer.OrdinalIgnoreCase);
             }
         }
 
@@ -802,9 +799,9 @@ namespace PowerShellSE
                 this.name = name;
             }
 
-            internal bool Invoke(MemberInfo arg)
+            internal bool Invoke(MemberInfo member)
             {
-                return arg.Name.StartsWith(name, StringComparison.OrdinalIgnoreCase);
+                return member.Name.StartsWith(name, StringComparison.OrdinalIgnoreCase);
             }
         }
 
@@ -816,9 +813,9 @@ namespace PowerShellSE
             {
             }
 
-            internal Tuple<string, StringComparer> Invoke(MemberInfo arg)
+            internal Tuple<string, StringComparer> Invoke(MemberInfo member)
             {
-                return new Tuple<string, StringComparer>(arg.Name, StringComparer.OrdinalIgnoreCase);
+                return new Tuple<string, StringComparer>(member.Name, StringComparer.OrdinalIgnoreCase);
             }
         }
 
@@ -830,9 +827,9 @@ namespace PowerShellSE
             {
             }
 
-            internal KeyValuePair<string, Base.IItem> Invoke(MemberInfo arg)
+            internal KeyValuePair<string, Base.IItem> Invoke(MemberInfo member)
             {
-                return new KeyValuePair<string, Base.IItem>(arg.Name, new Base.ItemBase(arg.Name, arg));
+                return new KeyValuePair<string, Base.IItem>(member.Name, new Base.ItemBase(member.Name, member));
             }
         }
 
@@ -847,9 +844,9 @@ namespace PowerShellSE
                 this.name = name;
             }
 
-            internal bool Invoke(string arg)
+            internal bool Invoke(string candidate)
             {
-                return arg.StartsWith(name, StringComparison.OrdinalIgnoreCase);
+                return candidate.StartsWith(name, StringComparison.OrdinalIgnoreCase);
             }
         }
 
@@ -857,16 +854,16 @@ namespace PowerShellSE
         [Serializable]
         internal sealed class StringItemPairFactory
         {
-            public object @var;
+            public object value;
 
-            public StringItemPairFactory(object @var)
+            public StringItemPairFactory(object value)
             {
-                this.@var = @var;
+                this.value = value;
             }
 
-            internal KeyValuePair<string, Base.IItem> Invoke(string arg)
+            internal KeyValuePair<string, Base.IItem> Invoke(string name)
             {
-                return new KeyValuePair<string, Base.IItem>(arg, new Base.ItemBase(arg, @var));
+                return new KeyValuePair<string, Base.IItem>(name, new Base.ItemBase(name, value));
             }
         }
 
@@ -881,9 +878,9 @@ namespace PowerShellSE
                 this.name = name;
             }
 
-            internal bool Invoke(MemberInfo arg)
+            internal bool Invoke(MemberInfo member)
             {
-                return arg.Name.StartsWith(name, StringComparison.OrdinalIgnoreCase);
+                return member.Name.StartsWith(name, StringComparison.OrdinalIgnoreCase);
             }
         }
 
@@ -895,9 +892,9 @@ namespace PowerShellSE
             {
             }
 
-            internal KeyValuePair<string, Base.IItem> Invoke(MemberInfo arg)
+            internal KeyValuePair<string, Base.IItem> Invoke(MemberInfo member)
             {
-                return new KeyValuePair<string, Base.IItem>(arg.Name, new Base.ItemBase(arg.Name, arg));
+                return new KeyValuePair<string, Base.IItem>(member.Name, new Base.ItemBase(member.Name, member));
             }
         }
 
@@ -913,9 +910,9 @@ namespace PowerShellSE
                 this.name = name;
             }
 
-            internal bool Invoke(string arg)
+            internal bool Invoke(string candidate)
             {
-                return arg.StartsWith(name, StringComparison.OrdinalIgnoreCase);
+                return candidate.StartsWith(name, StringComparison.OrdinalIgnoreCase);
             }
         }
 
@@ -930,9 +927,9 @@ namespace PowerShellSE
                 this.value = value;
             }
 
-            internal KeyValuePair<string, Base.IItem> Invoke(string arg)
+            internal KeyValuePair<string, Base.IItem> Invoke(string name)
             {
-                return new KeyValuePair<string, Base.IItem>(arg, new Base.ItemBase(arg, value));
+                return new KeyValuePair<string, Base.IItem>(name, new Base.ItemBase(name, value));
             }
         }
 
@@ -948,9 +945,9 @@ namespace PowerShellSE
                 this.name = name;
             }
 
-            internal bool Invoke(MemberInfo arg)
+            internal bool Invoke(MemberInfo member)
             {
-                return arg.Name.StartsWith(name, StringComparison.OrdinalIgnoreCase);
+                return member.Name.StartsWith(name, StringComparison.OrdinalIgnoreCase);
             }
         }
 
@@ -962,9 +959,9 @@ namespace PowerShellSE
             {
             }
 
-            internal KeyValuePair<string, Base.IItem> Invoke(MemberInfo arg)
+            internal KeyValuePair<string, Base.IItem> Invoke(MemberInfo member)
             {
-                return new KeyValuePair<string, Base.IItem>(arg.Name, new Base.ItemBase(arg.Name, arg));
+                return new KeyValuePair<string, Base.IItem>(member.Name, new Base.ItemBase(member.Name, member));
             }
         }
 
@@ -976,9 +973,9 @@ namespace PowerShellSE
             {
             }
 
-            internal string Invoke(PSObject arg)
+            internal string Invoke(PSObject item)
             {
-                return Lib.GetPsObjectName(arg);
+                return Lib.GetPsObjectName(item);
             }
         }
 
@@ -992,9 +989,9 @@ namespace PowerShellSE
                 this.parts = parts;
             }
 
-            internal bool Invoke(string arg)
+            internal bool Invoke(string candidate)
             {
-                return !string.IsNullOrEmpty(arg) && arg.StartsWith(parts[1], StringComparison.OrdinalIgnoreCase);
+                return !string.IsNullOrEmpty(candidate) && candidate.StartsWith(parts[1], StringComparison.OrdinalIgnoreCase);
             }
         }
 
@@ -1006,11 +1003,11 @@ namespace PowerShellSE
             {
             }
 
-            internal KeyValuePair<string, Base.IItem> Invoke(string arg)
+            internal KeyValuePair<string, Base.IItem> Invoke(string name)
             {
-                var item = (Base.IItem)new Base.ItemBase(arg, arg);
+                var item = (Base.IItem)new Base.ItemBase(name, name);
                 item.Attributes.Add("type", Base.AttributeType.Variable);
-                return new KeyValuePair<string, Base.IItem>(arg, item);
+                return new KeyValuePair<string, Base.IItem>(name, item);
             }
         }
 
@@ -1022,9 +1019,9 @@ namespace PowerShellSE
             {
             }
 
-            internal Tuple<string, StringComparer> Invoke(KeyValuePair<string, Base.IItem> arg)
+            internal Tuple<string, StringComparer> Invoke(KeyValuePair<string, Base.IItem> entry)
             {
-                return new Tuple<string, StringComparer>(arg.Key, StringComparer.OrdinalIgnoreCase);
+                return new Tuple<string, StringComparer>(entry.Key, StringComparer.OrdinalIgnoreCase);
             }
         }
 
@@ -1040,13 +1037,13 @@ namespace PowerShellSE
                 this.name = name;
             }
 
-            internal bool Invoke(KeyValuePair<string, Base.IItem> arg)
+            internal bool Invoke(KeyValuePair<string, Base.IItem> entry)
             {
-                if (!arg.Key.StartsWith(name, StringComparison.OrdinalIgnoreCase))
+                if (!entry.Key.StartsWith(name, StringComparison.OrdinalIgnoreCase))
                 {
                     return false;
                 }
-                var kind = (Base.AttributeType)tree[arg.Key].Attributes["type"];
+                var kind = (Base.AttributeType)tree[entry.Key].Attributes["type"];
                 return kind == Base.AttributeType.Variable || kind == Base.AttributeType.Drive;
             }
         }
@@ -1062,9 +1059,9 @@ namespace PowerShellSE
                 this.name = name;
             }
 
-            internal bool Invoke(KeyValuePair<string, Base.IItem> arg)
+            internal bool Invoke(KeyValuePair<string, Base.IItem> entry)
             {
-                return arg.Key.StartsWith(name, StringComparison.OrdinalIgnoreCase);
+                return entry.Key.StartsWith(name, StringComparison.OrdinalIgnoreCase);
             }
         }
 
@@ -1076,9 +1073,9 @@ namespace PowerShellSE
             {
             }
 
-            internal Tuple<string, StringComparer> Invoke(KeyValuePair<string, Base.IItem> arg)
+            internal Tuple<string, StringComparer> Invoke(KeyValuePair<string, Base.IItem> entry)
             {
-                return new Tuple<string, StringComparer>(arg.Key, StringComparer.OrdinalIgnoreCase);
+                return new Tuple<string, StringComparer>(entry.Key, StringComparer.OrdinalIgnoreCase);
             }
         }
 
@@ -1088,13 +1085,13 @@ namespace PowerShellSE
         {
             internal ITextBuffer textBuffer;
             internal FSharpRef<Ps1Completion.Ps1CompletionProvider> @this;
-            internal int cax;
+            internal int treeStage;
             public Ps1CompletionProvider(ITextBuffer textBuffer)
             {
                 this.@this = new FSharpRef<Ps1Completion.Ps1CompletionProvider>(null);
                 this.textBuffer = textBuffer;
                 this.@this.contents = this;
-                this.cax = 1;
+                this.treeStage = 1;
             }
         }
 
@@ -1106,9 +1103,9 @@ namespace PowerShellSE
             {
             }
 
-            internal bool Invoke(KeyValuePair<string, Base.IItem> arg)
+            internal bool Invoke(KeyValuePair<string, Base.IItem> entry)
             {
-                return new Regex("\\.").Split(arg.Key).Length == 1;
+                return new Regex("\\.").Split(entry.Key).Length == 1;
             }
         }
 
@@ -1120,9 +1117,9 @@ namespace PowerShellSE
             {
             }
 
-            internal string Invoke(KeyValuePair<string, Base.IItem> arg)
+            internal string Invoke(KeyValuePair<string, Base.IItem> entry)
             {
-                return arg.Key;
+                return entry.Key;
             }
         }
 
@@ -1134,9 +1131,9 @@ namespace PowerShellSE
             {
             }
 
-            internal string Invoke(KeyValuePair<string, Base.IItem> arg)
+            internal string Invoke(KeyValuePair<string, Base.IItem> entry)
             {
-                return arg.Key;
+                return entry.Key;
             }
         }
 
@@ -1152,10 +1149,10 @@ namespace PowerShellSE
                 this.parts = parts;
             }
 
-            internal bool Invoke(KeyValuePair<string, Base.IItem> arg)
+            internal bool Invoke(KeyValuePair<string, Base.IItem> entry)
             {
-                return arg.Key.StartsWith(left, StringComparison.OrdinalIgnoreCase)
-                    && arg.Key.Split('.').Length == parts.Length;
+                return entry.Key.StartsWith(left, StringComparison.OrdinalIgnoreCase)
+                    && entry.Key.Split('.').Length == parts.Length;
             }
         }
 
@@ -1163,16 +1160,16 @@ namespace PowerShellSE
         [Serializable]
         internal sealed class MemberNameInequalityFilter
         {
-            public MemberInfo mem;
+            public MemberInfo member;
 
-            public MemberNameInequalityFilter(MemberInfo mem)
+            public MemberNameInequalityFilter(MemberInfo member)
             {
-                this.mem = mem;
+                this.member = member;
             }
 
-            internal bool Invoke(MemberInfo arg)
+            internal bool Invoke(MemberInfo other)
             {
-                return string.Compare(arg.Name, mem.Name, StringComparison.OrdinalIgnoreCase) != 0;
+                return string.Compare(other.Name, member.Name, StringComparison.OrdinalIgnoreCase) != 0;
             }
         }
 
@@ -1226,13 +1223,13 @@ namespace PowerShellSE
         {
             internal static SortedDictionary<string, Base.IItem> CompletionTree
             {
-                get { return Assets.CompletionState.SortedItems; }
-                set { Assets.CompletionState.SortedItems = value; }
+                get { return Assets.CompletionState.CompletionTree; }
+                set { Assets.CompletionState.CompletionTree = value; }
             }
             internal static bool IsFirstTime
             {
-                get { return Assets.CompletionState.IsActive; }
-                set { Assets.CompletionState.IsActive = value; }
+                get { return Assets.CompletionState.IsFirstTime; }
+                set { Assets.CompletionState.IsFirstTime = value; }
             }
         }
     }
