@@ -123,8 +123,8 @@ internal static partial class XmlCompletion {
 
     internal ReadOnlyCollection<ICompletion> GetCompletions(int position) {
       // The first request builds the type tree that the PowerShell provider's first request starts, and waits for it.
-      if (version == 1) {
-        version = 2;
+      if (treeStage == 1) {
+        treeStage = 2;
         FSharpAsync.RunSynchronously(new Ps1Completion.LoggedCompletionInitializer().Invoke(null), null, null);
       }
       string text = textBuffer.CurrentSnapshot.GetText();

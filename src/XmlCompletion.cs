@@ -18,13 +18,13 @@ internal static partial class XmlCompletion {
   
     internal ITextBuffer textBuffer;
     internal FSharpRef<XmlCompletionProvider> @this;
-    internal int version;
+    internal int treeStage;
  
  public XmlCompletionProvider(ITextBuffer textBuffer) {
      this.@this=new FSharpRef<XmlCompletionProvider>(null);
       this.textBuffer=textBuffer;
       this.@this.contents=this;
-      this.version=1;
+      this.treeStage=1;
  } }
 
 
@@ -34,13 +34,13 @@ internal static partial class XmlCompletion {
   
     internal ITextBuffer textBuffer;
     internal FSharpRef<Ps1XmlCompletionProvider> @this;
-    internal int version;
+    internal int treeStage;
  
  public Ps1XmlCompletionProvider(ITextBuffer textBuffer) {
      this.@this=new FSharpRef<Ps1XmlCompletionProvider>(null);
       this.textBuffer=textBuffer;
       this.@this.contents=this;
-      this.version=1;
+      this.treeStage=1;
  } }
 
 
@@ -50,13 +50,13 @@ internal static partial class XmlCompletion {
   
     internal ITextBuffer textBuffer;
     internal FSharpRef<XamlCompletionProvider> @this;
-    internal int version;
+    internal int treeStage;
  
  public XamlCompletionProvider(ITextBuffer textBuffer) {
      this.@this=new FSharpRef<XamlCompletionProvider>(null);
       this.textBuffer=textBuffer;
       this.@this.contents=this;
-      this.version=1;
+      this.treeStage=1;
  } }
 
   [Serializable]
@@ -69,8 +69,8 @@ internal static partial class XmlCompletion {
   
  
     internal bool Invoke(
-                 KeyValuePair<string,Type> arg) =>
-                 Base.cnh(arg.Value); }
+                 KeyValuePair<string,Type> entry) =>
+                 Base.cnh(entry.Value); }
 
   [SpecialName]
   [CompilationMapping(SourceConstructFlags.Closure)]
@@ -84,8 +84,8 @@ internal static partial class XmlCompletion {
  }
  
     internal bool Invoke(
-                 KeyValuePair<string,Type> arg) =>
-                  string.Compare(arg.Key.Split('.').Last(),this.names[0],StringComparison.OrdinalIgnoreCase) == 0; }
+                 KeyValuePair<string,Type> entry) =>
+                  string.Compare(entry.Key.Split('.').Last(),this.names[0],StringComparison.OrdinalIgnoreCase) == 0; }
 
   [Serializable]
   [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -97,8 +97,8 @@ internal static partial class XmlCompletion {
   
  
     internal string Invoke(
-                 PropertyInfo arg) =>
-                  arg.Name; }
+                 PropertyInfo property) =>
+                  property.Name; }
 
   [Serializable]
   [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -110,8 +110,8 @@ internal static partial class XmlCompletion {
   
  
     internal string Invoke(
-                 KeyValuePair<string,Type> arg) =>
-                  arg.Key.Split('.').Last<string>(); }
+                 KeyValuePair<string,Type> entry) =>
+                  entry.Key.Split('.').Last<string>(); }
 
   [Serializable]
   [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -126,8 +126,8 @@ internal static partial class XmlCompletion {
  }
  
     internal bool Invoke(
-                 KeyValuePair<string,Type> arg) =>
-                  propertyInfo.PropertyType.IsAssignableFrom(arg.Value); }
+                 KeyValuePair<string,Type> entry) =>
+                  propertyInfo.PropertyType.IsAssignableFrom(entry.Value); }
 
   [SpecialName]
   [CompilationMapping(SourceConstructFlags.Closure)]
@@ -141,8 +141,8 @@ internal static partial class XmlCompletion {
  }
  
     internal bool Invoke(
-                 KeyValuePair<string,Type> arg) =>
-                  this.genericArgs.First<Type>().IsAssignableFrom(arg.Value); }
+                 KeyValuePair<string,Type> entry) =>
+                  this.genericArgs.First<Type>().IsAssignableFrom(entry.Value); }
 
   [Serializable]
   [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -157,8 +157,8 @@ internal static partial class XmlCompletion {
  }
  
     internal bool Invoke(
-                 KeyValuePair<string,Type> arg) =>
-                  propertyInfo.PropertyType.IsAssignableFrom(arg.Value); }
+                 KeyValuePair<string,Type> entry) =>
+                  propertyInfo.PropertyType.IsAssignableFrom(entry.Value); }
 
   [Serializable]
   [SpecialName]
@@ -170,7 +170,7 @@ internal static partial class XmlCompletion {
   
  
     internal bool Invoke(
-                 KeyValuePair<string,Type> arg) =>
+                 KeyValuePair<string,Type> entry) =>
                   true; }
 
   [Serializable]
@@ -186,8 +186,8 @@ internal static partial class XmlCompletion {
  }
  
     internal bool Invoke(
-                 Type arg) =>
-                  Base.cnh(arg)&&arg.FullName.EndsWith($".{this.node}",StringComparison.OrdinalIgnoreCase); }
+                 Type type) =>
+                  Base.cnh(type)&&type.FullName.EndsWith($".{this.node}",StringComparison.OrdinalIgnoreCase); }
 
   [Serializable]
   [SpecialName]
@@ -204,26 +204,8 @@ internal static partial class XmlCompletion {
  }
  
     internal bool Invoke(
-                 Type arg)
-                  {
-                    bool b=Base.cnh(arg);
-                    bool b2;
-
-                    if(b)
-                      b2=arg.FullName.EndsWith($".{this.node}",StringComparison.OrdinalIgnoreCase);
-                    else
-                      b2=false;
-
-                    if(b2){
-                      {
-                       PropertyInfo a=arg.GetProperty(this.property);
-
-                        return !Operators.Equals(a,null);
-                      }
-                    }
-                    else
-                      return false;
-                  } }
+                 Type type) =>
+                  Base.cnh(type)&&type.FullName.EndsWith($".{this.node}",StringComparison.OrdinalIgnoreCase)&&!Operators.Equals(type.GetProperty(this.property),null); }
 
   [Serializable]
   [Sealed]
