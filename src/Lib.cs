@@ -157,7 +157,7 @@ namespace PowerShellSE
         }
         internal interface ICompletionProviderEx : ICompletionProvider
         {
-            void AfterCommit(ITextView p0, ICompletion p1);
+            void AfterCommit(ITextView textView, ICompletion completion);
         }
         
         internal interface IClassifierEx : IClassifier
@@ -168,9 +168,9 @@ namespace PowerShellSE
         internal interface IPs1Classifier : IClassifierEx
         {
             IList<PSToken> Tokens { get; set; }
-            int GetTokenIndexAt(int p0);
-            PSToken GetTokenAt(int p0);
-            IClassificationType GetClassificationType(PSTokenType p0);
+            int GetTokenIndexAt(int position);
+            PSToken GetTokenAt(int position);
+            IClassificationType GetClassificationType(PSTokenType type);
         }
 
         internal static String CurrentCompletionToken
@@ -310,8 +310,8 @@ namespace PowerShellSE
         
         internal interface IXmlClassifier : IClassifier
         {
-            IList<ClassificationSpan> ReadXml(string p0, ITextSnapshot p1, CancellationToken p2);
-            XmlNodeType GetXmlNodeType(IClassificationType p0);
+            IList<ClassificationSpan> ReadXml(string text, ITextSnapshot snapshot, CancellationToken cancellationToken);
+            XmlNodeType GetXmlNodeType(IClassificationType type);
         }
     }
 }
