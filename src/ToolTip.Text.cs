@@ -30,7 +30,7 @@ namespace PowerShellSE
 
         /// The text shown over a token: the help synopsis of a command or parameter, the type of a variable,
         /// member or type, the description of a keyword or operator. Null when there is nothing to say.
-        internal static string GetToolTipString(PSToken token, ITextBuffer buf, Lib.IPs1Classifier c)
+        internal static string GetToolTipString(PSToken token, ITextBuffer buffer, Lib.IPs1Classifier classifier)
         {
             switch (token.Type)
             {
@@ -42,7 +42,7 @@ namespace PowerShellSE
                 }
                 case PSTokenType.CommandParameter:
                 {
-                    var commandToken = Ps1Completion.FindCommandToken(c.Tokens, c.Tokens.IndexOf(token) - 1);
+                    var commandToken = Ps1Completion.FindCommandToken(classifier.Tokens, classifier.Tokens.IndexOf(token) - 1);
                     if (commandToken == null) return null;
                     string name = token.Content.TrimStart('-').TrimEnd(':');
                     var help = FindHelp(commandToken.Content);
@@ -56,22 +56,22 @@ namespace PowerShellSE
                 case PSTokenType.Variable:
                 {
                     var value = Provider.GetOwnerValue(token, new[] { "$" + token.Content });
-                    var type = value != null ? PSObject.AsPSObject(value).BaseObject.GetType() : Provider.GetTypeByPath(token, new[] { "$" + token.Content }, c.Tokens);
+                    var type = value != null ? PSObject.AsPSObject(value).BaseObject.GetType() : Provider.GetTypeByPath(token, new[] { "$" + token.Content }, classifier.Tokens);
                     return type == null ? "$" + token.Content : "[" + type.FullName + "] $" + token.Content;
                 }
                 case PSTokenType.Member:
                 {
-                    var owner = Lib.GetOwnerToken(token, c);
+                    var owner = Lib.GetOwnerToken(token, classifier);
                     if (owner == null) return null;
-                    var path = Lib.GetOwnerPath(buf, owner, token);
-                    bool isStatic = c.Tokens.IndexOf(token) > 0 && c.Tokens[c.Tokens.IndexOf(token) - 1].Content == "::";
+                    var path = Lib.GetOwnerPath(buffer, owner, token);
+                    bool isStatic = classifier.Tokens.IndexOf(token) > 0 && classifier.Tokens[classifier.Tokens.IndexOf(token) - 1].Content == "::";
                     var ownerPath = path.Take(path.Length - 1).ToArray();
                     Type type;
                     if (isStatic) type = Lib.GetTypeByName(owner.Content);
                     else
                     {
                         var value = Provider.GetOwnerValue(owner, ownerPath);
-                        type = value != null ? PSObject.AsPSObject(value).BaseObject.GetType() : Provider.GetTypeByPath(owner, ownerPath, c.Tokens);
+                        type = value != null ? PSObject.AsPSObject(value).BaseObject.GetType() : Provider.GetTypeByPath(owner, ownerPath, classifier.Tokens);
                     }
                     var members = type == null ? new MemberInfo[0] : Lib.GetMembers(type.FullName, isStatic).Where(m => string.Equals(m.Name, token.Content, StringComparison.OrdinalIgnoreCase)).ToArray();
                     return members.Length == 0 ? null : string.Join("\n", members.Select(m => m.ToString()));

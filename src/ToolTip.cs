@@ -20,9 +20,9 @@ namespace PowerShellSE
                 this.name = name;
             }
 
-            internal bool Invoke(string arg)
+            internal bool Invoke(string key)
             {
-                return string.Compare(arg, name, StringComparison.OrdinalIgnoreCase) == 0;
+                return string.Compare(key, name, StringComparison.OrdinalIgnoreCase) == 0;
             }
         }
 
@@ -35,9 +35,9 @@ namespace PowerShellSE
                 this.name = name;
             }
 
-            internal bool Invoke(XElement arg)
+            internal bool Invoke(XElement element)
             {
-                string elementName = arg.Attribute(XName.Get("name")).Value;
+                string elementName = element.Attribute(XName.Get("name")).Value;
                 return string.Compare(elementName, name, StringComparison.OrdinalIgnoreCase) == 0;
             }
         }
