@@ -55,7 +55,7 @@ namespace PowerShellSE
             {
                 if (o is CommandKey)
                 {
-                    return ((CommandKey)this).ToString().CompareTo(o.ToString()) == 0;
+                    return this.ToString().CompareTo(o.ToString()) == 0;
                 }
             }
             return false;
@@ -63,30 +63,26 @@ namespace PowerShellSE
 
         public override int GetHashCode()
         {
-            var obj = (CommandKey)(this);
-            return obj.ToString().GetHashCode();
+            return this.ToString().GetHashCode();
         }
 
         public override string ToString()
         {
             string result;
-            var obj = (CommandKey)(this);
-            if (string.IsNullOrEmpty(obj.ModuleName))
+            if (string.IsNullOrEmpty(this.ModuleName))
             {
-                result = obj.Name;
+                result = this.Name;
             }
             else
             {
-                result = string.Format("{0}#{1}", obj.ModuleName, obj.Name); ;
+                result = string.Format("{0}#{1}", this.ModuleName, this.Name);
             }
             return result;
         }
 
         int IComparable.CompareTo(Object obj)
         {
-            string a = ((CommandKey)this).ToString();
-            string b = ((CommandKey)(obj)).ToString();
-            return string.Compare(a, b, StringComparison.OrdinalIgnoreCase);
+            return string.Compare(this.ToString(), ((CommandKey)obj).ToString(), StringComparison.OrdinalIgnoreCase);
         }
     }
 
@@ -102,22 +98,18 @@ namespace PowerShellSE
         }
         internal void OnPropertyChanged(string name)
         {
-            var that = (SupportPropertyChanged)(this);
-            that._propertyChanged.Trigger(that, new PropertyChangedEventArgs(name));
+            this._propertyChanged.Trigger(this, new PropertyChangedEventArgs(name));
         }
         
         event PropertyChangedEventHandler INotifyPropertyChanged.PropertyChanged
         {
             add
             {
-                SupportPropertyChanged i;
-                i = (this);
-                ((IDelegateEvent<PropertyChangedEventHandler>)(object)i._propertyChanged).AddHandler(value);
+                ((IDelegateEvent<PropertyChangedEventHandler>)this._propertyChanged).AddHandler(value);
             }
             remove
             {
-                var i = (SupportPropertyChanged)(this);
-                ((IDelegateEvent<PropertyChangedEventHandler>)(object)i._propertyChanged).RemoveHandler(value);
+                ((IDelegateEvent<PropertyChangedEventHandler>)this._propertyChanged).RemoveHandler(value);
             }
         }
     }
@@ -373,22 +365,22 @@ namespace PowerShellSE
         internal bool _readonly;
         internal bool _isDirty;
         // Constructors
-        public WatchItemModel(string n, object v, bool r)
+        public WatchItemModel(string name, object value, bool isReadonly)
         {
-            _name = n;
-            _value = v;
-            _readonly = r;
+            _name = name;
+            _value = value;
+            _readonly = isReadonly;
             _isDirty = true;
         }
         
-        public WatchItemModel(string n, object v)
-            : this(n, v, true)
+        public WatchItemModel(string name, object value)
+            : this(name, value, true)
         {
             
         }
 
-        public WatchItemModel(string n)
-            : this(n, null)
+        public WatchItemModel(string name)
+            : this(name, null)
         {
             
         }
@@ -876,7 +868,7 @@ namespace PowerShellSE
     public class ZoomModel : SupportPropertyChanged
     {
         internal double _current;
-        internal string[] _dscales;
+        internal string[] _predefinedZooms;
         internal static int StaticInitState;
         [Microsoft.VisualStudio.AssetSystem.ServiceConsumption]
         internal static IClassificationTypeRegistry ClassificationTypeRegistry;
@@ -887,8 +879,8 @@ namespace PowerShellSE
         public ZoomModel()
         {
             _current = 1.00;
-            _dscales = (from double z in new double[] { 0.25, 0.50, 1.00, 1.50, 2.00, 4.00 }
-                       select ZoomToString(z)).ToArray<string>();
+            _predefinedZooms = (from zoom in new double[] { 0.25, 0.50, 1.00, 1.50, 2.00, 4.00 }
+                       select ZoomToString(zoom)).ToArray<string>();
         }
 
         // Members
@@ -896,7 +888,7 @@ namespace PowerShellSE
         {
             get
             {
-                return this._dscales;
+                return this._predefinedZooms;
             }
         }
         
@@ -932,12 +924,9 @@ namespace PowerShellSE
             }
         }
 
-        internal string ZoomToString(double z)
+        internal string ZoomToString(double zoom)
         {
-            string result;
-            var a = 100 * z;
-            result = string.Format("{0}", a) + " %";
-            return result;
+            return string.Format("{0}", 100 * zoom) + " %";
         }
     }
 
@@ -1010,7 +999,7 @@ namespace PowerShellSE
     [AbstractClassAttribute()]
     public abstract class WorkItem : SupportPropertyChanged
     {
-        public abstract void LoadFile(string p0);
+        public abstract void LoadFile(string path);
 
         public abstract void UpdateMarks();
         
