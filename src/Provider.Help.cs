@@ -17,16 +17,16 @@ namespace PowerShellSE
             internal PSObject item;
             internal IDisposable logScope;
             internal HelpParam currentParam;
-            internal IEnumerator<HelpParam> @enum;
+            internal IEnumerator<HelpParam> enumerator;
             internal int state;
             internal HelpParam current;
 
-            public HelpParamSequence(PSObject item, IDisposable logScope, HelpParam currentParam, IEnumerator<HelpParam> @enum, int state, HelpParam current)
+            public HelpParamSequence(PSObject item, IDisposable logScope, HelpParam currentParam, IEnumerator<HelpParam> enumerator, int state, HelpParam current)
             {
                 this.item = item;
                 this.logScope = logScope;
                 this.currentParam = currentParam;
-                this.@enum = @enum;
+                this.enumerator = enumerator;
                 this.state = state;
                 this.current = current;
             }
@@ -54,15 +54,15 @@ namespace PowerShellSE
                         this.state = 1;
                         if (!Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<PSObject>(this.item, null))
                         {
-                            this.@enum = Provider.ParametersFromHelpItem(this.item, null).GetEnumerator();
+                            this.enumerator = Provider.ParametersFromHelpItem(this.item, null).GetEnumerator();
                             this.state = 2;
                             moveNext = true;
                         }
                         break;
                 }
-                if (moveNext && this.@enum.MoveNext())
+                if (moveNext && this.enumerator.MoveNext())
                 {
-                    this.currentParam = this.@enum.Current;
+                    this.currentParam = this.enumerator.Current;
                     this.state = 3;
                     this.current = this.currentParam;
                     return 1;
@@ -70,8 +70,8 @@ namespace PowerShellSE
                 if (this.state != 1)
                 {
                     this.state = 1;
-                    Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.Dispose<IEnumerator<HelpParam>>(this.@enum);
-                    this.@enum = null;
+                    Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.Dispose<IEnumerator<HelpParam>>(this.enumerator);
+                    this.enumerator = null;
                 }
                 this.state = 4;
                 Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.Dispose<IDisposable>(this.logScope);
@@ -82,7 +82,7 @@ namespace PowerShellSE
 
             public override void Close()
             {
-                Exception ex = null;
+                Exception error = null;
                 while (this.state != 4)
                 {
                     try
@@ -90,7 +90,7 @@ namespace PowerShellSE
                         if (this.state != 0 && this.state != 1)
                         {
                             this.state = 1;
-                            Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.Dispose<IEnumerator<HelpParam>>(this.@enum);
+                            Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.Dispose<IEnumerator<HelpParam>>(this.enumerator);
                         }
                         if (this.state == 1)
                         {
@@ -100,14 +100,14 @@ namespace PowerShellSE
                         this.state = 4;
                         this.current = null;
                     }
-                    catch (Exception exception1)
+                    catch (Exception ex)
                     {
-                        ex = exception1;
+                        error = ex;
                     }
                 }
-                if (ex != null)
+                if (error != null)
                 {
-                    throw ex;
+                    throw error;
                 }
             }
 
