@@ -26,7 +26,7 @@ namespace PowerShellSE
                     ((Microsoft.FSharp.Control.IDelegateEvent<EventHandler<DebuggerStopEventArgs>>)this._debuggerStop).AddHandler(value);
                     lock (this._debuggerStop)
                     {
-                        if (this._dbgStop == null) this._dbgStop = new EngineStop(this);
+                        if (this._engineStop == null) this._engineStop = new EngineStop(this);
                     }
                 }
                 remove
@@ -112,7 +112,7 @@ namespace PowerShellSE
             internal void Resume(DebuggerResumeAction action)
             {
                 this._dbgResumeAction = action;
-                this._dbgEvent.Set();
+                this._resumeEvent.Set();
             }
 
             /// Evaluates the script with the arguments in the stopped scope (a watch expression); null when not stopped.
@@ -127,7 +127,7 @@ namespace PowerShellSE
                     this._error = null;
                     this._dbgInvokeComplete.Reset();
                     this._dbgInvokeReady.Set();
-                    if (WaitHandle.WaitAny(new WaitHandle[] { this._dbgInvokeComplete, this._dbgEvent, this._exitEvent }) != 0) return null;
+                    if (WaitHandle.WaitAny(new WaitHandle[] { this._dbgInvokeComplete, this._resumeEvent, this._exitEvent }) != 0) return null;
                     if (this._error != null) throw this._error;
                     return this._result;
                 }
@@ -157,11 +157,11 @@ namespace PowerShellSE
                 if (e.Breakpoints.Count > 0 && !e.Breakpoints.Any(breakpoint => Breakpoints.Hit(breakpoint, Condition))) return;
                 try
                 {
-                    this._dbgEvent.Reset();
+                    this._resumeEvent.Reset();
                     this._dbgInvokeReady.Reset();
                     this._dbgResumeAction = DebuggerResumeAction.Continue;
                     this._debuggerStop.Trigger<PSDebugger>(this.@this.contents, e);
-                    WaitHandle[] handles = { this._dbgEvent, this._exitEvent, this._dbgInvokeReady };
+                    WaitHandle[] handles = { this._resumeEvent, this._exitEvent, this._dbgInvokeReady };
                     int signaled;
                     while ((signaled = WaitHandle.WaitAny(handles)) == 2)
                     {

@@ -217,9 +217,9 @@ namespace PowerShellSE
                 ps.Runspace = runspace;
                 ps.AddScript(script).AddCommand("Out-String").AddParameter("Stream");
                 this._offset = offset;
-                if (this._psStateChanged != null) this._psStateChanged.Dispose();
+                if (this._pipelineRun != null) this._pipelineRun.Dispose();
                 var run = new PipelineRun(this, ps, suppressOutput, suppressError);
-                this._psStateChanged = run;
+                this._pipelineRun = run;
                 this._pipeline = ps;
                 ps.BeginInvoke<PSObject, PSObject>(null, run.output);
             }
@@ -248,7 +248,7 @@ namespace PowerShellSE
             public void Dispose()
             {
                 this._debugger.Dispose();
-                if (this._psStateChanged != null) this._psStateChanged.Dispose();
+                if (this._pipelineRun != null) this._pipelineRun.Dispose();
                 this._host.Runspace.Dispose();
             }
         }
@@ -313,7 +313,7 @@ namespace PowerShellSE
                 this.@this = new FSharpRef<PSDebugger>(null);
                 this.@this.contents = this;
                 this._debuggerStop = new Base.FastEventHandler<DebuggerStopEventArgs>();
-                this._dbgEvent = new ManualResetEvent(false);
+                this._resumeEvent = new ManualResetEvent(false);
                 this._exitEvent = new ManualResetEvent(false);
                 this._dbgInvokeReady = new ManualResetEvent(false);
                 this._dbgInvokeComplete = new ManualResetEvent(false);
@@ -325,7 +325,7 @@ namespace PowerShellSE
             public void Dispose()
             {
                 this._exitEvent.Set();
-                this._dbgEvent.Dispose();
+                this._resumeEvent.Dispose();
                 this._exitEvent.Dispose();
                 this._dbgInvokeReady.Dispose();
                 this._dbgInvokeComplete.Dispose();

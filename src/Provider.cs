@@ -103,11 +103,11 @@ namespace PowerShellSE
     }
     
     /// Appends error record category information to the specified string
-    internal static void WriteErrorDetails (ErrorRecord record, StringBuilder s)
+    internal static void WriteErrorDetails (ErrorRecord record, StringBuilder builder)
     {
       if (record.CategoryInfo != null && !string.IsNullOrEmpty (record.FullyQualifiedErrorId))
       {
-        s.AppendLine ("    + CategoryInfo          : " + record.CategoryInfo.ToString().Replace("ParentContainsErrorRecordException", record.FullyQualifiedErrorId))
+        builder.AppendLine ("    + CategoryInfo          : " + record.CategoryInfo.ToString().Replace("ParentContainsErrorRecordException", record.FullyQualifiedErrorId))
          .AppendLine ("    + FullyQualifiedErrorId : " + record.FullyQualifiedErrorId);
       }
     }
@@ -119,20 +119,18 @@ namespace PowerShellSE
       if (parameters != null && (parameters.Value is PSObject)
       && (parameters.Value != null))
       {
-        var cache = ((PSObject)(parameters.Value)).Properties["Parameter"];
-        parameters = cache;
+        parameters = ((PSObject)(parameters.Value)).Properties["Parameter"];
       }
       
-      PSPropertyInfo infoCache = parameters;
-      if (infoCache != null && (infoCache.Value != null))
+      if (parameters != null && (parameters.Value != null))
       {
-        var value = infoCache.Value;
+        var value = parameters.Value;
         
-        var ps = value is object[] ? ((object[])value).OfType<PSObject>() : value as IEnumerable<PSObject>;
+        var items = value is object[] ? ((object[])value).OfType<PSObject>() : value as IEnumerable<PSObject>;
         
-        if (ps != null)
+        if (items != null)
         {
-          return ps.Select(p => new HelpParam (p));
+          return items.Select(p => new HelpParam (p));
         }
         
         var dict = value as IDictionary<string, ParameterMetadata>;
@@ -207,7 +205,7 @@ namespace PowerShellSE
       internal Base.FastEventHandler<PSInvocationStateChangedEventArgs> _stateChanged;
       internal Base.FastEventHandler<PSDataReadyEventArgs<Object>> _dataReady;
       internal Base.FastEventHandler<PSDataReadyEventArgs<ErrorRecord>> _error;
-      internal System.IDisposable _psStateChanged;
+      internal System.IDisposable _pipelineRun;
       internal System.Collections.Generic.IList<CommandInfo> _defaultCommands;
       internal int initState;
       
@@ -347,7 +345,7 @@ namespace PowerShellSE
       internal Runspace runspace;
       internal FSharpRef<PSDebugger> @this;
       internal Base.FastEventHandler<DebuggerStopEventArgs> _debuggerStop;
-      internal System.Threading.ManualResetEvent _dbgEvent;
+      internal System.Threading.ManualResetEvent _resumeEvent;
       internal System.Threading.ManualResetEvent _exitEvent;
       internal System.Threading.ManualResetEvent _dbgInvokeReady;
       internal System.Threading.ManualResetEvent _dbgInvokeComplete;
@@ -356,7 +354,7 @@ namespace PowerShellSE
       internal System.Exception _error;
       internal System.Collections.ObjectModel.Collection<PSObject> _result;
       internal DebuggerResumeAction _dbgResumeAction;
-      internal System.IDisposable _dbgStop;
+      internal System.IDisposable _engineStop;
       internal System.Collections.Generic.Dictionary<string,System.Collections.Generic.IDictionary<int,System.Management.Automation.Breakpoint>> _breakpoints;
       internal System.Func<bool> _isOnDelegate;
       internal System.Func<bool> _inBreakpointDelegate;
