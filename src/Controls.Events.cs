@@ -142,7 +142,7 @@ namespace PowerShellSE
         {
             internal void Invoke()
             {
-                ((ITextCaret)this.view.Caret).MoveTo(this.sp.GetSpan(this.sn).Start);
+                this.view.Caret.MoveTo(this.sp.GetSpan(this.sn).Start);
                 this.view.VisualElement.Focus();
             }
         }

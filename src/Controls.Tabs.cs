@@ -174,12 +174,12 @@ namespace PowerShellSE
 
         internal static IEnumerable<WorkItem> WorkItems
         {
-            get { return ((ItemsControl)Lib.EditorHost.MainHost).Items.OfType<TabItem>().Select(page => (WorkItem)page.DataContext).ToList(); }
+            get { return Lib.EditorHost.MainHost.Items.OfType<TabItem>().Select(page => (WorkItem)page.DataContext).ToList(); }
         }
 
         static WorkItem AddTab(TabWorkItem item)
         {
-            ((ItemsControl)Lib.EditorHost.MainHost).Items.Add(item.View);
+            Lib.EditorHost.MainHost.Items.Add(item.View);
             Lib.EditorHost.MainHost.SelectedItem = item.View;
             return item;
         }
@@ -271,8 +271,8 @@ namespace PowerShellSE
         internal static bool CloseTab(WorkItem item)
         {
             if (!MayClose(item)) return false;
-            ((ItemsControl)Lib.EditorHost.MainHost).Items.Remove(item.View);
-            if (((ItemsControl)Lib.EditorHost.MainHost).Items.Count == 0) NewTab();
+            Lib.EditorHost.MainHost.Items.Remove(item.View);
+            if (Lib.EditorHost.MainHost.Items.Count == 0) NewTab();
             return true;
         }
 
@@ -301,7 +301,7 @@ namespace PowerShellSE
         internal static void ChangeTab()
         {
             System.Windows.Controls.Primitives.Selector host = Lib.EditorHost.MainHost;
-            host.SelectedIndex = (host.SelectedIndex + 1) % ((ItemsControl)host).Items.Count;
+            host.SelectedIndex = (host.SelectedIndex + 1) % host.Items.Count;
         }
 
         /// Commands.CopyPath: the file's path to the clipboard.

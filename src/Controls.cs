@@ -66,7 +66,7 @@ namespace PowerShellSE
               Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
             }
             
-            return ((Microsoft.VisualStudio.Text.IPropertyOwner)(((Microsoft.VisualStudio.Text.Editor.ITextView)(((WorkItem)Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis(this.@this.contents)).Editor.TextView)).TextBuffer)).Properties.GetProperty<Microsoft.VisualStudio.Text.ITextBufferDocument>("DocumentProperty").FilePath;
+            return Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis(this.@this.contents).Editor.TextView.TextBuffer.Properties.GetProperty<Microsoft.VisualStudio.Text.ITextBufferDocument>(Lib.DocumentPropertyName).FilePath;
           }
         }
         
@@ -76,7 +76,7 @@ namespace PowerShellSE
               Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
             }
             
-            return ((System.Collections.Generic.IList<TextViewMarkInfo>)(_marks));
+            return _marks;
           }
         }
         
@@ -549,7 +549,7 @@ namespace PowerShellSE
         }
         
         public override Microsoft.FSharp.Core.Unit Invoke(System.Management.Automation.PSInvocationStateChangedEventArgs ea) {
-          object a = Lib.DispatcherInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(new CaretStateCapture(this.caret, ea).Invoke), false);
+          Lib.DispatcherInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(new CaretStateCapture(this.caret, ea).Invoke), false);
           return null;
         }
       }
@@ -642,11 +642,9 @@ namespace PowerShellSE
         }
         
         internal TextViewMarkInfo Invoke(TextViewMarkInfo arg) {
-          Microsoft.VisualStudio.Text.ITextSnapshot c = ((Microsoft.VisualStudio.Text.Editor.ITextView)this.x._editor.TextView).TextSnapshot;
-          Microsoft.VisualStudio.Text.ITrackingSpan a;
-          Microsoft.VisualStudio.Text.SnapshotSpan b = arg.span.GetSpan(arg.span.TextBuffer.CurrentSnapshot);
-          a = c.CreateTrackingSpan(b.Span, Microsoft.VisualStudio.Text.SpanTrackingMode.EdgeExclusive);
-          return new TextViewMarkInfo(a, arg.markType, arg._data);
+          Microsoft.VisualStudio.Text.ITextSnapshot snapshot = this.x._editor.TextView.TextSnapshot;
+          Microsoft.VisualStudio.Text.SnapshotSpan span = arg.span.GetSpan(arg.span.TextBuffer.CurrentSnapshot);
+          return new TextViewMarkInfo(snapshot.CreateTrackingSpan(span.Span, Microsoft.VisualStudio.Text.SpanTrackingMode.EdgeExclusive), arg.markType, arg._data);
         }
       }
       
@@ -663,7 +661,7 @@ namespace PowerShellSE
         }
         
         internal void Invoke() {
-          bool a = this.v.Focus();
+          this.v.Focus();
         }
       }
       
@@ -817,7 +815,7 @@ namespace PowerShellSE
         }
         
         public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler<Microsoft.VisualStudio.Text.Editor.CaretPositionChangedEventArgs> eventDelegate) {
-          ((Microsoft.VisualStudio.Text.Editor.ITextCaret)this.eventTarget).PositionChanged += eventDelegate;
+          this.eventTarget.PositionChanged += eventDelegate;
           return null;
         }
       }
@@ -833,7 +831,7 @@ namespace PowerShellSE
         }
         
         public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler<Microsoft.VisualStudio.Text.Editor.CaretPositionChangedEventArgs> eventDelegate) {
-          ((Microsoft.VisualStudio.Text.Editor.ITextCaret)this.eventTarget).PositionChanged -= eventDelegate;
+          this.eventTarget.PositionChanged -= eventDelegate;
           return null;
         }
       }
@@ -880,7 +878,7 @@ namespace PowerShellSE
         }
         
         public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler<Microsoft.VisualStudio.Text.Editor.TextViewLayoutChangedEventArgs> eventDelegate) {
-          ((Microsoft.VisualStudio.Text.Editor.ITextView)this.eventTarget).LayoutChanged += eventDelegate;
+          this.eventTarget.LayoutChanged += eventDelegate;
           return null;
         }
       }
@@ -896,7 +894,7 @@ namespace PowerShellSE
         }
         
         public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler<Microsoft.VisualStudio.Text.Editor.TextViewLayoutChangedEventArgs> eventDelegate) {
-          ((Microsoft.VisualStudio.Text.Editor.ITextView)this.eventTarget).LayoutChanged -= eventDelegate;
+          this.eventTarget.LayoutChanged -= eventDelegate;
           return null;
         }
       }
