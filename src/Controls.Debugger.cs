@@ -41,17 +41,17 @@ namespace PowerShellSE
                     }
                     catch (Exception ex)
                     {
-                        Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(new ExceptionHolder(ex).Invoke), true);
+                        Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(new ExceptionReporter(ex).Invoke), true);
                     }
                     this.item.Marks.Remove(mark);
                 }
                 foreach (TextViewMarkInfo mark in this.item.Marks.Where(new CurrentStatementMarkPredicate().Invoke).ToList()) this.item.Marks.Remove(mark);
-                Lib.DispatcherInvoke(DispatcherPriority.Background, new Action(new NoopCaptureA().Invoke), true);
+                Lib.DispatcherInvoke(DispatcherPriority.Background, new Action(new ActiveTabMarksUpdater().Invoke), true);
                 return null;
             }
         }
 
-        internal sealed partial class ExceptionHolder
+        internal sealed partial class ExceptionReporter
         {
             internal void Invoke()
             {
@@ -60,7 +60,7 @@ namespace PowerShellSE
             }
         }
 
-        internal sealed partial class NoopCaptureA
+        internal sealed partial class ActiveTabMarksUpdater
         {
             /// The active tab redraws its marks.
             internal void Invoke()

@@ -39,11 +39,11 @@ namespace PowerShellSE
             Lib.EditorHost.MainHost.SelectionChanged += (sender, e) => { if (e.OriginalSource == Lib.EditorHost.MainHost) UpdateXamlView(); };
             window.Closing += (sender, e) => e.Cancel = !MayCloseAll();
             DispatcherTimer timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(200) };
-            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler, EventArgs>(new TimerTickAttacher(timer), new TimerTickDetacher(timer), new EventHandlerFactory()), new EventArgsNoopFunc());
-            DebuggerStopNoopFunc dbgStop = new DebuggerStopNoopFunc();
-            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler, EventArgs>(new PoshInitializedAttacher(), new PoshInitializedDetacher(), new InitializedHandlerFactory()), new DebuggerStopForwarder(dbgStop));
-            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler<Provider.PSDataReadyEventArgs<object>>, Provider.PSDataReadyEventArgs<object>>(new DataReadyAttacher(), new DataReadyDetacher(), new DataReadyHandlerFactory()), new DataReadyNoopFunc());
-            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler<Provider.PSDataReadyEventArgs<System.Management.Automation.ErrorRecord>>, Provider.PSDataReadyEventArgs<System.Management.Automation.ErrorRecord>>(new ErrorAttacher(), new ErrorDetacher(), new ErrorHandlerFactory()), new ErrorNoopFunc());
+            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler, EventArgs>(new TimerTickAttacher(timer), new TimerTickDetacher(timer), new EventHandlerFactory()), new OutputTimerTickHandler());
+            DebuggerStopHandler dbgStop = new DebuggerStopHandler();
+            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler, EventArgs>(new PoshInitializedAttacher(), new PoshInitializedDetacher(), new InitializedHandlerFactory()), new PoshInitializedHandler(dbgStop));
+            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler<Provider.PSDataReadyEventArgs<object>>, Provider.PSDataReadyEventArgs<object>>(new DataReadyAttacher(), new DataReadyDetacher(), new DataReadyHandlerFactory()), new DataReadyHandler());
+            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler<Provider.PSDataReadyEventArgs<System.Management.Automation.ErrorRecord>>, Provider.PSDataReadyEventArgs<System.Management.Automation.ErrorRecord>>(new ErrorAttacher(), new ErrorDetacher(), new ErrorHandlerFactory()), new ErrorRecordHandler());
             CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler<PSInvocationStateChangedEventArgs>, PSInvocationStateChangedEventArgs>(new StateChangedAttacher(), new StateChangedDetacher(), new StateChangedRelayFactory()), new TimerStateChangedHandler(timer));
             EditorShell.CreateLocalsView(EditorShell.Windows);
             Provider.Posh.Init();
@@ -77,7 +77,7 @@ namespace PowerShellSE
             item.UpdateMarks();
         }
 
-        internal partial class TabEventHolder
+        internal partial class CloseButtonClickHandler
         {
             public override Unit Invoke(RoutedEventArgs e)
             {
@@ -86,7 +86,7 @@ namespace PowerShellSE
             }
         }
 
-        internal partial class TabDragHolder
+        internal partial class TabDragOverHandler
         {
             /// Files dragged over the tab's editor are taken as a copy.
             public override Unit Invoke(DragEventArgs e)
@@ -98,7 +98,7 @@ namespace PowerShellSE
             }
         }
 
-        internal partial class DebuggerInfoHolder
+        internal partial class DebuggerInfoUpdater
         {
             /// The debugger is on while a script runs.
             public override Unit Invoke(PSInvocationStateChangedEventArgs ea)
@@ -118,7 +118,7 @@ namespace PowerShellSE
             }
         }
 
-        internal partial class CaretPropertyHolder
+        internal partial class CaretStatusRefresher
         {
             /// The debugger info changed: the status bar reads the caret model's status again.
             public override Unit Invoke(System.ComponentModel.PropertyChangedEventArgs e)
@@ -128,7 +128,7 @@ namespace PowerShellSE
             }
         }
 
-        internal partial class EventArgsNoopFunc
+        internal partial class OutputTimerTickHandler
         {
             /// The output timer: written output goes to the output view.
             public override Unit Invoke(EventArgs e)
@@ -155,7 +155,7 @@ namespace PowerShellSE
                 string script = this.ea.InvocationInfo.ScriptName;
                 WorkItem item = string.IsNullOrEmpty(script) ? Lib.EditorHost.GetActiveWorkItem() : OpenFile(script);
                 if (item == null) return;
-                new NoopCaptureB().Invoke();
+                new CurrentStatementClearer().Invoke();
                 IWpfTextView view = item.Editor.TextView;
                 ITextSnapshot sn = view.TextSnapshot;
                 int first = string.IsNullOrEmpty(script) ? sn.GetLineFromPosition(Math.Min(Provider.Posh.Offset, sn.Length)).LineNumber : 0;
@@ -168,7 +168,7 @@ namespace PowerShellSE
             }
         }
 
-        internal partial class DebuggerStopNoopFunc
+        internal partial class DebuggerStopHandler
         {
             public override Unit Invoke(System.Management.Automation.DebuggerStopEventArgs ea)
             {
@@ -177,7 +177,7 @@ namespace PowerShellSE
             }
         }
 
-        internal sealed partial class NoopCaptureB
+        internal sealed partial class CurrentStatementClearer
         {
             /// No tab shows a current statement, and the help view searches the new index.
             internal void Invoke()
@@ -187,19 +187,19 @@ namespace PowerShellSE
             }
         }
 
-        internal partial class DebuggerStopForwarder
+        internal partial class PoshInitializedHandler
         {
             /// The runspace is (re)initialised: old current statements go, and the stop handler follows its debugger.
             public override Unit Invoke(EventArgs e)
             {
-                Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(new NoopCaptureB().Invoke), true);
+                Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(new CurrentStatementClearer().Invoke), true);
                 Provider.PSDebugger debugger = Provider.Posh.Debugger;
                 CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler<System.Management.Automation.DebuggerStopEventArgs>, System.Management.Automation.DebuggerStopEventArgs>(new DebuggerStopAttacher(debugger), new DebuggerStopDetacher(debugger), new DebuggerStopHandlerFactory()), this.dbgStop);
                 return null;
             }
         }
 
-        internal partial class DataReadyNoopFunc
+        internal partial class DataReadyHandler
         {
             /// Script output goes to the output view.
             public override Unit Invoke(Provider.PSDataReadyEventArgs<object> e)
@@ -212,7 +212,7 @@ namespace PowerShellSE
             }
         }
 
-        internal partial class ErrorNoopFunc
+        internal partial class ErrorRecordHandler
         {
             /// Each error: the output so far, a squiggle at its position, then its text in the output view.
             public override Unit Invoke(Provider.PSDataReadyEventArgs<System.Management.Automation.ErrorRecord> e)
@@ -238,12 +238,12 @@ namespace PowerShellSE
             /// Commands follow the new state; a finished run leaves no current statement.
             internal void Invoke()
             {
-                if (this.ea.InvocationStateInfo.State != PSInvocationState.Running) new NoopCaptureB().Invoke();
+                if (this.ea.InvocationStateInfo.State != PSInvocationState.Running) new CurrentStatementClearer().Invoke();
                 CommandManager.InvalidateRequerySuggested();
             }
         }
 
-        internal sealed partial class TimerSnapshot
+        internal sealed partial class OutputTimerStarter
         {
             internal void Invoke()
             {
@@ -251,7 +251,7 @@ namespace PowerShellSE
             }
         }
 
-        internal sealed partial class TimerCapture
+        internal sealed partial class OutputTimerStopper
         {
             internal void Invoke()
             {
@@ -268,10 +268,10 @@ namespace PowerShellSE
                 PSInvocationState state = ea.InvocationStateInfo.State;
                 Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(new StateChangedCapture(ea).Invoke), true);
                 if (state == PSInvocationState.Running)
-                    Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(new TimerSnapshot(this.timer).Invoke), true);
+                    Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(new OutputTimerStarter(this.timer).Invoke), true);
                 else if (state == PSInvocationState.Completed || state == PSInvocationState.Failed || state == PSInvocationState.Stopped)
                 {
-                    Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(new TimerCapture(this.timer).Invoke), true);
+                    Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(new OutputTimerStopper(this.timer).Invoke), true);
                     Lib.DispatcherInvoke(DispatcherPriority.Background, new Action(new HelpIndexUpdater().Invoke), true);
                 }
                 return null;

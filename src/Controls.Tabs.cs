@@ -36,8 +36,8 @@ namespace PowerShellSE
                 this._page = page;
                 this.initStage = 1;
                 CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<System.Windows.Input.MouseButtonEventHandler, System.Windows.Input.MouseButtonEventArgs>(new TabRightClickAttacher(page), new TabRightClickDetacher(page), new MouseButtonHandlerFactory()), new TabSelectOnClick(page));
-                CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new CloseButtonClickAttacher(closeButton), new CloseButtonClickDetacher(closeButton), new RoutedEventHandlerFactory()), new TabEventHolder(page));
-                CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<DragEventHandler, DragEventArgs>(new DecoratorPreviewDragOverAttacher(host), new DecoratorPreviewDragOverDetacher(host), new DragEventHandlerFactory()), new TabDragHolder(page));
+                CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new CloseButtonClickAttacher(closeButton), new CloseButtonClickDetacher(closeButton), new RoutedEventHandlerFactory()), new CloseButtonClickHandler(page));
+                CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<DragEventHandler, DragEventArgs>(new DecoratorPreviewDragOverAttacher(host), new DecoratorPreviewDragOverDetacher(host), new DragEventHandlerFactory()), new TabDragOverHandler(page));
                 CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<DragEventHandler, DragEventArgs>(new DecoratorDropAttacher(host), new DecoratorDropDetacher(host), new DropEventHandlerFactory()), FuncConvert.ToFSharpFunc<DragEventArgs>(e =>
                 {
                     string[] files = e.Data.GetData(DataFormats.FileDrop) as string[];
@@ -45,9 +45,9 @@ namespace PowerShellSE
                     OpenFiles(files);
                     e.Handled = true;
                 }));
-                CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler<System.Management.Automation.PSInvocationStateChangedEventArgs>, System.Management.Automation.PSInvocationStateChangedEventArgs>(new AttachStateChanged(), new DetachStateChanged(), new InvocationStateChangedHandlerFactory()), new DebuggerInfoHolder(this._debuggerInfo));
+                CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler<System.Management.Automation.PSInvocationStateChangedEventArgs>, System.Management.Automation.PSInvocationStateChangedEventArgs>(new AttachStateChanged(), new DetachStateChanged(), new InvocationStateChangedHandlerFactory()), new DebuggerInfoUpdater(this._debuggerInfo));
                 CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler<System.Management.Automation.PSInvocationStateChangedEventArgs>, System.Management.Automation.PSInvocationStateChangedEventArgs>(new SubscribeStateChanged(), new UnsubscribeStateChanged(), new InvocationStateChangedRelayFactory()), new CaretDispatchHandler(this._caret));
-                CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<System.ComponentModel.PropertyChangedEventHandler, System.ComponentModel.PropertyChangedEventArgs>(new PropertyChangedAttacher(this._debuggerInfo), new PropertyChangedDetacher(this._debuggerInfo), new PropertyChangedHandlerFactory()), new CaretPropertyHolder(this._caret));
+                CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<System.ComponentModel.PropertyChangedEventHandler, System.ComponentModel.PropertyChangedEventArgs>(new PropertyChangedAttacher(this._debuggerInfo), new PropertyChangedDetacher(this._debuggerInfo), new PropertyChangedHandlerFactory()), new CaretStatusRefresher(this._caret));
                 this.LoadFile(file);
             }
 

@@ -255,12 +255,12 @@ namespace PowerShellSE
         }
       }
       
-      internal partial class TabEventHolder : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>
+      internal partial class CloseButtonClickHandler : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>
       {
         
         public System.Windows.Controls.TabItem page;
         
-        internal TabEventHolder(System.Windows.Controls.TabItem page) {
+        internal CloseButtonClickHandler(System.Windows.Controls.TabItem page) {
           this.page = page;
         }
       }
@@ -326,12 +326,12 @@ namespace PowerShellSE
         }
       }
       
-      internal partial class TabDragHolder : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DragEventArgs, Microsoft.FSharp.Core.Unit>
+      internal partial class TabDragOverHandler : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DragEventArgs, Microsoft.FSharp.Core.Unit>
       {
         
         public System.Windows.Controls.TabItem page;
         
-        internal TabDragHolder(System.Windows.Controls.TabItem page) {
+        internal TabDragOverHandler(System.Windows.Controls.TabItem page) {
           this.page = page;
         }
       }
@@ -455,12 +455,12 @@ namespace PowerShellSE
       }
       
       [Serializable()]
-      internal partial class DebuggerInfoHolder : Microsoft.FSharp.Core.FSharpFunc<System.Management.Automation.PSInvocationStateChangedEventArgs, Microsoft.FSharp.Core.Unit>
+      internal partial class DebuggerInfoUpdater : Microsoft.FSharp.Core.FSharpFunc<System.Management.Automation.PSInvocationStateChangedEventArgs, Microsoft.FSharp.Core.Unit>
       {
         
         public DebuggerInfoModel info;
         
-        internal DebuggerInfoHolder(DebuggerInfoModel info) {
+        internal DebuggerInfoUpdater(DebuggerInfoModel info) {
           this.info = info;
         }
       }
@@ -618,12 +618,12 @@ namespace PowerShellSE
       }
       
       [Serializable()]
-      internal partial class CaretPropertyHolder : Microsoft.FSharp.Core.FSharpFunc<System.ComponentModel.PropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>
+      internal partial class CaretStatusRefresher : Microsoft.FSharp.Core.FSharpFunc<System.ComponentModel.PropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>
       {
         
         public CaretModel caret;
         
-        internal CaretPropertyHolder(CaretModel caret) {
+        internal CaretStatusRefresher(CaretModel caret) {
           this.caret = caret;
         }
       }
@@ -1088,12 +1088,12 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed partial class ExceptionHolder
+      internal sealed partial class ExceptionReporter
       {
         
         public System.Exception ex;
         
-        public ExceptionHolder(System.Exception ex) {
+        public ExceptionReporter(System.Exception ex) {
           this.ex = ex;
         }
       }
@@ -1117,10 +1117,10 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed partial class NoopCaptureA
+      internal sealed partial class ActiveTabMarksUpdater
       {
         
-        public NoopCaptureA() {
+        public ActiveTabMarksUpdater() {
         }
       }
       
@@ -1186,10 +1186,10 @@ namespace PowerShellSE
       }
       
       [Serializable()]
-      internal partial class EventArgsNoopFunc : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>
+      internal partial class OutputTimerTickHandler : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>
       {
         
-        internal EventArgsNoopFunc() {
+        internal OutputTimerTickHandler() {
         }
       }
       
@@ -1226,10 +1226,10 @@ namespace PowerShellSE
       }
       
       [Serializable()]
-      internal partial class DebuggerStopNoopFunc : Microsoft.FSharp.Core.FSharpFunc<System.Management.Automation.DebuggerStopEventArgs, Microsoft.FSharp.Core.Unit>
+      internal partial class DebuggerStopHandler : Microsoft.FSharp.Core.FSharpFunc<System.Management.Automation.DebuggerStopEventArgs, Microsoft.FSharp.Core.Unit>
       {
         
-        internal DebuggerStopNoopFunc() {
+        internal DebuggerStopHandler() {
         }
       }
       
@@ -1309,10 +1309,10 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed partial class NoopCaptureB
+      internal sealed partial class CurrentStatementClearer
       {
         
-        public NoopCaptureB() {
+        public CurrentStatementClearer() {
         }
       }
       
@@ -1382,12 +1382,12 @@ namespace PowerShellSE
       }
       
       [Serializable()]
-      internal partial class DebuggerStopForwarder : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>
+      internal partial class PoshInitializedHandler : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>
       {
         
         public Microsoft.FSharp.Core.FSharpFunc<System.Management.Automation.DebuggerStopEventArgs, Microsoft.FSharp.Core.Unit> dbgStop;
         
-        internal DebuggerStopForwarder(Microsoft.FSharp.Core.FSharpFunc<System.Management.Automation.DebuggerStopEventArgs, Microsoft.FSharp.Core.Unit> dbgStop) {
+        internal PoshInitializedHandler(Microsoft.FSharp.Core.FSharpFunc<System.Management.Automation.DebuggerStopEventArgs, Microsoft.FSharp.Core.Unit> dbgStop) {
           this.dbgStop = dbgStop;
         }
       }
@@ -1515,10 +1515,10 @@ namespace PowerShellSE
       }
       
       [Serializable()]
-      internal partial class DataReadyNoopFunc : Microsoft.FSharp.Core.FSharpFunc<Provider.PSDataReadyEventArgs<object>, Microsoft.FSharp.Core.Unit>
+      internal partial class DataReadyHandler : Microsoft.FSharp.Core.FSharpFunc<Provider.PSDataReadyEventArgs<object>, Microsoft.FSharp.Core.Unit>
       {
         
-        internal DataReadyNoopFunc() {
+        internal DataReadyHandler() {
         }
       }
       
@@ -1613,10 +1613,10 @@ namespace PowerShellSE
       }
       
       [Serializable()]
-      internal partial class ErrorNoopFunc : Microsoft.FSharp.Core.FSharpFunc<Provider.PSDataReadyEventArgs<System.Management.Automation.ErrorRecord>, Microsoft.FSharp.Core.Unit>
+      internal partial class ErrorRecordHandler : Microsoft.FSharp.Core.FSharpFunc<Provider.PSDataReadyEventArgs<System.Management.Automation.ErrorRecord>, Microsoft.FSharp.Core.Unit>
       {
         
-        internal ErrorNoopFunc() {
+        internal ErrorRecordHandler() {
         }
       }
       
@@ -1724,12 +1724,12 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed partial class TimerCapture
+      internal sealed partial class OutputTimerStopper
       {
         
         public System.Windows.Threading.DispatcherTimer timer;
         
-        public TimerCapture(System.Windows.Threading.DispatcherTimer timer) {
+        public OutputTimerStopper(System.Windows.Threading.DispatcherTimer timer) {
           this.timer = timer;
         }
       }
@@ -1753,12 +1753,12 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed partial class TimerSnapshot
+      internal sealed partial class OutputTimerStarter
       {
         
         public System.Windows.Threading.DispatcherTimer timer;
         
-        public TimerSnapshot(System.Windows.Threading.DispatcherTimer timer) {
+        public OutputTimerStarter(System.Windows.Threading.DispatcherTimer timer) {
           this.timer = timer;
         }
       }
