@@ -142,7 +142,7 @@ namespace PowerShellSE
         {
             internal void Invoke()
             {
-                this.view.Caret.MoveTo(this.sp.GetSpan(this.sn).Start);
+                this.view.Caret.MoveTo(this.span.GetSpan(this.snapshot).Start);
                 this.view.VisualElement.Focus();
             }
         }
@@ -157,13 +157,13 @@ namespace PowerShellSE
                 if (item == null) return;
                 new CurrentStatementClearer().Invoke();
                 IWpfTextView view = item.Editor.TextView;
-                ITextSnapshot sn = view.TextSnapshot;
-                int first = string.IsNullOrEmpty(script) ? sn.GetLineFromPosition(Math.Min(Provider.Posh.Offset, sn.Length)).LineNumber : 0;
-                ITextSnapshotLine line = sn.GetLineFromLineNumber(Math.Max(0, Math.Min(first + this.ea.InvocationInfo.ScriptLineNumber, sn.LineCount) - 1));
-                TextViewMarkInfo mark = CreateLineMark(sn, line.Start, TextViewMarks.currentstatement, null);
+                ITextSnapshot snapshot = view.TextSnapshot;
+                int first = string.IsNullOrEmpty(script) ? snapshot.GetLineFromPosition(Math.Min(Provider.Posh.Offset, snapshot.Length)).LineNumber : 0;
+                ITextSnapshotLine line = snapshot.GetLineFromLineNumber(Math.Max(0, Math.Min(first + this.ea.InvocationInfo.ScriptLineNumber, snapshot.LineCount) - 1));
+                TextViewMarkInfo mark = CreateLineMark(snapshot, line.Start, TextViewMarks.currentstatement, null);
                 item.Marks.Add(mark);
                 item.UpdateMarks();
-                Lib.DispatcherInvoke(DispatcherPriority.Background, new Action(new TrackingSpanCapture(view, sn, mark.span).Invoke), true);
+                Lib.DispatcherInvoke(DispatcherPriority.Background, new Action(new TrackingSpanCapture(view, snapshot, mark.span).Invoke), true);
                 CommandManager.InvalidateRequerySuggested();
             }
         }

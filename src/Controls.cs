@@ -188,7 +188,7 @@ namespace PowerShellSE
           this.page = page;
         }
         
-        public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Input.MouseButtonEventArgs _arg1) {
+        public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Input.MouseButtonEventArgs e) {
           this.page.IsSelected = true;
           return null;
         }
@@ -635,16 +635,16 @@ namespace PowerShellSE
       internal sealed class MarkTrackingMapper
       {
         
-        public Controls.TabWorkItem x;
+        public Controls.TabWorkItem item;
         
-        public MarkTrackingMapper(Controls.TabWorkItem x) {
-          this.x = x;
+        public MarkTrackingMapper(Controls.TabWorkItem item) {
+          this.item = item;
         }
         
-        internal TextViewMarkInfo Invoke(TextViewMarkInfo arg) {
-          Microsoft.VisualStudio.Text.ITextSnapshot snapshot = this.x._editor.TextView.TextSnapshot;
-          Microsoft.VisualStudio.Text.SnapshotSpan span = arg.span.GetSpan(arg.span.TextBuffer.CurrentSnapshot);
-          return new TextViewMarkInfo(snapshot.CreateTrackingSpan(span.Span, Microsoft.VisualStudio.Text.SpanTrackingMode.EdgeExclusive), arg.markType, arg._data);
+        internal TextViewMarkInfo Invoke(TextViewMarkInfo mark) {
+          Microsoft.VisualStudio.Text.ITextSnapshot snapshot = this.item._editor.TextView.TextSnapshot;
+          Microsoft.VisualStudio.Text.SnapshotSpan span = mark.span.GetSpan(mark.span.TextBuffer.CurrentSnapshot);
+          return new TextViewMarkInfo(snapshot.CreateTrackingSpan(span.Span, Microsoft.VisualStudio.Text.SpanTrackingMode.EdgeExclusive), mark.markType, mark._data);
         }
       }
       
@@ -654,14 +654,14 @@ namespace PowerShellSE
       internal sealed class FocusInvoker
       {
         
-        public System.Windows.FrameworkElement v;
+        public System.Windows.FrameworkElement element;
         
-        public FocusInvoker(System.Windows.FrameworkElement v) {
-          this.v = v;
+        public FocusInvoker(System.Windows.FrameworkElement element) {
+          this.element = element;
         }
         
         internal void Invoke() {
-          this.v.Focus();
+          this.element.Focus();
         }
       }
       
@@ -1001,8 +1001,8 @@ namespace PowerShellSE
         public BreakpointMarkPredicate() {
         }
         
-        internal bool Invoke(TextViewMarkInfo arg) {
-          return arg.markType == TextViewMarks.breakpoint;
+        internal bool Invoke(TextViewMarkInfo mark) {
+          return mark.markType == TextViewMarks.breakpoint;
         }
       }
       
@@ -1079,8 +1079,8 @@ namespace PowerShellSE
         public BreakpointMarkFilter() {
         }
         
-        internal bool Invoke(TextViewMarkInfo arg) {
-          return arg.markType == TextViewMarks.breakpoint;
+        internal bool Invoke(TextViewMarkInfo mark) {
+          return mark.markType == TextViewMarks.breakpoint;
         }
       }
       
@@ -1108,8 +1108,8 @@ namespace PowerShellSE
         public CurrentStatementMarkPredicate() {
         }
         
-        internal bool Invoke(TextViewMarkInfo arg) {
-          return arg.markType == TextViewMarks.currentstatement;
+        internal bool Invoke(TextViewMarkInfo mark) {
+          return mark.markType == TextViewMarks.currentstatement;
         }
       }
       
@@ -1201,14 +1201,14 @@ namespace PowerShellSE
         
         public Microsoft.VisualStudio.Text.Editor.IWpfTextView view;
         
-        public Microsoft.VisualStudio.Text.ITextSnapshot sn;
+        public Microsoft.VisualStudio.Text.ITextSnapshot snapshot;
         
-        public Microsoft.VisualStudio.Text.ITrackingSpan sp;
+        public Microsoft.VisualStudio.Text.ITrackingSpan span;
         
-        public TrackingSpanCapture(Microsoft.VisualStudio.Text.Editor.IWpfTextView view, Microsoft.VisualStudio.Text.ITextSnapshot sn, Microsoft.VisualStudio.Text.ITrackingSpan sp) {
+        public TrackingSpanCapture(Microsoft.VisualStudio.Text.Editor.IWpfTextView view, Microsoft.VisualStudio.Text.ITextSnapshot snapshot, Microsoft.VisualStudio.Text.ITrackingSpan span) {
           this.view = view;
-          this.sn = sn;
-          this.sp = sp;
+          this.snapshot = snapshot;
+          this.span = span;
         }
       }
       
@@ -1300,8 +1300,8 @@ namespace PowerShellSE
         public CurrentStatementMarkFilter() {
         }
         
-        internal bool Invoke(TextViewMarkInfo arg) {
-          return arg.markType == TextViewMarks.currentstatement;
+        internal bool Invoke(TextViewMarkInfo mark) {
+          return mark.markType == TextViewMarks.currentstatement;
         }
       }
       
