@@ -66,7 +66,7 @@ namespace PowerShellSE
               Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
             }
             
-            return ((Microsoft.VisualStudio.Text.IPropertyOwner)(((Microsoft.VisualStudio.Text.Editor.ITextView)(((WorkItem)Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis(this.@this.contents)).Editor.TextView)).TextBuffer)).Properties.GetProperty<Microsoft.VisualStudio.Text.ITextBufferDocument>("DocumentProperty").FilePath;
+            return Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis(this.@this.contents).Editor.TextView.TextBuffer.Properties.GetProperty<Microsoft.VisualStudio.Text.ITextBufferDocument>(Lib.DocumentPropertyName).FilePath;
           }
         }
         
@@ -76,7 +76,7 @@ namespace PowerShellSE
               Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.FailInit();
             }
             
-            return ((System.Collections.Generic.IList<TextViewMarkInfo>)(_marks));
+            return _marks;
           }
         }
         
@@ -188,7 +188,7 @@ namespace PowerShellSE
           this.page = page;
         }
         
-        public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Input.MouseButtonEventArgs _arg1) {
+        public override Microsoft.FSharp.Core.Unit Invoke(System.Windows.Input.MouseButtonEventArgs e) {
           this.page.IsSelected = true;
           return null;
         }
@@ -255,12 +255,12 @@ namespace PowerShellSE
         }
       }
       
-      internal partial class TabEventHolder : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>
+      internal partial class CloseButtonClickHandler : Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>
       {
         
         public System.Windows.Controls.TabItem page;
         
-        internal TabEventHolder(System.Windows.Controls.TabItem page) {
+        internal CloseButtonClickHandler(System.Windows.Controls.TabItem page) {
           this.page = page;
         }
       }
@@ -326,12 +326,12 @@ namespace PowerShellSE
         }
       }
       
-      internal partial class TabDragHolder : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DragEventArgs, Microsoft.FSharp.Core.Unit>
+      internal partial class TabDragOverHandler : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DragEventArgs, Microsoft.FSharp.Core.Unit>
       {
         
         public System.Windows.Controls.TabItem page;
         
-        internal TabDragHolder(System.Windows.Controls.TabItem page) {
+        internal TabDragOverHandler(System.Windows.Controls.TabItem page) {
           this.page = page;
         }
       }
@@ -455,12 +455,12 @@ namespace PowerShellSE
       }
       
       [Serializable()]
-      internal partial class DebuggerInfoHolder : Microsoft.FSharp.Core.FSharpFunc<System.Management.Automation.PSInvocationStateChangedEventArgs, Microsoft.FSharp.Core.Unit>
+      internal partial class DebuggerInfoUpdater : Microsoft.FSharp.Core.FSharpFunc<System.Management.Automation.PSInvocationStateChangedEventArgs, Microsoft.FSharp.Core.Unit>
       {
         
         public DebuggerInfoModel info;
         
-        internal DebuggerInfoHolder(DebuggerInfoModel info) {
+        internal DebuggerInfoUpdater(DebuggerInfoModel info) {
           this.info = info;
         }
       }
@@ -549,7 +549,7 @@ namespace PowerShellSE
         }
         
         public override Microsoft.FSharp.Core.Unit Invoke(System.Management.Automation.PSInvocationStateChangedEventArgs ea) {
-          object a = Lib.DispatcherInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(new CaretStateCapture(this.caret, ea).Invoke), false);
+          Lib.DispatcherInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Action(new CaretStateCapture(this.caret, ea).Invoke), false);
           return null;
         }
       }
@@ -618,12 +618,12 @@ namespace PowerShellSE
       }
       
       [Serializable()]
-      internal partial class CaretPropertyHolder : Microsoft.FSharp.Core.FSharpFunc<System.ComponentModel.PropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>
+      internal partial class CaretStatusRefresher : Microsoft.FSharp.Core.FSharpFunc<System.ComponentModel.PropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>
       {
         
         public CaretModel caret;
         
-        internal CaretPropertyHolder(CaretModel caret) {
+        internal CaretStatusRefresher(CaretModel caret) {
           this.caret = caret;
         }
       }
@@ -635,18 +635,16 @@ namespace PowerShellSE
       internal sealed class MarkTrackingMapper
       {
         
-        public Controls.TabWorkItem x;
+        public Controls.TabWorkItem item;
         
-        public MarkTrackingMapper(Controls.TabWorkItem x) {
-          this.x = x;
+        public MarkTrackingMapper(Controls.TabWorkItem item) {
+          this.item = item;
         }
         
-        internal TextViewMarkInfo Invoke(TextViewMarkInfo arg) {
-          Microsoft.VisualStudio.Text.ITextSnapshot c = ((Microsoft.VisualStudio.Text.Editor.ITextView)this.x._editor.TextView).TextSnapshot;
-          Microsoft.VisualStudio.Text.ITrackingSpan a;
-          Microsoft.VisualStudio.Text.SnapshotSpan b = arg.span.GetSpan(arg.span.TextBuffer.CurrentSnapshot);
-          a = c.CreateTrackingSpan(b.Span, Microsoft.VisualStudio.Text.SpanTrackingMode.EdgeExclusive);
-          return new TextViewMarkInfo(a, arg.markType, arg._data);
+        internal TextViewMarkInfo Invoke(TextViewMarkInfo mark) {
+          Microsoft.VisualStudio.Text.ITextSnapshot snapshot = this.item._editor.TextView.TextSnapshot;
+          Microsoft.VisualStudio.Text.SnapshotSpan span = mark.span.GetSpan(mark.span.TextBuffer.CurrentSnapshot);
+          return new TextViewMarkInfo(snapshot.CreateTrackingSpan(span.Span, Microsoft.VisualStudio.Text.SpanTrackingMode.EdgeExclusive), mark.markType, mark._data);
         }
       }
       
@@ -656,14 +654,14 @@ namespace PowerShellSE
       internal sealed class FocusInvoker
       {
         
-        public System.Windows.FrameworkElement v;
+        public System.Windows.FrameworkElement element;
         
-        public FocusInvoker(System.Windows.FrameworkElement v) {
-          this.v = v;
+        public FocusInvoker(System.Windows.FrameworkElement element) {
+          this.element = element;
         }
         
         internal void Invoke() {
-          bool a = this.v.Focus();
+          this.element.Focus();
         }
       }
       
@@ -817,7 +815,7 @@ namespace PowerShellSE
         }
         
         public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler<Microsoft.VisualStudio.Text.Editor.CaretPositionChangedEventArgs> eventDelegate) {
-          ((Microsoft.VisualStudio.Text.Editor.ITextCaret)this.eventTarget).PositionChanged += eventDelegate;
+          this.eventTarget.PositionChanged += eventDelegate;
           return null;
         }
       }
@@ -833,7 +831,7 @@ namespace PowerShellSE
         }
         
         public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler<Microsoft.VisualStudio.Text.Editor.CaretPositionChangedEventArgs> eventDelegate) {
-          ((Microsoft.VisualStudio.Text.Editor.ITextCaret)this.eventTarget).PositionChanged -= eventDelegate;
+          this.eventTarget.PositionChanged -= eventDelegate;
           return null;
         }
       }
@@ -880,7 +878,7 @@ namespace PowerShellSE
         }
         
         public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler<Microsoft.VisualStudio.Text.Editor.TextViewLayoutChangedEventArgs> eventDelegate) {
-          ((Microsoft.VisualStudio.Text.Editor.ITextView)this.eventTarget).LayoutChanged += eventDelegate;
+          this.eventTarget.LayoutChanged += eventDelegate;
           return null;
         }
       }
@@ -896,7 +894,7 @@ namespace PowerShellSE
         }
         
         public override Microsoft.FSharp.Core.Unit Invoke(System.EventHandler<Microsoft.VisualStudio.Text.Editor.TextViewLayoutChangedEventArgs> eventDelegate) {
-          ((Microsoft.VisualStudio.Text.Editor.ITextView)this.eventTarget).LayoutChanged -= eventDelegate;
+          this.eventTarget.LayoutChanged -= eventDelegate;
           return null;
         }
       }
@@ -1003,8 +1001,8 @@ namespace PowerShellSE
         public BreakpointMarkPredicate() {
         }
         
-        internal bool Invoke(TextViewMarkInfo arg) {
-          return arg.markType == TextViewMarks.breakpoint;
+        internal bool Invoke(TextViewMarkInfo mark) {
+          return mark.markType == TextViewMarks.breakpoint;
         }
       }
       
@@ -1081,8 +1079,8 @@ namespace PowerShellSE
         public BreakpointMarkFilter() {
         }
         
-        internal bool Invoke(TextViewMarkInfo arg) {
-          return arg.markType == TextViewMarks.breakpoint;
+        internal bool Invoke(TextViewMarkInfo mark) {
+          return mark.markType == TextViewMarks.breakpoint;
         }
       }
       
@@ -1090,12 +1088,12 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed partial class ExceptionHolder
+      internal sealed partial class ExceptionReporter
       {
         
         public System.Exception ex;
         
-        public ExceptionHolder(System.Exception ex) {
+        public ExceptionReporter(System.Exception ex) {
           this.ex = ex;
         }
       }
@@ -1110,8 +1108,8 @@ namespace PowerShellSE
         public CurrentStatementMarkPredicate() {
         }
         
-        internal bool Invoke(TextViewMarkInfo arg) {
-          return arg.markType == TextViewMarks.currentstatement;
+        internal bool Invoke(TextViewMarkInfo mark) {
+          return mark.markType == TextViewMarks.currentstatement;
         }
       }
       
@@ -1119,10 +1117,10 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed partial class NoopCaptureA
+      internal sealed partial class ActiveTabMarksUpdater
       {
         
-        public NoopCaptureA() {
+        public ActiveTabMarksUpdater() {
         }
       }
       
@@ -1188,10 +1186,10 @@ namespace PowerShellSE
       }
       
       [Serializable()]
-      internal partial class EventArgsNoopFunc : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>
+      internal partial class OutputTimerTickHandler : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>
       {
         
-        internal EventArgsNoopFunc() {
+        internal OutputTimerTickHandler() {
         }
       }
       
@@ -1203,14 +1201,14 @@ namespace PowerShellSE
         
         public Microsoft.VisualStudio.Text.Editor.IWpfTextView view;
         
-        public Microsoft.VisualStudio.Text.ITextSnapshot sn;
+        public Microsoft.VisualStudio.Text.ITextSnapshot snapshot;
         
-        public Microsoft.VisualStudio.Text.ITrackingSpan sp;
+        public Microsoft.VisualStudio.Text.ITrackingSpan span;
         
-        public TrackingSpanCapture(Microsoft.VisualStudio.Text.Editor.IWpfTextView view, Microsoft.VisualStudio.Text.ITextSnapshot sn, Microsoft.VisualStudio.Text.ITrackingSpan sp) {
+        public TrackingSpanCapture(Microsoft.VisualStudio.Text.Editor.IWpfTextView view, Microsoft.VisualStudio.Text.ITextSnapshot snapshot, Microsoft.VisualStudio.Text.ITrackingSpan span) {
           this.view = view;
-          this.sn = sn;
-          this.sp = sp;
+          this.snapshot = snapshot;
+          this.span = span;
         }
       }
       
@@ -1228,10 +1226,10 @@ namespace PowerShellSE
       }
       
       [Serializable()]
-      internal partial class DebuggerStopNoopFunc : Microsoft.FSharp.Core.FSharpFunc<System.Management.Automation.DebuggerStopEventArgs, Microsoft.FSharp.Core.Unit>
+      internal partial class DebuggerStopHandler : Microsoft.FSharp.Core.FSharpFunc<System.Management.Automation.DebuggerStopEventArgs, Microsoft.FSharp.Core.Unit>
       {
         
-        internal DebuggerStopNoopFunc() {
+        internal DebuggerStopHandler() {
         }
       }
       
@@ -1302,8 +1300,8 @@ namespace PowerShellSE
         public CurrentStatementMarkFilter() {
         }
         
-        internal bool Invoke(TextViewMarkInfo arg) {
-          return arg.markType == TextViewMarks.currentstatement;
+        internal bool Invoke(TextViewMarkInfo mark) {
+          return mark.markType == TextViewMarks.currentstatement;
         }
       }
       
@@ -1311,10 +1309,10 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed partial class NoopCaptureB
+      internal sealed partial class CurrentStatementClearer
       {
         
-        public NoopCaptureB() {
+        public CurrentStatementClearer() {
         }
       }
       
@@ -1384,12 +1382,12 @@ namespace PowerShellSE
       }
       
       [Serializable()]
-      internal partial class DebuggerStopForwarder : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>
+      internal partial class PoshInitializedHandler : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>
       {
         
         public Microsoft.FSharp.Core.FSharpFunc<System.Management.Automation.DebuggerStopEventArgs, Microsoft.FSharp.Core.Unit> dbgStop;
         
-        internal DebuggerStopForwarder(Microsoft.FSharp.Core.FSharpFunc<System.Management.Automation.DebuggerStopEventArgs, Microsoft.FSharp.Core.Unit> dbgStop) {
+        internal PoshInitializedHandler(Microsoft.FSharp.Core.FSharpFunc<System.Management.Automation.DebuggerStopEventArgs, Microsoft.FSharp.Core.Unit> dbgStop) {
           this.dbgStop = dbgStop;
         }
       }
@@ -1517,10 +1515,10 @@ namespace PowerShellSE
       }
       
       [Serializable()]
-      internal partial class DataReadyNoopFunc : Microsoft.FSharp.Core.FSharpFunc<Provider.PSDataReadyEventArgs<object>, Microsoft.FSharp.Core.Unit>
+      internal partial class DataReadyHandler : Microsoft.FSharp.Core.FSharpFunc<Provider.PSDataReadyEventArgs<object>, Microsoft.FSharp.Core.Unit>
       {
         
-        internal DataReadyNoopFunc() {
+        internal DataReadyHandler() {
         }
       }
       
@@ -1615,10 +1613,10 @@ namespace PowerShellSE
       }
       
       [Serializable()]
-      internal partial class ErrorNoopFunc : Microsoft.FSharp.Core.FSharpFunc<Provider.PSDataReadyEventArgs<System.Management.Automation.ErrorRecord>, Microsoft.FSharp.Core.Unit>
+      internal partial class ErrorRecordHandler : Microsoft.FSharp.Core.FSharpFunc<Provider.PSDataReadyEventArgs<System.Management.Automation.ErrorRecord>, Microsoft.FSharp.Core.Unit>
       {
         
-        internal ErrorNoopFunc() {
+        internal ErrorRecordHandler() {
         }
       }
       
@@ -1726,12 +1724,12 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed partial class TimerCapture
+      internal sealed partial class OutputTimerStopper
       {
         
         public System.Windows.Threading.DispatcherTimer timer;
         
-        public TimerCapture(System.Windows.Threading.DispatcherTimer timer) {
+        public OutputTimerStopper(System.Windows.Threading.DispatcherTimer timer) {
           this.timer = timer;
         }
       }
@@ -1755,12 +1753,12 @@ namespace PowerShellSE
       [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
       [System.Runtime.CompilerServices.CompilerGenerated()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-      internal sealed partial class TimerSnapshot
+      internal sealed partial class OutputTimerStarter
       {
         
         public System.Windows.Threading.DispatcherTimer timer;
         
-        public TimerSnapshot(System.Windows.Threading.DispatcherTimer timer) {
+        public OutputTimerStarter(System.Windows.Threading.DispatcherTimer timer) {
           this.timer = timer;
         }
       }
