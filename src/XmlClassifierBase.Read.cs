@@ -32,7 +32,7 @@ namespace PowerShellSE
             this.@this.contents = this;
             if (textBuffer != null)
             {
-                CommonExtensions.AddToObservable(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<EventHandler<TextContentChangedEventArgs>, TextContentChangedEventArgs>(new Assets.ClassifierWorkflows.BufferChangedAdder2(textBuffer), new Assets.ClassifierWorkflows.BufferChangedRemover2(textBuffer), new Assets.ClassifierWorkflows.ChangedHandlerFactory2()), new Assets.ClassifierWorkflows.XmlChangeTokenizer { @this = this });
+                CommonExtensions.AddToObservable(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<EventHandler<TextContentChangedEventArgs>, TextContentChangedEventArgs>(new Assets.ClassifierWorkflows.XmlBufferChangedAdder(textBuffer), new Assets.ClassifierWorkflows.XmlBufferChangedRemover(textBuffer), new Assets.ClassifierWorkflows.XmlChangedHandlerFactory()), new Assets.ClassifierWorkflows.XmlChangeTokenizer { @this = this });
                 this.Tokenize(textBuffer.CurrentSnapshot);
             }
         }
@@ -108,7 +108,7 @@ namespace PowerShellSE
             }
             catch (XmlException xe)
             {
-                new Assets.ClassifierWorkflows.XmlCancelErrorPair(ct, xe).Invoke();
+                new Assets.ClassifierWorkflows.XmlErrorLogger(ct, xe).Invoke();
             }
             return spans;
         }

@@ -3,9 +3,9 @@ namespace Assets
     internal static partial class ClassifierWorkflows
     {
         /// The PowerShell parse of the snapshot's text, as Tokenize starts it.
-        static internal global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> ParseAsync(global::PowerShellSE.Ps1Classifier x, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
+        static internal global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> ParseAsync(global::PowerShellSE.Ps1Classifier classifier, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
         {
-            return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::Assets.ClassifierWorkflows.ParseLoggedStep(x, snapshot, text));
+            return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::Assets.ClassifierWorkflows.ParseLoggedStep(classifier, snapshot, text));
         }
         // The empty dispatches only let the UI thread catch up before the parse goes on.
         sealed internal partial class ParseEmptyDispatch
@@ -30,8 +30,8 @@ namespace Assets
         {
             internal void Invoke()
             {
-                this.x._parseErrors = this.errors.contents;
-                this.x.OnClassificationChanged(new global::Microsoft.VisualStudio.Text.SnapshotSpan(snapshot, 0, text.Length));
+                this.classifier._parseErrors = this.errors.contents;
+                this.classifier.OnClassificationChanged(new global::Microsoft.VisualStudio.Text.SnapshotSpan(snapshot, 0, text.Length));
             }
         }
     }

@@ -4,25 +4,22 @@ namespace Assets
     {
         [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
         static internal int InitializationState;
-        static internal void ParseAndApplyDefinitions(global::PowerShellSE.Ps1Classifier x, global::System.String text, global::System.Threading.CancellationToken cancellationToken, global::System.Threading.CancellationToken ct, global::Microsoft.FSharp.Core.FSharpRef<global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>> errors, global::Microsoft.FSharp.Core.Unit unit)
+        static internal void ParseAndApplyDefinitions(global::PowerShellSE.Ps1Classifier classifier, global::System.String text, global::System.Threading.CancellationToken cancellationToken, global::System.Threading.CancellationToken ct, global::Microsoft.FSharp.Core.FSharpRef<global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>> errors, global::Microsoft.FSharp.Core.Unit unit)
         {
-            global::System.Threading.CancellationToken cancellation = ct;
-            if (!cancellation.IsCancellationRequested)
+            if (!ct.IsCancellationRequested)
             {
-                global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::PowerShellSE.Ps1Classifier>(x.@this.contents).Parse(text, errors);
-                global::System.Collections.Generic.IList<global::System.Management.Automation.PSToken> tokens = ((global::PowerShellSE.Lib.IPs1Classifier)global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::PowerShellSE.Ps1Classifier>(x.@this.contents)).Tokens;
-                x.AddScriptDefinitions(tokens, cancellationToken);
+                global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::PowerShellSE.Ps1Classifier>(classifier.@this.contents).Parse(text, errors);
+                global::System.Collections.Generic.IList<global::System.Management.Automation.PSToken> tokens = ((global::PowerShellSE.Lib.IPs1Classifier)global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::PowerShellSE.Ps1Classifier>(classifier.@this.contents)).Tokens;
+                classifier.AddScriptDefinitions(tokens, cancellationToken);
             }
             return;
         }
-        static internal global::System.Collections.Generic.IList<global::System.Management.Automation.PSToken> GetTokens(global::PowerShellSE.Ps1Classifier x, global::Microsoft.FSharp.Core.Unit unit)
+        static internal global::System.Collections.Generic.IList<global::System.Management.Automation.PSToken> GetTokens(global::PowerShellSE.Ps1Classifier classifier, global::Microsoft.FSharp.Core.Unit unit)
         {
-            global::System.Collections.Generic.IList<global::System.Management.Automation.PSToken> tokens = x._tokens;
-            bool isMissing = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<global::System.Collections.Generic.IList<global::System.Management.Automation.PSToken>>(tokens, null);
             global::System.Collections.Generic.IList<global::System.Management.Automation.PSToken> result;
-            if (!isMissing)
+            if (!global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<global::System.Collections.Generic.IList<global::System.Management.Automation.PSToken>>(classifier._tokens, null))
             {
-                result = x._tokens;
+                result = classifier._tokens;
             }
             else
             {
@@ -30,34 +27,31 @@ namespace Assets
             }
             return result;
         }
-        static internal global::System.Collections.Generic.IList<global::Microsoft.VisualStudio.Text.Classification.ClassificationSpan> GetSpans(global::PowerShellSE.XmlClassifierBase x, global::Microsoft.FSharp.Core.Unit unit)
+        static internal global::System.Collections.Generic.IList<global::Microsoft.VisualStudio.Text.Classification.ClassificationSpan> GetSpans(global::PowerShellSE.XmlClassifierBase classifier, global::Microsoft.FSharp.Core.Unit unit)
         {
-            global::System.Collections.Generic.IList<global::Microsoft.VisualStudio.Text.Classification.ClassificationSpan> spans = x._spans;
-            bool isMissing = global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<global::System.Collections.Generic.IList<global::Microsoft.VisualStudio.Text.Classification.ClassificationSpan>>(spans, null);
             global::System.Collections.Generic.IList<global::Microsoft.VisualStudio.Text.Classification.ClassificationSpan> result;
-            if (isMissing)
+            if (global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<global::System.Collections.Generic.IList<global::Microsoft.VisualStudio.Text.Classification.ClassificationSpan>>(classifier._spans, null))
             {
                 result = new global::System.Collections.Generic.List<global::Microsoft.VisualStudio.Text.Classification.ClassificationSpan>();
             }
             else
             {
-                result = x._spans;
+                result = classifier._spans;
             }
             return result;
         }
-        static internal void ReadXmlSpans(global::PowerShellSE.XmlClassifierBase x, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text, global::System.Threading.CancellationToken cancellationToken, global::System.Threading.CancellationToken ct, global::Microsoft.FSharp.Core.Unit unit)
+        static internal void ReadXmlSpans(global::PowerShellSE.XmlClassifierBase classifier, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text, global::System.Threading.CancellationToken cancellationToken, global::System.Threading.CancellationToken ct, global::Microsoft.FSharp.Core.Unit unit)
         {
-            global::System.Threading.CancellationToken cancellation = ct;
-            if (!cancellation.IsCancellationRequested)
+            if (!ct.IsCancellationRequested)
             {
-                global::System.Object dispatchResult = global::PowerShellSE.Lib.DispatcherInvoke(global::System.Windows.Threading.DispatcherPriority.Normal, new global::System.Action(new global::Assets.ClassifierWorkflows.EmptyXmlDispatch().Invoke), false);
-                global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::PowerShellSE.XmlClassifierBase>(x.@this.contents).Spans = ((global::PowerShellSE.Lib.IXmlClassifier)global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::PowerShellSE.XmlClassifierBase>(x.@this.contents)).ReadXml(text, snapshot, cancellationToken);
+                global::PowerShellSE.Lib.DispatcherInvoke(global::System.Windows.Threading.DispatcherPriority.Normal, new global::System.Action(new global::Assets.ClassifierWorkflows.EmptyXmlDispatch().Invoke), false);
+                global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::PowerShellSE.XmlClassifierBase>(classifier.@this.contents).Spans = ((global::PowerShellSE.Lib.IXmlClassifier)global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::PowerShellSE.XmlClassifierBase>(classifier.@this.contents)).ReadXml(text, snapshot, cancellationToken);
             }
             return;
         }
-        static internal global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> TokenizeXmlAsync(global::PowerShellSE.XmlClassifierBase x, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
+        static internal global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> TokenizeXmlAsync(global::PowerShellSE.XmlClassifierBase classifier, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
         {
-            return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::Assets.ClassifierWorkflows.XmlLoggedStep(x, snapshot, text));
+            return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::Assets.ClassifierWorkflows.XmlLoggedStep(classifier, snapshot, text));
         }
         static ClassifierWorkflows()
         {
@@ -227,9 +221,9 @@ namespace Assets
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::PowerShellSE.Ps1Classifier @this;
-            public override global::Microsoft.FSharp.Core.Unit Invoke(global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs arg)
+            public override global::Microsoft.FSharp.Core.Unit Invoke(global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs e)
             {
-                global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::PowerShellSE.Ps1Classifier>(this.@this.@this.contents).Tokenize(((global::Microsoft.VisualStudio.Text.TextSnapshotChangedEventArgs)arg).After);
+                global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::PowerShellSE.Ps1Classifier>(this.@this.@this.contents).Tokenize(e.After);
                 return null;
             }
         }
@@ -249,14 +243,14 @@ namespace Assets
         sealed internal partial class ParseResultApplier
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::PowerShellSE.Ps1Classifier x;
+            public global::PowerShellSE.Ps1Classifier classifier;
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot;
             public global::System.String text;
             public global::Microsoft.FSharp.Core.FSharpRef<global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>> errors;
-            public ParseResultApplier(global::PowerShellSE.Ps1Classifier x, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text, global::Microsoft.FSharp.Core.FSharpRef<global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>> errors)
+            public ParseResultApplier(global::PowerShellSE.Ps1Classifier classifier, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text, global::Microsoft.FSharp.Core.FSharpRef<global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>> errors)
             {
-                this.x = x;
+                this.classifier = classifier;
                 this.snapshot = snapshot;
                 this.text = text;
                 this.errors = errors;
@@ -265,37 +259,36 @@ namespace Assets
         internal class ParseStep : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Threading.CancellationToken, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> 
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::PowerShellSE.Ps1Classifier x;
+            public global::PowerShellSE.Ps1Classifier classifier;
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot;
             public global::System.String text;
-            internal ParseStep(global::PowerShellSE.Ps1Classifier x, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
+            internal ParseStep(global::PowerShellSE.Ps1Classifier classifier, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
             {
-                this.x = x;
+                this.classifier = classifier;
                 this.snapshot = snapshot;
                 this.text = text;
             }
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::System.Threading.CancellationToken cancellationToken)
             {
-                global::System.Threading.CancellationToken cancellation = cancellationToken;
                 global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> result;
-                if (!cancellation.IsCancellationRequested)
+                if (!cancellationToken.IsCancellationRequested)
                 {
-                    global::System.Object state = global::PowerShellSE.Lib.DispatcherInvoke(global::System.Windows.Threading.DispatcherPriority.Normal, new global::System.Action(new global::Assets.ClassifierWorkflows.ParseEmptyDispatch().Invoke), false);
+                    global::PowerShellSE.Lib.DispatcherInvoke(global::System.Windows.Threading.DispatcherPriority.Normal, new global::System.Action(new global::Assets.ClassifierWorkflows.ParseEmptyDispatch().Invoke), false);
                     global::Microsoft.FSharp.Core.FSharpRef<global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>> errors = new global::Microsoft.FSharp.Core.FSharpRef<global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>>(new global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>());
-                    state = x._syncAlternate;
-                    global::System.Threading.Monitor.Enter(state);
+                    global::System.Object syncObject = classifier._syncAlternate;
+                    global::System.Threading.Monitor.Enter(syncObject);
                     try
                     {
-                        global::Assets.ClassifierWorkflows.ParseAndApplyDefinitions(x, text, cancellationToken, cancellationToken, errors, null);
+                        global::Assets.ClassifierWorkflows.ParseAndApplyDefinitions(classifier, text, cancellationToken, cancellationToken, errors, null);
                     }
                     finally
                     {
-                        global::System.Threading.Monitor.Exit(state);
+                        global::System.Threading.Monitor.Exit(syncObject);
                     }
-                    if (!cancellation.IsCancellationRequested)
+                    if (!cancellationToken.IsCancellationRequested)
                     {
-                        state = global::PowerShellSE.Lib.DispatcherInvoke(global::System.Windows.Threading.DispatcherPriority.Normal, new global::System.Action(new global::Assets.ClassifierWorkflows.ParseResultApplier(x, snapshot, text, errors).Invoke), true);
+                        global::PowerShellSE.Lib.DispatcherInvoke(global::System.Windows.Threading.DispatcherPriority.Normal, new global::System.Action(new global::Assets.ClassifierWorkflows.ParseResultApplier(classifier, snapshot, text, errors).Invoke), true);
                         result = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                     }
                     else
@@ -313,19 +306,19 @@ namespace Assets
         internal class ParseBindStep : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> 
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::PowerShellSE.Ps1Classifier x;
+            public global::PowerShellSE.Ps1Classifier classifier;
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot;
             public global::System.String text;
-            internal ParseBindStep(global::PowerShellSE.Ps1Classifier x, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
+            internal ParseBindStep(global::PowerShellSE.Ps1Classifier classifier, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
             {
-                this.x = x;
+                this.classifier = classifier;
                 this.snapshot = snapshot;
                 this.text = text;
             }
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
             {
-                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<global::System.Threading.CancellationToken, global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Control.FSharpAsync.CancellationToken, new global::Assets.ClassifierWorkflows.ParseStep(x, snapshot, text));
+                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<global::System.Threading.CancellationToken, global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Control.FSharpAsync.CancellationToken, new global::Assets.ClassifierWorkflows.ParseStep(classifier, snapshot, text));
             }
         }
         [global::System.Serializable]
@@ -343,37 +336,37 @@ namespace Assets
         internal class ParseScopeStep : global::Microsoft.FSharp.Core.FSharpFunc<global::System.IDisposable, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> 
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::PowerShellSE.Ps1Classifier x;
+            public global::PowerShellSE.Ps1Classifier classifier;
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot;
             public global::System.String text;
-            internal ParseScopeStep(global::PowerShellSE.Ps1Classifier x, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
+            internal ParseScopeStep(global::PowerShellSE.Ps1Classifier classifier, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
             {
-                this.x = x;
+                this.classifier = classifier;
                 this.snapshot = snapshot;
                 this.text = text;
             }
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::System.IDisposable scope)
             {
-                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.TryWith<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::Assets.ClassifierWorkflows.ParseBindStep(x, snapshot, text)), new global::Assets.ClassifierWorkflows.ParseExceptionLogger());
+                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.TryWith<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::Assets.ClassifierWorkflows.ParseBindStep(classifier, snapshot, text)), new global::Assets.ClassifierWorkflows.ParseExceptionLogger());
             }
         }
         internal class ParseLoggedStep : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> 
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::PowerShellSE.Ps1Classifier x;
+            public global::PowerShellSE.Ps1Classifier classifier;
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot;
             public global::System.String text;
-            internal ParseLoggedStep(global::PowerShellSE.Ps1Classifier x, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
+            internal ParseLoggedStep(global::PowerShellSE.Ps1Classifier classifier, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
             {
-                this.x = x;
+                this.classifier = classifier;
                 this.snapshot = snapshot;
                 this.text = text;
             }
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
             {
-                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Using<global::System.IDisposable, global::Microsoft.FSharp.Core.Unit>(global::PowerShellSE.Logging.Logger.Instance.LogScope(), new global::Assets.ClassifierWorkflows.ParseScopeStep(x, snapshot, text));
+                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Using<global::System.IDisposable, global::Microsoft.FSharp.Core.Unit>(global::PowerShellSE.Logging.Logger.Instance.LogScope(), new global::Assets.ClassifierWorkflows.ParseScopeStep(classifier, snapshot, text));
             }
         }
         [global::System.Serializable]
@@ -419,16 +412,16 @@ namespace Assets
         sealed internal class PathTokenizer
         {
             public global::Microsoft.FSharp.Core.FSharpRef<global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>> err;
-            public global::System.String token;
-            public PathTokenizer(global::Microsoft.FSharp.Core.FSharpRef<global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>> err, global::System.String token)
+            public global::System.String path;
+            public PathTokenizer(global::Microsoft.FSharp.Core.FSharpRef<global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>> err, global::System.String path)
             {
                 this.err = err;
-                this.token = token;
+                this.path = path;
             }
             internal global::System.Collections.Generic.IList<global::System.Management.Automation.PSToken> Invoke()
             {
                 global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError> parseErrors;
-                global::System.Collections.Generic.IList<global::System.Management.Automation.PSToken> tokens = global::System.Management.Automation.PSParser.Tokenize(global::System.IO.File.ReadAllText(this.token), out parseErrors);
+                global::System.Collections.Generic.IList<global::System.Management.Automation.PSToken> tokens = global::System.Management.Automation.PSParser.Tokenize(global::System.IO.File.ReadAllText(this.path), out parseErrors);
                 this.err.contents = parseErrors;
                 return tokens;
             }
@@ -437,21 +430,21 @@ namespace Assets
         internal class PathTokenizerFactory : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::System.Func<global::System.Collections.Generic.IList<global::System.Management.Automation.PSToken>>> 
         {
             public global::Microsoft.FSharp.Core.FSharpRef<global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>> err;
-            public global::System.String token;
-            internal PathTokenizerFactory(global::Microsoft.FSharp.Core.FSharpRef<global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>> err, global::System.String token)
+            public global::System.String path;
+            internal PathTokenizerFactory(global::Microsoft.FSharp.Core.FSharpRef<global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>> err, global::System.String path)
             {
                 this.err = err;
-                this.token = token;
+                this.path = path;
             }
             public override global::System.Func<global::System.Collections.Generic.IList<global::System.Management.Automation.PSToken>> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
             {
-                return new global::System.Func<global::System.Collections.Generic.IList<global::System.Management.Automation.PSToken>>(new global::Assets.ClassifierWorkflows.PathTokenizer(this.err, this.token).Invoke);
+                return new global::System.Func<global::System.Collections.Generic.IList<global::System.Management.Automation.PSToken>>(new global::Assets.ClassifierWorkflows.PathTokenizer(this.err, this.path).Invoke);
             }
         }
-        internal class BufferChangedAdder2 : global::Microsoft.FSharp.Core.FSharpFunc<global::System.EventHandler<global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs>, global::Microsoft.FSharp.Core.Unit> 
+        internal class XmlBufferChangedAdder : global::Microsoft.FSharp.Core.FSharpFunc<global::System.EventHandler<global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs>, global::Microsoft.FSharp.Core.Unit> 
         {
             public global::Microsoft.VisualStudio.Text.ITextBuffer textBuffer;
-            internal BufferChangedAdder2(global::Microsoft.VisualStudio.Text.ITextBuffer textBuffer)
+            internal XmlBufferChangedAdder(global::Microsoft.VisualStudio.Text.ITextBuffer textBuffer)
             {
                 this.textBuffer = textBuffer;
             }
@@ -461,10 +454,10 @@ namespace Assets
                 return null;
             }
         }
-        internal class BufferChangedRemover2 : global::Microsoft.FSharp.Core.FSharpFunc<global::System.EventHandler<global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs>, global::Microsoft.FSharp.Core.Unit> 
+        internal class XmlBufferChangedRemover : global::Microsoft.FSharp.Core.FSharpFunc<global::System.EventHandler<global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs>, global::Microsoft.FSharp.Core.Unit> 
         {
             public global::Microsoft.VisualStudio.Text.ITextBuffer textBuffer;
-            internal BufferChangedRemover2(global::Microsoft.VisualStudio.Text.ITextBuffer textBuffer)
+            internal XmlBufferChangedRemover(global::Microsoft.VisualStudio.Text.ITextBuffer textBuffer)
             {
                 this.textBuffer = textBuffer;
             }
@@ -478,11 +471,11 @@ namespace Assets
         [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
         [global::System.Runtime.CompilerServices.SpecialName]
         [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-        sealed internal class ChangedHandlerAdapter2
+        sealed internal class XmlChangedHandlerAdapter
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs, global::Microsoft.FSharp.Core.Unit>> callback;
-            public ChangedHandlerAdapter2(global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs, global::Microsoft.FSharp.Core.Unit>> callback)
+            public XmlChangedHandlerAdapter(global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs, global::Microsoft.FSharp.Core.Unit>> callback)
             {
                 this.callback = callback;
             }
@@ -492,14 +485,14 @@ namespace Assets
             }
         }
         [global::System.Serializable]
-        internal class ChangedHandlerFactory2 : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs, global::Microsoft.FSharp.Core.Unit>>, global::System.EventHandler<global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs>> 
+        internal class XmlChangedHandlerFactory : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs, global::Microsoft.FSharp.Core.Unit>>, global::System.EventHandler<global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs>> 
         {
-            internal ChangedHandlerFactory2()
+            internal XmlChangedHandlerFactory()
             {
             }
             public override global::System.EventHandler<global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs> Invoke(global::Microsoft.FSharp.Core.FSharpFunc<global::System.Object, global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs, global::Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new global::System.EventHandler<global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs>(new global::Assets.ClassifierWorkflows.ChangedHandlerAdapter2(callback).Invoke);
+                return new global::System.EventHandler<global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs>(new global::Assets.ClassifierWorkflows.XmlChangedHandlerAdapter(callback).Invoke);
             }
         }
         [global::System.Serializable]
@@ -507,9 +500,9 @@ namespace Assets
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::PowerShellSE.XmlClassifierBase @this;
-            public override global::Microsoft.FSharp.Core.Unit Invoke(global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs arg)
+            public override global::Microsoft.FSharp.Core.Unit Invoke(global::Microsoft.VisualStudio.Text.TextContentChangedEventArgs e)
             {
-                global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::PowerShellSE.XmlClassifierBase>(this.@this.@this.contents).Tokenize(((global::Microsoft.VisualStudio.Text.TextSnapshotChangedEventArgs)arg).After);
+                global::Microsoft.FSharp.Core.LanguagePrimitives.IntrinsicFunctions.CheckThis<global::PowerShellSE.XmlClassifierBase>(this.@this.@this.contents).Tokenize(e.After);
                 return null;
             }
         }
@@ -526,26 +519,26 @@ namespace Assets
         internal class XmlParseStep : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> 
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::PowerShellSE.XmlClassifierBase x;
+            public global::PowerShellSE.XmlClassifierBase classifier;
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot;
             public global::System.String text;
             public global::System.Threading.CancellationToken cancellationToken;
-            internal XmlParseStep(global::PowerShellSE.XmlClassifierBase x, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text, global::System.Threading.CancellationToken cancellationToken)
+            internal XmlParseStep(global::PowerShellSE.XmlClassifierBase classifier, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text, global::System.Threading.CancellationToken cancellationToken)
             {
-                this.x = x;
+                this.classifier = classifier;
                 this.snapshot = snapshot;
                 this.text = text;
                 this.cancellationToken = cancellationToken;
             }
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
             {
-                global::System.Object syncObject = x._syncAlternate;
+                global::System.Object syncObject = classifier._syncAlternate;
                 global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> result;
                 global::System.Threading.Monitor.Enter(syncObject);
                 try
                 {
-                    global::Assets.ClassifierWorkflows.ReadXmlSpans(x, snapshot, text, cancellationToken, cancellationToken, null);
+                    global::Assets.ClassifierWorkflows.ReadXmlSpans(classifier, snapshot, text, cancellationToken, cancellationToken, null);
                     result = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
                 finally
@@ -571,8 +564,7 @@ namespace Assets
                 }
                 else
                 {
-                    global::System.Exception error = exception;
-                    global::PowerShellSE.Logging.LogException(error, global::System.Diagnostics.TraceLevel.Warning, null);
+                    global::PowerShellSE.Logging.LogException(exception, global::System.Diagnostics.TraceLevel.Warning, null);
                     result = global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
                 return result;
@@ -594,94 +586,94 @@ namespace Assets
         sealed internal class XmlClassificationNotifier
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::PowerShellSE.XmlClassifierBase x;
+            public global::PowerShellSE.XmlClassifierBase classifier;
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot;
             public global::System.String text;
-            public XmlClassificationNotifier(global::PowerShellSE.XmlClassifierBase x, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
+            public XmlClassificationNotifier(global::PowerShellSE.XmlClassifierBase classifier, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
             {
-                this.x = x;
+                this.classifier = classifier;
                 this.snapshot = snapshot;
                 this.text = text;
             }
             internal void Invoke()
             {
                 global::Microsoft.VisualStudio.Text.SnapshotSpan span = new global::Microsoft.VisualStudio.Text.SnapshotSpan(snapshot, 0, text.Length);
-                this.x.OnClassificationChanged(span);
+                this.classifier.OnClassificationChanged(span);
             }
         }
         internal class XmlNotifyStep : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> 
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::PowerShellSE.XmlClassifierBase x;
+            public global::PowerShellSE.XmlClassifierBase classifier;
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot;
             public global::System.String text;
-            internal XmlNotifyStep(global::PowerShellSE.XmlClassifierBase x, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
+            internal XmlNotifyStep(global::PowerShellSE.XmlClassifierBase classifier, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
             {
-                this.x = x;
+                this.classifier = classifier;
                 this.snapshot = snapshot;
                 this.text = text;
             }
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
             {
-                global::System.Object dispatchResult = global::PowerShellSE.Lib.DispatcherInvoke(global::System.Windows.Threading.DispatcherPriority.Normal, new global::System.Action(new global::Assets.ClassifierWorkflows.XmlEmptyDispatch().Invoke), false);
-                dispatchResult = global::PowerShellSE.Lib.DispatcherInvoke(global::System.Windows.Threading.DispatcherPriority.Normal, new global::System.Action(new global::Assets.ClassifierWorkflows.XmlClassificationNotifier(x, snapshot, text).Invoke), true);
+                global::PowerShellSE.Lib.DispatcherInvoke(global::System.Windows.Threading.DispatcherPriority.Normal, new global::System.Action(new global::Assets.ClassifierWorkflows.XmlEmptyDispatch().Invoke), false);
+                global::PowerShellSE.Lib.DispatcherInvoke(global::System.Windows.Threading.DispatcherPriority.Normal, new global::System.Action(new global::Assets.ClassifierWorkflows.XmlClassificationNotifier(classifier, snapshot, text).Invoke), true);
                 return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
         }
         internal class XmlCombinedStep : global::Microsoft.FSharp.Core.FSharpFunc<global::System.Threading.CancellationToken, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> 
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::PowerShellSE.XmlClassifierBase x;
+            public global::PowerShellSE.XmlClassifierBase classifier;
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot;
             public global::System.String text;
-            internal XmlCombinedStep(global::PowerShellSE.XmlClassifierBase x, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
+            internal XmlCombinedStep(global::PowerShellSE.XmlClassifierBase classifier, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
             {
-                this.x = x;
+                this.classifier = classifier;
                 this.snapshot = snapshot;
                 this.text = text;
             }
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::System.Threading.CancellationToken cancellationToken)
             {
-                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Combine<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.TryWith<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::Assets.ClassifierWorkflows.XmlParseStep(x, snapshot, text, cancellationToken)), new global::Assets.ClassifierWorkflows.XmlCancellationHandler()), global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::Assets.ClassifierWorkflows.XmlNotifyStep(x, snapshot, text)));
+                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Combine<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.TryWith<global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::Assets.ClassifierWorkflows.XmlParseStep(classifier, snapshot, text, cancellationToken)), new global::Assets.ClassifierWorkflows.XmlCancellationHandler()), global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<global::Microsoft.FSharp.Core.Unit>(new global::Assets.ClassifierWorkflows.XmlNotifyStep(classifier, snapshot, text)));
             }
         }
         internal class XmlScopeStep : global::Microsoft.FSharp.Core.FSharpFunc<global::System.IDisposable, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> 
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::PowerShellSE.XmlClassifierBase x;
+            public global::PowerShellSE.XmlClassifierBase classifier;
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot;
             public global::System.String text;
-            internal XmlScopeStep(global::PowerShellSE.XmlClassifierBase x, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
+            internal XmlScopeStep(global::PowerShellSE.XmlClassifierBase classifier, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
             {
-                this.x = x;
+                this.classifier = classifier;
                 this.snapshot = snapshot;
                 this.text = text;
             }
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::System.IDisposable scope)
             {
-                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<global::System.Threading.CancellationToken, global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Control.FSharpAsync.CancellationToken, new global::Assets.ClassifierWorkflows.XmlCombinedStep(x, snapshot, text));
+                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Bind<global::System.Threading.CancellationToken, global::Microsoft.FSharp.Core.Unit>(global::Microsoft.FSharp.Control.FSharpAsync.CancellationToken, new global::Assets.ClassifierWorkflows.XmlCombinedStep(classifier, snapshot, text));
             }
         }
         internal class XmlLoggedStep : global::Microsoft.FSharp.Core.FSharpFunc<global::Microsoft.FSharp.Core.Unit, global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit>> 
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::PowerShellSE.XmlClassifierBase x;
+            public global::PowerShellSE.XmlClassifierBase classifier;
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot;
             public global::System.String text;
-            internal XmlLoggedStep(global::PowerShellSE.XmlClassifierBase x, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
+            internal XmlLoggedStep(global::PowerShellSE.XmlClassifierBase classifier, global::Microsoft.VisualStudio.Text.ITextSnapshot snapshot, global::System.String text)
             {
-                this.x = x;
+                this.classifier = classifier;
                 this.snapshot = snapshot;
                 this.text = text;
             }
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
             {
-                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Using<global::System.IDisposable, global::Microsoft.FSharp.Core.Unit>(global::PowerShellSE.Logging.Logger.Instance.LogScope(), new global::Assets.ClassifierWorkflows.XmlScopeStep(x, snapshot, text));
+                return global::Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder.Using<global::System.IDisposable, global::Microsoft.FSharp.Core.Unit>(global::PowerShellSE.Logging.Logger.Instance.LogScope(), new global::Assets.ClassifierWorkflows.XmlScopeStep(classifier, snapshot, text));
             }
         }
         [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
@@ -689,36 +681,36 @@ namespace Assets
         [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
         sealed internal class XmlTokenTypeMatcher
         {
-            public global::PowerShellSE.XmlClassifierBase x;
-            public global::Microsoft.VisualStudio.Text.Classification.IClassificationType cl;
-            public XmlTokenTypeMatcher(global::PowerShellSE.XmlClassifierBase x, global::Microsoft.VisualStudio.Text.Classification.IClassificationType cl)
+            public global::PowerShellSE.XmlClassifierBase classifier;
+            public global::Microsoft.VisualStudio.Text.Classification.IClassificationType classificationType;
+            public XmlTokenTypeMatcher(global::PowerShellSE.XmlClassifierBase classifier, global::Microsoft.VisualStudio.Text.Classification.IClassificationType classificationType)
             {
-                this.x = x;
-                this.cl = cl;
+                this.classifier = classifier;
+                this.classificationType = classificationType;
             }
-            internal bool Invoke(global::System.Xml.XmlNodeType arg)
+            internal bool Invoke(global::System.Xml.XmlNodeType nodeType)
             {
-                return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<global::Microsoft.VisualStudio.Text.Classification.IClassificationType>(this.x._tokenClassificationTypeMap[arg], this.cl);
+                return global::Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<global::Microsoft.VisualStudio.Text.Classification.IClassificationType>(this.classifier._tokenClassificationTypeMap[nodeType], this.classificationType);
             }
         }
         [global::System.Serializable]
         [global::System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
         [global::System.Runtime.CompilerServices.SpecialName]
         [global::Microsoft.FSharp.Core.CompilationMapping(global::Microsoft.FSharp.Core.SourceConstructFlags.Closure)]
-        sealed internal class XmlCancelErrorPair
+        sealed internal class XmlErrorLogger
         {
             public global::System.Threading.CancellationToken ct;
-            public global::System.Xml.XmlException xe;
-            public XmlCancelErrorPair(global::System.Threading.CancellationToken ct, global::System.Xml.XmlException xe)
+            public global::System.Xml.XmlException error;
+            public XmlErrorLogger(global::System.Threading.CancellationToken ct, global::System.Xml.XmlException error)
             {
                 this.ct = ct;
-                this.xe = xe;
+                this.error = error;
             }
             internal void Invoke()
             {
                 if (!this.ct.IsCancellationRequested)
                 {
-                    global::PowerShellSE.Logging.LogException(this.xe, global::System.Diagnostics.TraceLevel.Verbose, null);
+                    global::PowerShellSE.Logging.LogException(this.error, global::System.Diagnostics.TraceLevel.Verbose, null);
                 }
             }
         }
