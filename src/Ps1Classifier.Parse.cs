@@ -24,9 +24,9 @@ namespace PowerShellSE
             this.@this = new FSharpRef<Ps1Classifier>(null);
             this.textBuffer = textBuffer;
             this._sync = new object();
-            this._syncAlternate = new object();
+            this._parseSync = new object();
             this._classificationChanged = new FastEventHandler<ClassificationChangedEventArgs>();
-            this._cancellationToken = new CancellationTokenSource();
+            this._cancellationSource = new CancellationTokenSource();
             this._tokenClassificationTypeMap = new Dictionary<PSTokenType, IClassificationType>();
             foreach (PSTokenType type in Enum.GetValues(typeof(PSTokenType)))
             {
@@ -47,9 +47,9 @@ namespace PowerShellSE
             CancellationToken token;
             lock (this._sync)
             {
-                this._cancellationToken.Cancel();
-                this._cancellationToken = new CancellationTokenSource();
-                token = this._cancellationToken.Token;
+                this._cancellationSource.Cancel();
+                this._cancellationSource = new CancellationTokenSource();
+                token = this._cancellationSource.Token;
             }
             FSharpAsync.Start(Assets.ClassifierWorkflows.ParseAsync(this, snapshot, snapshot.GetText()), FSharpOption<CancellationToken>.Some(token));
         }

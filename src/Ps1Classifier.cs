@@ -114,11 +114,11 @@ namespace PowerShellSE
         [ExtensionProduction(typeof(IClassificationTypeExtension)), ClassificationType(Name="Ps1Classifier.TokenInBreakpoint")]
         internal static DataExtension TokenInBreakpointTypeExtension;
         internal object _sync;
-        internal object _syncAlternate;
+        internal object _parseSync;
         internal FastEventHandler<ClassificationChangedEventArgs> _classificationChanged;
         internal Dictionary<PSTokenType, IClassificationType> _tokenClassificationTypeMap;
         internal IList<PSToken> _tokens;
-        internal CancellationTokenSource _cancellationToken;
+        internal CancellationTokenSource _cancellationSource;
         internal IClassificationType _tokenInBreakpointClassification;
 
         public Ps1Classifier() : this(null)

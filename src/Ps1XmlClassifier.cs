@@ -35,7 +35,7 @@ namespace PowerShellSE
         {
             get
             {
-                return Base.ContentType.@Ps1Xml;
+                return Base.ContentType.Ps1Xml;
             }
         }
     }

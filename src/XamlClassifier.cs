@@ -29,7 +29,7 @@ namespace PowerShellSE
         {
             get
             {
-                return Base.ContentType.@Xaml;
+                return Base.ContentType.Xaml;
             }
         }
     }

@@ -14,7 +14,7 @@ namespace PowerShellSE
     {
         [ExtensionProduction(typeof(IContentTypeExtension)), DisplayName("Xml"), Name("Xml"), ContentType("text")]
         internal static DataExtension ContentTypeExtension;
-        internal static int StaticInitStage2;
+        internal static int StaticInitState;
         
         public XmlClassifier(ITextBuffer textBuffer) : base(textBuffer)
         {

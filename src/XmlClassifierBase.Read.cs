@@ -21,9 +21,9 @@ namespace PowerShellSE
         {
             this.@this = new FSharpRef<XmlClassifierBase>(null);
             this._sync = new object();
-            this._syncAlternate = new object();
+            this._parseSync = new object();
             this._classificationChanged = new FastEventHandler<ClassificationChangedEventArgs>();
-            this._cancellationToken = new CancellationTokenSource();
+            this._cancellationSource = new CancellationTokenSource();
             this._tokenClassificationTypeMap = new Dictionary<XmlNodeType, IClassificationType>();
             foreach (XmlNodeType type in new[] { XmlNodeType.Element, XmlNodeType.Text, XmlNodeType.Attribute, XmlNodeType.Comment, XmlNodeType.CDATA })
             {
@@ -49,9 +49,9 @@ namespace PowerShellSE
             CancellationToken token;
             lock (this._sync)
             {
-                this._cancellationToken.Cancel();
-                this._cancellationToken = new CancellationTokenSource();
-                token = this._cancellationToken.Token;
+                this._cancellationSource.Cancel();
+                this._cancellationSource = new CancellationTokenSource();
+                token = this._cancellationSource.Token;
             }
             FSharpAsync.Start(Assets.ClassifierWorkflows.TokenizeXmlAsync(this, snapshot, snapshot.GetText()), FSharpOption<CancellationToken>.Some(token));
         }

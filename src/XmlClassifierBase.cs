@@ -42,10 +42,10 @@ namespace PowerShellSE
         [ExtensionProduction(typeof(IClassificationTypeExtension)), ClassificationType(Name="XmlClassifierBase.CDATA")]
         internal DataExtension CDATATypeExtension;
         internal object _sync;
-        internal object _syncAlternate;
+        internal object _parseSync;
         internal FastEventHandler<ClassificationChangedEventArgs> _classificationChanged;
         internal Dictionary<XmlNodeType, IClassificationType> _tokenClassificationTypeMap;
-        internal CancellationTokenSource _cancellationToken;
+        internal CancellationTokenSource _cancellationSource;
         internal IList<ClassificationSpan> _spans;
 
         public virtual void ValidateElement(string name, int line, int pos, string[] path)

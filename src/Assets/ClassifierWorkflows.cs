@@ -154,7 +154,7 @@ namespace Assets
             global::PowerShellSE.XmlClassifierBase.ClassificationTypeRegistry = null;
             global::PowerShellSE.XmlClassifierBase.StaticInitStage = 3;
             global::PowerShellSE.XmlClassifier.ContentTypeExtension = global::Microsoft.VisualStudio.AssetSystem.DataExtension.Default;
-            global::PowerShellSE.XmlClassifier.StaticInitStage2 = 1;
+            global::PowerShellSE.XmlClassifier.StaticInitState = 1;
             global::PowerShellSE.Ps1XmlClassifier.ContentTypeExtension = global::Microsoft.VisualStudio.AssetSystem.DataExtension.Default;
             global::PowerShellSE.Ps1XmlClassifier.StaticInitState = 1;
             global::PowerShellSE.XamlClassifier.ContentTypeExtension = global::Microsoft.VisualStudio.AssetSystem.DataExtension.Default;
@@ -276,7 +276,7 @@ namespace Assets
                 {
                     global::PowerShellSE.Lib.DispatcherInvoke(global::System.Windows.Threading.DispatcherPriority.Normal, new global::System.Action(new global::Assets.ClassifierWorkflows.ParseEmptyDispatch().Invoke), false);
                     global::Microsoft.FSharp.Core.FSharpRef<global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>> errors = new global::Microsoft.FSharp.Core.FSharpRef<global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>>(new global::System.Collections.ObjectModel.Collection<global::System.Management.Automation.PSParseError>());
-                    global::System.Object syncObject = classifier._syncAlternate;
+                    global::System.Object syncObject = classifier._parseSync;
                     global::System.Threading.Monitor.Enter(syncObject);
                     try
                     {
@@ -533,7 +533,7 @@ namespace Assets
             }
             public override global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> Invoke(global::Microsoft.FSharp.Core.Unit unitVar)
             {
-                global::System.Object syncObject = classifier._syncAlternate;
+                global::System.Object syncObject = classifier._parseSync;
                 global::Microsoft.FSharp.Control.FSharpAsync<global::Microsoft.FSharp.Core.Unit> result;
                 global::System.Threading.Monitor.Enter(syncObject);
                 try
