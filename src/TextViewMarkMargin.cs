@@ -99,13 +99,11 @@ namespace PowerShellSE
 
                 this._updateMarks = true;
 
-                Microsoft.VisualStudio.Text.Adornments.ITextMarkerProvider g = Lib.EditorHost.GetTextMarkerProvider((Microsoft.VisualStudio.Text.Editor.ITextView)((Microsoft.VisualStudio.Text.Editor.ITextView)this.textView));
+                Microsoft.VisualStudio.Text.Adornments.ITextMarkerProvider markerProvider = Lib.EditorHost.GetTextMarkerProvider(this.textView);
 
-                ((Microsoft.VisualStudio.Text.IPropertyOwner)((Microsoft.VisualStudio.Text.Editor.ITextView)this.textView).TextBuffer).Properties.AddProperty((object)"TextMarkerProviderProperty", (object)g);
+                this.textView.TextBuffer.Properties.AddProperty(TextMarkerProviderPropertyName, markerProvider);
 
-                IWpfTextView t = this.textView;
-
-                Microsoft.FSharp.Control.CommonExtensions.AddToObservable<Microsoft.VisualStudio.Text.Editor.TextViewLayoutChangedEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<System.EventHandler<Microsoft.VisualStudio.Text.Editor.TextViewLayoutChangedEventArgs>, Microsoft.VisualStudio.Text.Editor.TextViewLayoutChangedEventArgs>(new Assets.MarkMarginHandlers.TextViewLayoutSubscriber(t), new Assets.MarkMarginHandlers.TextViewLayoutUnsubscriber(t), new Assets.MarkMarginHandlers.TextViewLayoutHandlerFactory()), new Assets.MarkMarginHandlers.TextViewLayoutObserver(this));
+                Microsoft.FSharp.Control.CommonExtensions.AddToObservable<Microsoft.VisualStudio.Text.Editor.TextViewLayoutChangedEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<System.EventHandler<Microsoft.VisualStudio.Text.Editor.TextViewLayoutChangedEventArgs>, Microsoft.VisualStudio.Text.Editor.TextViewLayoutChangedEventArgs>(new Assets.MarkMarginHandlers.TextViewLayoutSubscriber(this.textView), new Assets.MarkMarginHandlers.TextViewLayoutUnsubscriber(this.textView), new Assets.MarkMarginHandlers.TextViewLayoutHandlerFactory()), new Assets.MarkMarginHandlers.TextViewLayoutObserver(this));
             }
         }
 
@@ -141,7 +139,7 @@ namespace PowerShellSE
             var toggle = new MenuItem { Header = bp.Enabled ? "Disable Breakpoint" : "Enable Breakpoint" };
             var remove = new MenuItem { Header = "Remove Breakpoint" };
             Microsoft.FSharp.Control.CommonExtensions.AddToObservable<RoutedEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new Assets.MarkMarginHandlers.MenuItemClickSubscriber(toggle), new Assets.MarkMarginHandlers.MenuItemClickUnsubscriber(toggle), new Assets.MarkMarginHandlers.RoutedEventHandlerFactory()), new Assets.MarkMarginHandlers.BreakpointToggleState(view, bp, model));
-            Microsoft.FSharp.Control.CommonExtensions.AddToObservable<RoutedEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new Assets.MarkMarginHandlers.MenuItemClickSubscriberAlt(remove), new Assets.MarkMarginHandlers.MenuItemClickUnsubscriberAlt(remove), new Assets.MarkMarginHandlers.RoutedEventHandlerFactory2()), new Assets.MarkMarginHandlers.BreakpointRemoveState(view, bp, model));
+            Microsoft.FSharp.Control.CommonExtensions.AddToObservable<RoutedEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new Assets.MarkMarginHandlers.RemoveItemClickSubscriber(remove), new Assets.MarkMarginHandlers.RemoveItemClickUnsubscriber(remove), new Assets.MarkMarginHandlers.RemoveItemClickHandlerFactory()), new Assets.MarkMarginHandlers.BreakpointRemoveState(view, bp, model));
             var menu = new ContextMenu();
             menu.Items.Add(toggle);
             menu.Items.Add(remove);

@@ -100,8 +100,8 @@ internal TextViewLayoutObserver(TextViewMarkMargin margin) {
   
  
     internal int Invoke(
-                 TextViewMarkInfo arg) =>
-                  (int) arg.markType; }
+                 TextViewMarkInfo mark) =>
+                  (int) mark.markType; }
 
   [Serializable]
  [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -116,8 +116,8 @@ internal TextViewLayoutObserver(TextViewMarkMargin margin) {
  }
  
     internal bool Invoke(
-                 IRenderedTextLine arg) =>
-                  arg.ContainsPosition(start); }
+                 IRenderedTextLine line) =>
+                  line.ContainsPosition(start); }
 
   [Serializable]
  [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -125,15 +125,15 @@ internal TextViewLayoutObserver(TextViewMarkMargin margin) {
  [CompilationMapping(SourceConstructFlags.Closure)]
  internal sealed class BreakpointLineFilter {
   
-    public int num;
+    public int lineNumber;
  
- public BreakpointLineFilter(int num) {
-      this.num=num;
+ public BreakpointLineFilter(int lineNumber) {
+      this.lineNumber=lineNumber;
  }
  
     internal bool Invoke(
-                 UIElement arg) =>
-                 arg is MarkInfoView mv&&mv.Info.markType == TextViewMarks.breakpoint&&mv.Info.LineNumber == num; }
+                 UIElement element) =>
+                 element is MarkInfoView mv&&mv.Info.markType == TextViewMarks.breakpoint&&mv.Info.LineNumber == lineNumber; }
 
   internal class MenuItemClickSubscriber : FSharpFunc<RoutedEventHandler,Unit> {
 
@@ -211,29 +211,29 @@ internal BreakpointToggleState(UIElement markView,Breakpoint breakpoint,Breakpoi
         }
  }
 
-  internal class MenuItemClickSubscriberAlt : FSharpFunc<RoutedEventHandler,Unit> {
+  internal class RemoveItemClickSubscriber : FSharpFunc<RoutedEventHandler,Unit> {
 
-    public MenuItem toggleItem;
+    public MenuItem removeItem;
 
-internal MenuItemClickSubscriberAlt(MenuItem toggleItem) {
-      this.toggleItem=toggleItem;
+internal RemoveItemClickSubscriber(MenuItem removeItem) {
+      this.removeItem=removeItem;
      }
         public override Unit Invoke(RoutedEventHandler eventDelegate) {
-                  toggleItem.Click+=eventDelegate;
+                  removeItem.Click+=eventDelegate;
                   return null;
         }
  }
 
 
-  internal class MenuItemClickUnsubscriberAlt : FSharpFunc<RoutedEventHandler,Unit> {
+  internal class RemoveItemClickUnsubscriber : FSharpFunc<RoutedEventHandler,Unit> {
 
-    public MenuItem toggleItem;
+    public MenuItem removeItem;
 
-internal MenuItemClickUnsubscriberAlt(MenuItem toggleItem) {
-      this.toggleItem=toggleItem;
+internal RemoveItemClickUnsubscriber(MenuItem removeItem) {
+      this.removeItem=removeItem;
      }
         public override Unit Invoke(RoutedEventHandler eventDelegate) {
-                  toggleItem.Click-=eventDelegate;
+                  removeItem.Click-=eventDelegate;
                   return null;
         }
  }
@@ -243,12 +243,12 @@ internal MenuItemClickUnsubscriberAlt(MenuItem toggleItem) {
   [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
   [SpecialName]
   [CompilationMapping(SourceConstructFlags.Closure)]
-  internal sealed class RoutedEventInvoker2 {
+  internal sealed class RemoveItemClickInvoker {
 
   [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     public FSharpFunc<object,FSharpFunc<RoutedEventArgs,Unit>> callback;
  
- public RoutedEventInvoker2(FSharpFunc<object,FSharpFunc<RoutedEventArgs,Unit>> callback) {
+ public RemoveItemClickInvoker(FSharpFunc<object,FSharpFunc<RoutedEventArgs,Unit>> callback) {
       this.callback=callback;
  }
  
@@ -259,11 +259,11 @@ internal MenuItemClickUnsubscriberAlt(MenuItem toggleItem) {
                   FSharpFunc<object,RoutedEventArgs>.InvokeFast<Unit>(callback,sender,e); }
 
   [Serializable]
- internal class RoutedEventHandlerFactory2 : FSharpFunc<FSharpFunc<object,FSharpFunc<RoutedEventArgs,Unit>>,RoutedEventHandler> {
+ internal class RemoveItemClickHandlerFactory : FSharpFunc<FSharpFunc<object,FSharpFunc<RoutedEventArgs,Unit>>,RoutedEventHandler> {
 
-    internal RoutedEventHandlerFactory2() { }
+    internal RemoveItemClickHandlerFactory() { }
         public override RoutedEventHandler Invoke(FSharpFunc<object,FSharpFunc<RoutedEventArgs,Unit>> callback) => 
-                                                                                  new RoutedEventHandler(new RoutedEventInvoker2(callback).Invoke);
+                                                                                  new RoutedEventHandler(new RemoveItemClickInvoker(callback).Invoke);
  }
 
   internal partial class BreakpointRemoveState : FSharpFunc<RoutedEventArgs,Unit> {
@@ -300,8 +300,8 @@ internal BreakpointRemoveState(UIElement markView,Breakpoint breakpoint,Breakpoi
   
  
     internal bool Invoke(
-                 TextViewMarkInfo arg) =>
-                 arg.markType == TextViewMarks.currentstatement; }
+                 TextViewMarkInfo mark) =>
+                 mark.markType == TextViewMarks.currentstatement; }
 
   [Serializable]
   [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -325,6 +325,6 @@ internal BreakpointRemoveState(UIElement markView,Breakpoint breakpoint,Breakpoi
   
  
     internal int Invoke(
-                 TextViewMarkInfo arg) =>
-                  (int) arg.markType; }
+                 TextViewMarkInfo mark) =>
+                  (int) mark.markType; }
 }
