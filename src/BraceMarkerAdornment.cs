@@ -56,7 +56,7 @@ namespace PowerShellSE
     {
         internal Base.FastEventHandler<AdornmentsChangedEventArgs> _changed;
 
-        internal List<IAdornment> _groups;
+        internal List<IAdornment> _adornments;
 
         internal Microsoft.FSharp.Core.FSharpRef<Ps1BraceMarkerProvider> @this;
 
@@ -70,7 +70,7 @@ namespace PowerShellSE
 
                 this._changed = new Base.FastEventHandler<AdornmentsChangedEventArgs>();
 
-                this._groups = new System.Collections.Generic.List<IAdornment>();
+                this._adornments = new System.Collections.Generic.List<IAdornment>();
             }
         }
 
@@ -78,19 +78,19 @@ namespace PowerShellSE
 
         void IBraceMarkerProvider.MarkBraces(ITrackingSpan span)
         {
-            _groups.Add(new BraceMarkerAdornment(span));
+            _adornments.Add(new BraceMarkerAdornment(span));
             _changed.Trigger(this, new AdornmentsChangedEventArgs(span.GetSpan(textView.TextSnapshot)));
         }
 
         void IBraceMarkerProvider.Clear()
         {
-            _groups.Clear();
+            _adornments.Clear();
             _changed.Trigger(this, new AdornmentsChangedEventArgs(new SnapshotSpan(textView.TextSnapshot, 0, textView.TextSnapshot.Length)));
         }
 
         IList<IAdornment> IAdornmentProvider.GetAdornments(SnapshotSpan span)
         {
-            return _groups.FindAll(a => a.Span.GetSpan(span.Snapshot).IntersectsWith(span.Span));
+            return _adornments.FindAll(a => a.Span.GetSpan(span.Snapshot).IntersectsWith(span.Span));
         }
 
         event EventHandler<AdornmentsChangedEventArgs> IAdornmentProvider.AdornmentsChanged

@@ -30,7 +30,7 @@ namespace PowerShellSE
     {
         internal Microsoft.FSharp.Core.FSharpRef<BraceMarkerSurface> @this;
 
-        internal Dictionary<IAdornment, System.Windows.Media.Geometry[]> _dic;
+        internal Dictionary<IAdornment, System.Windows.Media.Geometry[]> _geometries;
 
         internal Brush _brush;
 
@@ -42,15 +42,11 @@ namespace PowerShellSE
             {
                 this.@this.contents = this;
 
-                this._dic = new System.Collections.Generic.Dictionary<IAdornment, System.Windows.Media.Geometry[]>();
+                this._geometries = new System.Collections.Generic.Dictionary<IAdornment, System.Windows.Media.Geometry[]>();
 
-                Brush u = global::PowerShellSE.Settings.GetProperty<Brush>(Settings.Property.MatchedGroupBrush);
+                this._brush = global::PowerShellSE.Settings.GetProperty<Brush>(Settings.Property.MatchedGroupBrush);
 
-                this._brush = u;
-
-                Pen v = new Pen(u, 1d);
-
-                this._pen = v;
+                this._pen = new Pen(this._brush, 1d);
 
                 Microsoft.FSharp.Control.CommonExtensions.AddToObservable<Microsoft.VisualStudio.Text.Editor.TextViewLayoutChangedEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<System.EventHandler<Microsoft.VisualStudio.Text.Editor.TextViewLayoutChangedEventArgs>, Microsoft.VisualStudio.Text.Editor.TextViewLayoutChangedEventArgs>(new Assets.LayoutEventBridge.LayoutChangedSubscriber(textView), new Assets.LayoutEventBridge.LayoutChangedUnsubscriber(textView), new Assets.LayoutEventBridge.LayoutChangedHandlerFactory()), new Assets.LayoutEventBridge.LayoutChangedObserver(this, textView));
             }
@@ -59,24 +55,24 @@ namespace PowerShellSE
         /// The provider's marks changed: take the current ones and draw them.
         internal void SetAdornments(IWpfTextView textView, IList<IAdornment> adornments)
         {
-            _dic.Clear();
+            _geometries.Clear();
             foreach (IAdornment adornment in adornments)
-                _dic[adornment] = null;
+                _geometries[adornment] = null;
             Relayout(textView);
         }
 
         /// Recomputes each mark's outline for the view's current layout and redraws.
         internal void Relayout(IWpfTextView textView)
         {
-            foreach (IAdornment adornment in new List<IAdornment>(_dic.Keys))
-                _dic[adornment] = new[] { textView.GetMarkerGeometry(adornment.Span.GetSpan(textView.TextSnapshot)) };
+            foreach (IAdornment adornment in new List<IAdornment>(_geometries.Keys))
+                _geometries[adornment] = new[] { textView.GetMarkerGeometry(adornment.Span.GetSpan(textView.TextSnapshot)) };
             InvalidateVisual();
         }
 
         protected override void OnRender(DrawingContext dc)
         {
             base.OnRender(dc);
-            foreach (Geometry[] geometries in _dic.Values)
+            foreach (Geometry[] geometries in _geometries.Values)
                 foreach (Geometry geometry in geometries)
                     dc.DrawGeometry(_brush, _pen, geometry);
         }
