@@ -21,9 +21,9 @@ namespace PowerShellSE
         {
             this.@this = new FSharpRef<XmlClassifierBase>(null);
             this._sync = new object();
-            this._syncAlternate = new object();
+            this._parseSync = new object();
             this._classificationChanged = new FastEventHandler<ClassificationChangedEventArgs>();
-            this._cancellationToken = new CancellationTokenSource();
+            this._cancellationSource = new CancellationTokenSource();
             this._tokenClassificationTypeMap = new Dictionary<XmlNodeType, IClassificationType>();
             foreach (XmlNodeType type in new[] { XmlNodeType.Element, XmlNodeType.Text, XmlNodeType.Attribute, XmlNodeType.Comment, XmlNodeType.CDATA })
             {
@@ -32,7 +32,7 @@ namespace PowerShellSE
             this.@this.contents = this;
             if (textBuffer != null)
             {
-                CommonExtensions.AddToObservable(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<EventHandler<TextContentChangedEventArgs>, TextContentChangedEventArgs>(new Assets.ClassifierWorkflows.BufferChangedAdder2(textBuffer), new Assets.ClassifierWorkflows.BufferChangedRemover2(textBuffer), new Assets.ClassifierWorkflows.ChangedHandlerFactory2()), new Assets.ClassifierWorkflows.XmlChangeTokenizer { @this = this });
+                CommonExtensions.AddToObservable(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<EventHandler<TextContentChangedEventArgs>, TextContentChangedEventArgs>(new Assets.ClassifierWorkflows.XmlBufferChangedAdder(textBuffer), new Assets.ClassifierWorkflows.XmlBufferChangedRemover(textBuffer), new Assets.ClassifierWorkflows.XmlChangedHandlerFactory()), new Assets.ClassifierWorkflows.XmlChangeTokenizer { @this = this });
                 this.Tokenize(textBuffer.CurrentSnapshot);
             }
         }
@@ -49,9 +49,9 @@ namespace PowerShellSE
             CancellationToken token;
             lock (this._sync)
             {
-                this._cancellationToken.Cancel();
-                this._cancellationToken = new CancellationTokenSource();
-                token = this._cancellationToken.Token;
+                this._cancellationSource.Cancel();
+                this._cancellationSource = new CancellationTokenSource();
+                token = this._cancellationSource.Token;
             }
             FSharpAsync.Start(Assets.ClassifierWorkflows.TokenizeXmlAsync(this, snapshot, snapshot.GetText()), FSharpOption<CancellationToken>.Some(token));
         }
@@ -108,7 +108,7 @@ namespace PowerShellSE
             }
             catch (XmlException xe)
             {
-                new Assets.ClassifierWorkflows.XmlCancelErrorPair(ct, xe).Invoke();
+                new Assets.ClassifierWorkflows.XmlErrorLogger(ct, xe).Invoke();
             }
             return spans;
         }
