@@ -21,27 +21,27 @@ namespace PowerShellSE
   internal static partial class EditorShell
   {
     /// Builds the view in its place; call before the runspace is initialised, so the view follows each new debugger.
-    internal static void CreateLocalsView(EditorShell.WindowsModel x)
+    internal static void CreateLocalsView(EditorShell.WindowsModel windows)
     {
       LocalsModel model = new LocalsModel();
       model.Items.Add(new WatchItemModel(string.Empty, null, false));
-      FrameworkElementFactory name = new FrameworkElementFactory(typeof(Border));
-      name.SetValue(FrameworkElement.TagProperty, "nameCell");
-      name.SetValue(Border.BackgroundProperty, Brushes.Transparent);
+      FrameworkElementFactory nameCell = new FrameworkElementFactory(typeof(Border));
+      nameCell.SetValue(FrameworkElement.TagProperty, "nameCell");
+      nameCell.SetValue(Border.BackgroundProperty, Brushes.Transparent);
       FrameworkElementFactory text = new FrameworkElementFactory(typeof(TextBlock));
       text.SetBinding(TextBlock.TextProperty, new Binding("Name"));
-      name.AppendChild(text);
-      GridView columns = new GridView();
-      columns.Columns.Add(new GridViewColumn { Header = "Name", Width = 150, CellTemplate = new DataTemplate { VisualTree = name } });
-      columns.Columns.Add(new GridViewColumn { Header = "Value", Width = 250, DisplayMemberBinding = new Binding("Value") });
+      nameCell.AppendChild(text);
+      GridView gridView = new GridView();
+      gridView.Columns.Add(new GridViewColumn { Header = "Name", Width = 150, CellTemplate = new DataTemplate { VisualTree = nameCell } });
+      gridView.Columns.Add(new GridViewColumn { Header = "Value", Width = 250, DisplayMemberBinding = new Binding("Value") });
       // The cells take their column's width (a row's cells are as wide as their content otherwise), so an empty name can be double-clicked.
-      Style rows = new Style(typeof(ListViewItem));
-      rows.Setters.Add(new Setter(Control.HorizontalContentAlignmentProperty, HorizontalAlignment.Stretch));
-      ListView view = new ListView { View = columns, ItemContainerStyle = rows };
+      Style rowStyle = new Style(typeof(ListViewItem));
+      rowStyle.Setters.Add(new Setter(Control.HorizontalContentAlignmentProperty, HorizontalAlignment.Stretch));
+      ListView view = new ListView { View = gridView, ItemContainerStyle = rowStyle };
       view.SetBinding(ItemsControl.ItemsSourceProperty, "Items");
-      x.Locals.Parent.DataContext = model;
-      x.Locals.Parent.Child = view;
-      CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<MouseButtonEventHandler, MouseButtonEventArgs>(new EditorShell.ListViewDoubleClickAttacher(view), new EditorShell.ListViewDoubleClickDetacher(view), new EditorShell.MouseButtonEventHandlerFactory()), new EditorShell.ListViewDoubleClickClosure(x, view));
+      windows.Locals.Parent.DataContext = model;
+      windows.Locals.Parent.Child = view;
+      CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<MouseButtonEventHandler, MouseButtonEventArgs>(new EditorShell.ListViewDoubleClickAttacher(view), new EditorShell.ListViewDoubleClickDetacher(view), new EditorShell.MouseButtonEventHandlerFactory()), new EditorShell.ListViewDoubleClickClosure(windows, view));
       Provider.Posh.Initialized += (sender, e) =>
       {
         Provider.PSDebugger debugger = Provider.Posh.Debugger;
@@ -57,14 +57,14 @@ namespace PowerShellSE
             Logging.LogException(ex, System.Diagnostics.TraceLevel.Warning, "locals of a stop that ended");
             return;
           }
-          Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(() => ShowLocals(x, new Func<string, string, object>((item, expression) => Evaluate(debugger, expression)), locals)), true);
+          Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(() => ShowLocals(windows, new Func<string, string, object>((item, expression) => Evaluate(debugger, expression)), locals)), true);
         });
       };
       Provider.Posh.StateChanged += (sender, e) =>
       {
         PSInvocationState state = e.InvocationStateInfo.State;
         if (state == PSInvocationState.Completed || state == PSInvocationState.Failed || state == PSInvocationState.Stopped)
-          Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(() => ShowLocals(x, null, null)), true);
+          Lib.DispatcherInvoke(DispatcherPriority.Normal, new Action(() => ShowLocals(windows, null, null)), true);
       };
     }
 
@@ -84,12 +84,12 @@ namespace PowerShellSE
 
     /// A stop (callback and locals) or the end of the run (null): the watches are evaluated again, or marked not
     /// current; the variables follow.
-    internal static void ShowLocals(EditorShell.WindowsModel x, Func<string, string, object> callback, Collection<PSObject> locals)
+    internal static void ShowLocals(EditorShell.WindowsModel windows, Func<string, string, object> callback, Collection<PSObject> locals)
     {
-      LocalsModel model = (LocalsModel)x.Locals.Parent.DataContext;
-      x.Locals.ExpressionCallback = callback;
+      LocalsModel model = (LocalsModel)windows.Locals.Parent.DataContext;
+      windows.Locals.ExpressionCallback = callback;
       foreach (WatchItemModel item in model.Items.Where(item => item._readonly).ToList()) model.Items.Remove(item);
-      foreach (WatchItemModel item in model.Items.Where(item => item.Name.Length > 0)) EvaluateWatch(x, item);
+      foreach (WatchItemModel item in model.Items.Where(item => item.Name.Length > 0)) EvaluateWatch(windows, item);
       foreach (PSObject local in locals ?? new Collection<PSObject>())
       {
         PSVariable variable = (PSVariable)local.BaseObject;
@@ -97,9 +97,9 @@ namespace PowerShellSE
       }
     }
 
-    internal static void EvaluateWatch(EditorShell.WindowsModel x, WatchItemModel item)
+    internal static void EvaluateWatch(EditorShell.WindowsModel windows, WatchItemModel item)
     {
-      Func<string, string, object> callback = x.Locals.ExpressionCallback;
+      Func<string, string, object> callback = windows.Locals.ExpressionCallback;
       if (callback != null) item.Value = callback(item.Name, item.Name);
       item.IsDirty = callback == null;
     }
@@ -123,7 +123,7 @@ namespace PowerShellSE
         if (cell == null || item == null || cell.DataContext != item || item._readonly || cell.Child is TextBox) return null;
         TextBox tb = new TextBox { Text = item.Name, DataContext = item, Tag = cell.Child };
         CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new EditorShell.TextBoxLostFocusAttacher(tb), new EditorShell.TextBoxLostFocusDetacher(tb), new EditorShell.RoutedEventHandlerFactory()), new EditorShell.TextBoxOldValueClosure(tb, item.Name));
-        CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<KeyEventHandler, KeyEventArgs>(new EditorShell.TextBoxKeyDownAttacher(tb), new EditorShell.TextBoxKeyDownDetacher(tb), new EditorShell.KeyEventHandlerFactory()), new EditorShell.TextBoxKeyDownClosure(this.x, tb));
+        CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<KeyEventHandler, KeyEventArgs>(new EditorShell.TextBoxKeyDownAttacher(tb), new EditorShell.TextBoxKeyDownDetacher(tb), new EditorShell.KeyEventHandlerFactory()), new EditorShell.TextBoxKeyDownClosure(this.windows, tb));
         cell.Child = tb;
         tb.Focus();
         tb.SelectAll();
@@ -156,7 +156,7 @@ namespace PowerShellSE
           EndEdit(this.tb);
           return null;
         }
-        ObservableCollection<WatchItemModel> items = ((LocalsModel)this.x.Locals.Parent.DataContext).Items;
+        ObservableCollection<WatchItemModel> items = ((LocalsModel)this.windows.Locals.Parent.DataContext).Items;
         WatchItemModel item = (WatchItemModel)this.tb.DataContext;
         string expression = this.tb.Text.Trim();
         bool added = item.Name.Length == 0;
@@ -167,7 +167,7 @@ namespace PowerShellSE
           return null;
         }
         item.Name = expression;
-        EvaluateWatch(this.x, item);
+        EvaluateWatch(this.windows, item);
         if (added) items.Insert(items.IndexOf(item) + 1, new WatchItemModel(string.Empty, null, false));
         return null;
       }

@@ -205,8 +205,7 @@ namespace PowerShellSE
       }
       public override PropertyChangedEventHandler Invoke(FSharpFunc<object, FSharpFunc<PropertyChangedEventArgs, Unit>> callback)
       {
-        PropertyChangedEventHandler changedEventHandler = new PropertyChangedEventHandler(new EditorShell.PropertyChangedHandlerAdapter(callback).Invoke);
-        return changedEventHandler;
+        return new PropertyChangedEventHandler(new EditorShell.PropertyChangedHandlerAdapter(callback).Invoke);
       }
     }
     internal class ModelPropertyChangedAttacher : FSharpFunc<PropertyChangedEventHandler, Unit>
@@ -259,8 +258,7 @@ namespace PowerShellSE
       }
       public override PropertyChangedEventHandler Invoke(FSharpFunc<object, FSharpFunc<PropertyChangedEventArgs, Unit>> callback)
       {
-        PropertyChangedEventHandler changedEventHandler = new PropertyChangedEventHandler(new EditorShell.ModelPropertyChangedHandlerAdapter(callback).Invoke);
-        return changedEventHandler;
+        return new PropertyChangedEventHandler(new EditorShell.ModelPropertyChangedHandlerAdapter(callback).Invoke);
       }
     }
     internal class ListViewDoubleClickAttacher : FSharpFunc<MouseButtonEventHandler, Unit>
@@ -311,8 +309,7 @@ namespace PowerShellSE
       }
       public override MouseButtonEventHandler Invoke(FSharpFunc<object, FSharpFunc<MouseButtonEventArgs, Unit>> callback)
       {
-        MouseButtonEventHandler buttonEventHandler = new MouseButtonEventHandler(new EditorShell.MouseButtonEventHandlerAdapter(callback).Invoke);
-        return buttonEventHandler;
+        return new MouseButtonEventHandler(new EditorShell.MouseButtonEventHandlerAdapter(callback).Invoke);
       }
     }
     internal class TextBoxLostFocusAttacher : FSharpFunc<RoutedEventHandler, Unit>
@@ -363,8 +360,7 @@ namespace PowerShellSE
       }
       public override RoutedEventHandler Invoke(FSharpFunc<object, FSharpFunc<RoutedEventArgs, Unit>> callback)
       {
-        RoutedEventHandler routedEventHandler = new RoutedEventHandler(new EditorShell.RoutedEventHandlerAdapter(callback).Invoke);
-        return routedEventHandler;
+        return new RoutedEventHandler(new EditorShell.RoutedEventHandlerAdapter(callback).Invoke);
       }
     }
     internal partial class TextBoxOldValueClosure : FSharpFunc<RoutedEventArgs, Unit>
@@ -425,27 +421,26 @@ namespace PowerShellSE
       }
       public override KeyEventHandler Invoke(FSharpFunc<object, FSharpFunc<KeyEventArgs, Unit>> callback)
       {
-        KeyEventHandler keyEventHandler = new KeyEventHandler(new EditorShell.KeyEventHandlerAdapter(callback).Invoke);
-        return keyEventHandler;
+        return new KeyEventHandler(new EditorShell.KeyEventHandlerAdapter(callback).Invoke);
       }
     }
     internal partial class TextBoxKeyDownClosure : FSharpFunc<KeyEventArgs, Unit>
     {
-      public EditorShell.WindowsModel x;
+      public EditorShell.WindowsModel windows;
       public TextBox tb;
-      internal TextBoxKeyDownClosure(EditorShell.WindowsModel x, TextBox tb)
+      internal TextBoxKeyDownClosure(EditorShell.WindowsModel windows, TextBox tb)
       {
-        this.x = x;
+        this.windows = windows;
         this.tb = tb;
       }
     }
     internal partial class ListViewDoubleClickClosure : FSharpFunc<MouseButtonEventArgs, Unit>
     {
-      public EditorShell.WindowsModel x;
+      public EditorShell.WindowsModel windows;
       public ListView view;
-      internal ListViewDoubleClickClosure(EditorShell.WindowsModel x, ListView view)
+      internal ListViewDoubleClickClosure(EditorShell.WindowsModel windows, ListView view)
       {
-        this.x = x;
+        this.windows = windows;
         this.view = view;
       }
     }
@@ -499,8 +494,7 @@ namespace PowerShellSE
       }
       public override PropertyChangedEventHandler Invoke(FSharpFunc<object, FSharpFunc<PropertyChangedEventArgs, Unit>> callback)
       {
-        PropertyChangedEventHandler changedEventHandler = new PropertyChangedEventHandler(new EditorShell.PropertyChangedArgsAdapter(callback).Invoke);
-        return changedEventHandler;
+        return new PropertyChangedEventHandler(new EditorShell.PropertyChangedArgsAdapter(callback).Invoke);
       }
     }
     [Serializable]
