@@ -14,8 +14,8 @@ namespace PowerShellSE {
         [Serializable]
         internal partial class DialogCloseAction : FSharpFunc<Unit, Unit> {
             public DialogWindow Dialog;
-            internal DialogCloseAction(DialogWindow dlg) {
-                this.Dialog = dlg;
+            internal DialogCloseAction(DialogWindow dialog) {
+                this.Dialog = dialog;
             }
         }
         [Serializable]
@@ -24,8 +24,8 @@ namespace PowerShellSE {
         internal sealed class DigitCharPredicate {
             public DigitCharPredicate() {
             }
-            internal bool Invoke(char arg) {
-                return char.IsDigit(arg);
+            internal bool Invoke(char c) {
+                return char.IsDigit(c);
             }
         }
         internal class PreviewTextInputAdder : FSharpFunc<TextCompositionEventHandler, Unit> {
@@ -34,7 +34,7 @@ namespace PowerShellSE {
                 this.TargetTextBox = tb;
             }
             public override Unit Invoke(TextCompositionEventHandler eventDelegate) {
-                ((UIElement)TargetTextBox).PreviewTextInput += eventDelegate;
+                TargetTextBox.PreviewTextInput += eventDelegate;
                 return null;
             }
         }
@@ -44,7 +44,7 @@ namespace PowerShellSE {
                 this.TargetTextBox = tb;
             }
             public override Unit Invoke(TextCompositionEventHandler eventDelegate) {
-                ((UIElement)TargetTextBox).PreviewTextInput -= eventDelegate;
+                TargetTextBox.PreviewTextInput -= eventDelegate;
                 return null;
             }
         }
@@ -93,7 +93,7 @@ namespace PowerShellSE {
                 this.TargetTextBox = tb;
             }
             public override Unit Invoke(RoutedEventHandler eventDelegate) {
-                ((FrameworkElement)TargetTextBox).Loaded += eventDelegate;
+                TargetTextBox.Loaded += eventDelegate;
                 return null;
             }
         }
@@ -103,7 +103,7 @@ namespace PowerShellSE {
                 this.TargetTextBox = tb;
             }
             public override Unit Invoke(RoutedEventHandler eventDelegate) {
-                ((FrameworkElement)TargetTextBox).Loaded -= eventDelegate;
+                TargetTextBox.Loaded -= eventDelegate;
                 return null;
             }
         }
@@ -139,11 +139,11 @@ namespace PowerShellSE {
 namespace Assets {
     internal static partial class DialogCommandBindings {
         internal static int StaticInitState;
-        internal static void HandleDialogExecuted(ExecutedRoutedEventArgs ea, Unit unitVar) {
-            ((RoutedEventArgs)ea).Handled = true;
-            DialogWindow dialogWindow = LanguagePrimitives.IntrinsicFunctions.UnboxGeneric<DialogWindow>((object)ea.Parameter);
+        internal static void HandleDialogExecuted(ExecutedRoutedEventArgs e, Unit unitVar) {
+            e.Handled = true;
+            DialogWindow dialogWindow = LanguagePrimitives.IntrinsicFunctions.UnboxGeneric<DialogWindow>(e.Parameter);
             DialogType type = dialogWindow.Type;
-            ICommand command = ea.Command;
+            ICommand command = e.Command;
             if ((type == DialogType.OkCancel || type == DialogType.Ok) && IsCommand(command, 2, DialogWindow.OKCommand)) {
                 dialogWindow.Result = DialogResult.OK;
             } else if (type == DialogType.YesNoCancel && IsCommand(command, 4, DialogWindow.YesCommand)) {
@@ -169,7 +169,7 @@ namespace Assets {
                 this.win = win;
             }
             public override Unit Invoke(MouseButtonEventHandler eventDelegate) {
-                ((UIElement)win).MouseLeftButtonDown += eventDelegate;
+                win.MouseLeftButtonDown += eventDelegate;
                 return null;
             }
         }
@@ -179,7 +179,7 @@ namespace Assets {
                 this.win = win;
             }
             public override Unit Invoke(MouseButtonEventHandler eventDelegate) {
-                ((UIElement)win).MouseLeftButtonDown -= eventDelegate;
+                win.MouseLeftButtonDown -= eventDelegate;
                 return null;
             }
         }
@@ -235,7 +235,7 @@ namespace Assets {
                 this.win = win;
             }
             public override Unit Invoke(MouseButtonEventHandler eventDelegate) {
-                ((UIElement)win).MouseLeftButtonDown += eventDelegate;
+                win.MouseLeftButtonDown += eventDelegate;
                 return null;
             }
         }
@@ -245,7 +245,7 @@ namespace Assets {
                 this.win = win;
             }
             public override Unit Invoke(MouseButtonEventHandler eventDelegate) {
-                ((UIElement)win).MouseLeftButtonDown -= eventDelegate;
+                win.MouseLeftButtonDown -= eventDelegate;
                 return null;
             }
         }
@@ -310,27 +310,9 @@ namespace PowerShellSE {
             public QualifiedName(string name, string ns, string prefix) {
                 @this = new FSharpRef<QualifiedName>(null);
                 @this.contents = this;
-                string name2;
-                if (string.IsNullOrEmpty(name)) {
-                    name2 = string.Empty;
-                } else {
-                    name2 = name;
-                }
-                _name = name2;
-                string ns2;
-                if (string.IsNullOrEmpty(ns)) {
-                    ns2 = string.Empty;
-                } else {
-                    ns2 = ns;
-                }
-                _ns = ns2;
-                string prefix2;
-                if (string.IsNullOrEmpty(prefix)) {
-                    prefix2 = string.Empty;
-                } else {
-                    prefix2 = prefix;
-                }
-                _prefix = prefix2;
+                _name = string.IsNullOrEmpty(name) ? string.Empty : name;
+                _ns = string.IsNullOrEmpty(ns) ? string.Empty : ns;
+                _prefix = string.IsNullOrEmpty(prefix) ? string.Empty : prefix;
                 InitState = 1;
             }
             public QualifiedName(string name, string ns) : this(name, ns, string.Empty) {
