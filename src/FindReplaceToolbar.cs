@@ -28,7 +28,7 @@ namespace PowerShellSE {
     internal Microsoft.FSharp.Core.FSharpRef<PowerShellSE.FindReplaceToolbar> @this;
     internal static PowerShellSE.FindReplaceModel DataModel;
     internal System.Windows.Controls.Primitives.Popup _findMessage;
-    public static PowerShellSE.FindReplaceModel Model { get { return @DataModel; } }
+    public static PowerShellSE.FindReplaceModel Model { get { return DataModel; } }
     
   }
   
@@ -46,13 +46,13 @@ namespace PowerShellSE {
     internal System.Windows.UIElement Surface {
       get {
         if (_selector == null) {
-          var s = new System.Windows.Controls.ListBox { DisplayMemberPath = "DisplayText", MaxHeight = 200, MinWidth = 150, ItemsSource = session.Completions, SelectedItem = session.SelectedCompletion };
-          _selector = s;
-          Microsoft.FSharp.Control.CommonExtensions.AddToObservable<MouseButtonEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<MouseButtonEventHandler, MouseButtonEventArgs>(new Assets.EventBindings.PreviewMouseDownAdder(s), new Assets.EventBindings.PreviewMouseDownRemover(s), new Assets.EventBindings.PreviewMouseHandlerFactory()), new Assets.EventBindings.CompletionMouseDownClosure(this));
-          Microsoft.FSharp.Control.CommonExtensions.AddToObservable<MouseButtonEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<MouseButtonEventHandler, MouseButtonEventArgs>(new Assets.EventBindings.MouseDoubleClickAdder(s), new Assets.EventBindings.MouseDoubleClickRemover(s), new Assets.EventBindings.MouseHandlerFactory()), new Assets.EventBindings.CompletionDoubleClickClosure(this));
-          Microsoft.FSharp.Control.CommonExtensions.AddToObservable<KeyEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<KeyEventHandler, KeyEventArgs>(new Assets.EventBindings.PreviewKeyDownAdder(s), new Assets.EventBindings.PreviewKeyDownRemover(s), new Assets.EventBindings.KeyEventHandlerFactory()), new Assets.EventBindings.CompletionKeyDownClosure(this));
+          var list = new System.Windows.Controls.ListBox { DisplayMemberPath = "DisplayText", MaxHeight = 200, MinWidth = 150, ItemsSource = session.Completions, SelectedItem = session.SelectedCompletion };
+          _selector = list;
+          Microsoft.FSharp.Control.CommonExtensions.AddToObservable<MouseButtonEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<MouseButtonEventHandler, MouseButtonEventArgs>(new Assets.EventBindings.PreviewMouseDownAdder(list), new Assets.EventBindings.PreviewMouseDownRemover(list), new Assets.EventBindings.PreviewMouseHandlerFactory()), new Assets.EventBindings.CompletionMouseDownClosure(this));
+          Microsoft.FSharp.Control.CommonExtensions.AddToObservable<MouseButtonEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<MouseButtonEventHandler, MouseButtonEventArgs>(new Assets.EventBindings.MouseDoubleClickAdder(list), new Assets.EventBindings.MouseDoubleClickRemover(list), new Assets.EventBindings.MouseHandlerFactory()), new Assets.EventBindings.CompletionDoubleClickClosure(this));
+          Microsoft.FSharp.Control.CommonExtensions.AddToObservable<KeyEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<KeyEventHandler, KeyEventArgs>(new Assets.EventBindings.PreviewKeyDownAdder(list), new Assets.EventBindings.PreviewKeyDownRemover(list), new Assets.EventBindings.KeyEventHandlerFactory()), new Assets.EventBindings.CompletionKeyDownClosure(this));
         }
-        return (System.Windows.UIElement)_selector;
+        return _selector;
       }
     }
     /// Shows the session's selection after it changed from the keyboard or a filter.
@@ -79,9 +79,9 @@ namespace PowerShellSE {
         this.@this = new Microsoft.FSharp.Core.FSharpRef<PowerShellSE.CompletionIntellisensePresenter>(null);
         {
           this.session = session;
-          (this.@this.contents) = ((PowerShellSE.CompletionIntellisensePresenter)this);
-          _view = (PowerShellSE.CompletionIntellisenseView)(new PowerShellSE.CompletionIntellisenseView { session = this.session });
-          _surfaceElementChanged = (Base.FastEventHandler)(new Base.FastEventHandler());
+          this.@this.contents = this;
+          _view = new PowerShellSE.CompletionIntellisenseView { session = this.session };
+          _surfaceElementChanged = new Base.FastEventHandler();
         };
       };
     }
@@ -91,7 +91,7 @@ namespace PowerShellSE {
     internal void OnSurfaceElementChanged() {
       _surfaceElementChanged.Trigger<PowerShellSE.CompletionIntellisensePresenter>(this.@this.contents, System.EventArgs.Empty);
     }
-    event System.EventHandler IPopupIntellisensePresenter.SurfaceElementChanged { add { { ((Microsoft.FSharp.Control.IDelegateEvent<System.EventHandler>)(object)_surfaceElementChanged).AddHandler(value); } } remove { { ((Microsoft.FSharp.Control.IDelegateEvent<System.EventHandler>)(object)_surfaceElementChanged).RemoveHandler(value); } } }
+    event System.EventHandler IPopupIntellisensePresenter.SurfaceElementChanged { add { { ((Microsoft.FSharp.Control.IDelegateEvent<System.EventHandler>)_surfaceElementChanged).AddHandler(value); } } remove { { ((Microsoft.FSharp.Control.IDelegateEvent<System.EventHandler>)_surfaceElementChanged).RemoveHandler(value); } } }
   }
   
 }
@@ -108,20 +108,20 @@ namespace PowerShellSE {
     public Ps1SignatureIntellisenseView(Microsoft.VisualStudio.Language.Intellisense.ISignatureHelpSession session) {
       {
         this.session = session;
-        _surface = (System.Windows.Controls.UserControl)(PowerShellSE.Lib.LoadItem<System.Windows.Controls.UserControl>("Xaml/SignatureHelpView.xaml"));
-        _selector = ((System.Windows.Controls.Primitives.Selector)(((object)(_surface.FindName("signList")))));
+        _surface = PowerShellSE.Lib.LoadItem<System.Windows.Controls.UserControl>("Xaml/SignatureHelpView.xaml");
+        _selector = (System.Windows.Controls.Primitives.Selector)_surface.FindName("signList");
         {
-          var prev = ((RepeatButton)(((object)(_surface.FindName("prev")))));
+          var prev = (RepeatButton)_surface.FindName("prev");
           {
-            var next = ((RepeatButton)(((object)(_surface.FindName("next")))));
+            var next = (RepeatButton)_surface.FindName("next");
             {
-              var s = _selector;
+              var signList = _selector;
               {
                 Microsoft.FSharp.Control.CommonExtensions.AddToObservable<RoutedEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new Assets.EventBindings.PrevButtonClickAdder(prev), new Assets.EventBindings.PrevButtonClickRemover(prev), new Assets.EventBindings.RoutedEventHandlerFactory()), new Assets.EventBindings.PrevButtonClickClosure(this));
                 Microsoft.FSharp.Control.CommonExtensions.AddToObservable<RoutedEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new Assets.EventBindings.NextButtonClickAdder(next), new Assets.EventBindings.NextButtonClickRemover(next), new Assets.EventBindings.RoutedEventBridgeFactory()), new Assets.EventBindings.NextButtonClickClosure(this));
-                Microsoft.FSharp.Control.CommonExtensions.AddToObservable<SelectionChangedEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<SelectionChangedEventHandler, SelectionChangedEventArgs>(new Assets.EventBindings.SelectionChangedAdder(s), new Assets.EventBindings.SelectionChangedRemover(s), new Assets.EventBindings.SelectionChangedHandlerFactory()), new Assets.EventBindings.SignListSelectionClosure(this, prev, next));
-                s.ItemsSource = ((IEnumerable)(((object)((ISignatureHelpSession)(session)).Signatures)));
-                s.SelectedItem = ((object)((ISignatureHelpSession)(session)).SelectedSignature);
+                Microsoft.FSharp.Control.CommonExtensions.AddToObservable<SelectionChangedEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<SelectionChangedEventHandler, SelectionChangedEventArgs>(new Assets.EventBindings.SelectionChangedAdder(signList), new Assets.EventBindings.SelectionChangedRemover(signList), new Assets.EventBindings.SelectionChangedHandlerFactory()), new Assets.EventBindings.SignListSelectionClosure(this, prev, next));
+                signList.ItemsSource = session.Signatures;
+                signList.SelectedItem = session.SelectedSignature;
               };
             };
           };
@@ -147,15 +147,15 @@ namespace PowerShellSE {
         this.@this = new Microsoft.FSharp.Core.FSharpRef<PowerShellSE.Ps1SignatureIntellisensePresenter>(null);
         {
           this.session = session;
-          (this.@this.contents) = ((PowerShellSE.Ps1SignatureIntellisensePresenter)this);
-          _view = (PowerShellSE.Ps1SignatureIntellisenseView)(new PowerShellSE.Ps1SignatureIntellisenseView(this.session));
-          _surfaceElementChanged = (Base.FastEventHandler)(new Base.FastEventHandler());
-          _presentationSpan = (Microsoft.VisualStudio.Text.ITrackingSpan)(null);
+          this.@this.contents = this;
+          _view = new PowerShellSE.Ps1SignatureIntellisenseView(this.session);
+          _surfaceElementChanged = new Base.FastEventHandler();
+          _presentationSpan = null;
           handler = new System.Windows.Input.KeyEventHandler(new Assets.EventBindings.KeyDownHandlerClosure(this).Invoke);
         };
       };
     }
-    event System.EventHandler IPopupIntellisensePresenter.SurfaceElementChanged { add { { ((Microsoft.FSharp.Control.IDelegateEvent<System.EventHandler>)(object)_surfaceElementChanged).AddHandler(value); } } remove { { ((Microsoft.FSharp.Control.IDelegateEvent<System.EventHandler>)(object)_surfaceElementChanged).RemoveHandler(value); } } }
+    event System.EventHandler IPopupIntellisensePresenter.SurfaceElementChanged { add { { ((Microsoft.FSharp.Control.IDelegateEvent<System.EventHandler>)_surfaceElementChanged).AddHandler(value); } } remove { { ((Microsoft.FSharp.Control.IDelegateEvent<System.EventHandler>)_surfaceElementChanged).RemoveHandler(value); } } }
     internal void OnSurfaceElementChanged() {
       _surfaceElementChanged.Trigger<PowerShellSE.Ps1SignatureIntellisensePresenter>(this.@this.contents, System.EventArgs.Empty);
     }
