@@ -101,14 +101,14 @@ namespace PowerShellSE
         {
             get
             {
-                object obj = this.@this.contents.GetValue(FindTextProperty);
+                object value = this.@this.contents.GetValue(FindTextProperty);
 
-                if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<object>(obj, null))
+                if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<object>(value, null))
                 {
                     return string.Empty;
                 }
 
-                return obj.ToString();
+                return value.ToString();
             }
 
             set
@@ -359,9 +359,7 @@ namespace PowerShellSE
         {
             get
             {
-                FlowDocumentTwoPageViewer v_viewer = this._viewer;
-
-                if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FlowDocumentTwoPageViewer>(v_viewer, null))
+                if (Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FlowDocumentTwoPageViewer>(this._viewer, null))
                 {
                     return FindFlags.@None;
                 }
@@ -371,9 +369,7 @@ namespace PowerShellSE
 
             set
             {
-                FlowDocumentTwoPageViewer v_viewer = this._viewer;
-
-                if (!Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FlowDocumentTwoPageViewer>(v_viewer, null))
+                if (!Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic<FlowDocumentTwoPageViewer>(this._viewer, null))
                 {
                     this._viewer.FindTextOptions = value;
                 }

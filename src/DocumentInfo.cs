@@ -11,7 +11,7 @@ namespace PowerShellSE
     [CompilationMapping(SourceConstructFlags.ObjectType)]
     public class DocumentInfo
     {
-        internal System.Version ver;
+        internal System.Version version;
 
         internal string title;
 
@@ -22,13 +22,13 @@ namespace PowerShellSE
             return string.Format("{0}{1}{2}", this.@this.contents.Title, DocumentInfo.Delimiter, this.@this.contents.Version);
         }
 
-        public DocumentInfo(string title, System.Version ver)
+        public DocumentInfo(string title, System.Version version)
         {
             this.@this = new Microsoft.FSharp.Core.FSharpRef<DocumentInfo>(null);
             {
                 this.title = title;
 
-                this.ver = ver;
+                this.version = version;
 
                 this.@this.contents = this;
             }
@@ -46,7 +46,7 @@ namespace PowerShellSE
         {
             get
             {
-                return this.ver;
+                return this.version;
             }
         }
 

@@ -9,8 +9,8 @@ namespace PowerShellSE{
         [CompilationMapping(SourceConstructFlags.Closure)]
         internal sealed class TrimText{
             public TrimText(){}
-            internal string Invoke(string arg){
-                return arg.Trim(Lib.TrimChars);
+            internal string Invoke(string text){
+                return text.Trim(Lib.TrimChars);
             }
         }
         [CompilationMapping(SourceConstructFlags.Closure)]
@@ -19,8 +19,8 @@ namespace PowerShellSE{
             public PartMatch(string[] parts){
                 this.parts=parts;
             }
-            internal bool Invoke(HelpInfo arg){
-                return arg.Name.IndexOf(parts[1])>-1;
+            internal bool Invoke(HelpInfo help){
+                return help.Name.IndexOf(parts[1])>-1;
             }
         }
     }

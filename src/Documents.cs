@@ -25,13 +25,13 @@ namespace PowerShellSE{
             if(o==null){
                 return Enumerable.Empty<object>();
             }
-            object b=o is PSObject?((PSObject)o).BaseObject:o;
-            return b is IEnumerable&&!(b is string)&&!(b is IDictionary)?((IEnumerable)b).Cast<object>():new[]{o};
+            object baseObject=o is PSObject?((PSObject)o).BaseObject:o;
+            return baseObject is IEnumerable&&!(baseObject is string)&&!(baseObject is IDictionary)?((IEnumerable)baseObject).Cast<object>():new[]{o};
         }
         /// The text of a help property: plain text, or the lines of its "Text" paragraphs.
         internal static string TextOf(object o,string name){
-            object v=o==null?null:Prop(o,name);
-            return string.Join(Environment.NewLine,Items(v).Select(x=>Convert.ToString(Prop(x,"Text")??x)).Select(new TrimText().Invoke).Where(x=>x.Length>0));
+            object value=o==null?null:Prop(o,name);
+            return string.Join(Environment.NewLine,Items(value).Select(x=>Convert.ToString(Prop(x,"Text")??x)).Select(new TrimText().Invoke).Where(x=>x.Length>0));
         }
         /// The topics listed by the "not found" page: for "Verb-Noun" those whose name contains the noun, else those containing the text.
         internal static IEnumerable<HelpInfo> NotFoundTopics(string request,IEnumerable<HelpInfo> index){
@@ -105,8 +105,8 @@ namespace PowerShellSE{
             IEnumerable<object> links=Items(Prop(Prop(item,"relatedLinks"),"navigationLink"));
             if(links.Any()){
                 doc.Blocks.Add(Heading(HelpResources.RelatedLinksText));
-                foreach(object l in links){
-                    string text=Convert.ToString(Prop(l,"linkText")),uri=Convert.ToString(Prop(l,"uri"));
+                foreach(object link in links){
+                    string text=Convert.ToString(Prop(link,"linkText")),uri=Convert.ToString(Prop(link,"uri"));
                     doc.Blocks.Add(new Paragraph(Link(text.Length>0?text:uri,uri)){Margin=new Thickness(16,0,0,2)});
                 }
             }

@@ -62,7 +62,7 @@ namespace PowerShellSE
 
                 this._findText = string.Empty;
 
-                this._selectedItem = (HelpInfo)null;
+                this._selectedItem = null;
 
                 this._searchInProgress = false;
 
@@ -126,9 +126,9 @@ namespace PowerShellSE
         {
             get
             {
-                object obj_ = this._sync;
+                object sync = this._sync;
 
-                System.Threading.Monitor.Enter(obj_);
+                System.Threading.Monitor.Enter(sync);
 
                 bool result;
 
@@ -138,7 +138,7 @@ namespace PowerShellSE
                 }
                 finally
                 {
-                    System.Threading.Monitor.Exit(obj_);
+                    System.Threading.Monitor.Exit(sync);
                 }
 
                 return result;
