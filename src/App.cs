@@ -46,7 +46,7 @@ namespace PowerShellSE
             EditorShell.Windows.Output.IsVisible = true;
             Controls.Init(MainWindow);
             Controls.OpenFiles(e.Args);
-            if (((ItemsControl)Lib.EditorHost.MainHost).Items.Count == 0) Controls.NewTab();
+            if (Lib.EditorHost.MainHost.Items.Count == 0) Controls.NewTab();
             MainWindow.Show();
         }
 

@@ -178,8 +178,8 @@ namespace PowerShellSE
 
         public static RoutedUICommand InsertSnippet => CommandRegistry.InsertSnippet;
 
-        internal static IDisposable TrailingHandle => CommandRegistry.TrailingHandle;
+        internal static IDisposable ApplicationFindHandle => CommandRegistry.ApplicationFindHandle;
 
-        internal static IDisposable LastHandle => CommandRegistry.LastHandle;
+        internal static IDisposable ApplicationReplaceHandle => CommandRegistry.ApplicationReplaceHandle;
     }
 }

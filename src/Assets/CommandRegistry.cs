@@ -96,9 +96,9 @@ namespace Assets
         internal static readonly RoutedUICommand ReplaceAll;
         internal static readonly IDisposable InsertSnippetHandle;
         internal static readonly RoutedUICommand InsertSnippet;
-        internal static readonly IDisposable TrailingHandle;
+        internal static readonly IDisposable ApplicationFindHandle;
 
-        internal static readonly IDisposable LastHandle;
+        internal static readonly IDisposable ApplicationReplaceHandle;
 
         static CommandRegistry()
         {
@@ -188,8 +188,8 @@ namespace Assets
             ReplaceAllHandle = new CommandHandle(ReplaceAll);
             InsertSnippet = Create("Insert Snippet", "InsertSnippet", new KeyGesture(Key.J, ModifierKeys.Control));
             InsertSnippetHandle = new CommandHandle(InsertSnippet);
-            TrailingHandle = new CommandHandle(ApplicationCommands.Find);
-            LastHandle = new CommandHandle(ApplicationCommands.Replace);
+            ApplicationFindHandle = new CommandHandle(ApplicationCommands.Find);
+            ApplicationReplaceHandle = new CommandHandle(ApplicationCommands.Replace);
         }
 
         static RoutedUICommand Create(string text, string name, params InputGesture[] gestures)

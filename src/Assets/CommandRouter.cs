@@ -224,7 +224,7 @@ namespace Assets
 			}
 			if (command == Commands.ChangeTab)
 			{
-				return ((ItemsControl)Lib.EditorHost.MainHost).Items.Count > 1;
+				return Lib.EditorHost.MainHost.Items.Count > 1;
 			}
 			return CanExecuteSave(args, command, null);
 		}
@@ -249,7 +249,7 @@ namespace Assets
 			}
 			if (command == Commands.CloseAllOther)
 			{
-				return ((ItemsControl)Lib.EditorHost.MainHost).Items.Count > 1;
+				return Lib.EditorHost.MainHost.Items.Count > 1;
 			}
 			return CanExecuteOpen(args, command, null);
 		}
