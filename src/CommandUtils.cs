@@ -13,9 +13,9 @@ namespace PowerShellSE
                 .ToArray());
         }
 
-        internal static PropertyInfo hostpi
+        internal static PropertyInfo ContextProperty
         {
-            get { return Assets.ReflectionStatics.ReflectedHostProperty; }
+            get { return Assets.ReflectionStatics.ContextProperty; }
         }
 
         internal static IDisposable HostDisposable
@@ -32,14 +32,14 @@ namespace Assets
 
     internal static class ReflectionStatics
     {
-        internal static readonly PropertyInfo ReflectedHostProperty;
+        internal static readonly PropertyInfo ContextProperty;
         internal static readonly IDisposable ReflectedDisposable;
         internal static int InitCount;
 
         /// The engine context of a command (InternalCommand.Context), which the cmdlet proxies hand on.
         static ReflectionStatics()
         {
-            ReflectedHostProperty = typeof(System.Management.Automation.Internal.InternalCommand)
+            ContextProperty = typeof(System.Management.Automation.Internal.InternalCommand)
                 .GetProperty("Context", BindingFlags.Instance | BindingFlags.NonPublic);
             InitCount = 1;
         }

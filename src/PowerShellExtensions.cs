@@ -21,16 +21,16 @@ namespace PowerShellSE
         private PropertyInfo _context;
         private FieldInfo _commandRuntime;
         // The command's CommandInfo, which T's members read through MyInvocation
-        private FieldInfo _runtime;
+        private FieldInfo _commandInfo;
         private FieldInfo _parameterSetName;
 
         protected CommandProxy()
         {
             _command = new T();
             _processRecord = Step("ProcessRecord");
-            _context = CommandUtils.hostpi;
+            _context = CommandUtils.ContextProperty;
             _commandRuntime = typeof(InternalCommand).GetField("commandRuntime", Internal);
-            _runtime = typeof(InternalCommand).GetField("_commandInfo", Internal);
+            _commandInfo = typeof(InternalCommand).GetField("_commandInfo", Internal);
             _parameterSetName = typeof(Cmdlet).GetField("_parameterSetName", Internal);
         }
 
@@ -50,7 +50,7 @@ namespace PowerShellSE
         {
             _context.SetValue(_command, _context.GetValue(this));
             _commandRuntime.SetValue(_command, _commandRuntime.GetValue(this));
-            _runtime.SetValue(_command, _runtime.GetValue(this));
+            _commandInfo.SetValue(_command, _commandInfo.GetValue(this));
             _parameterSetName.SetValue(_command, ParameterSetName);
             Step("BeginProcessing")();
         }
