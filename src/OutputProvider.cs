@@ -25,15 +25,15 @@ namespace PowerShellSE
             internal IReadOnlyRegion _region = null;
             // List to store pending lines when formatting
             internal List<string> _pendingLines = new List<string>();
-            internal Base.FastEventHandler<Base.SizeChangedArgs> _withChanged = new Base.FastEventHandler<Base.SizeChangedArgs>();
+            internal Base.FastEventHandler<Base.SizeChangedArgs> _widthChanged = new Base.FastEventHandler<Base.SizeChangedArgs>();
             // The output buffer, and the kind of each pending line
             internal ITextBuffer _buffer;
             internal List<Base.OutputType> _pendingTypes = new List<Base.OutputType>();
 
             internal event EventHandler<Base.SizeChangedArgs> WidthChanged
             {
-                add { ((IDelegateEvent<EventHandler<Base.SizeChangedArgs>>)_withChanged).AddHandler(value); }
-                remove { ((IDelegateEvent<EventHandler<Base.SizeChangedArgs>>)_withChanged).RemoveHandler(value); }
+                add { ((IDelegateEvent<EventHandler<Base.SizeChangedArgs>>)_widthChanged).AddHandler(value); }
+                remove { ((IDelegateEvent<EventHandler<Base.SizeChangedArgs>>)_widthChanged).RemoveHandler(value); }
             }
 
             /// The writer over the output buffer; the spans it appends, with their kinds, are kept for the classifier.
@@ -107,7 +107,7 @@ namespace PowerShellSE
                 _output = Lib.EditorHost.TextEditorFactory.CreateTextViewHost(view);
                 view.VisualElement.SizeChanged += (sender, e) =>
                 {
-                    if (e.WidthChanged) _withChanged.Trigger(this, new Base.SizeChangedArgs(e.PreviousSize.Width, e.NewSize.Width));
+                    if (e.WidthChanged) _widthChanged.Trigger(this, new Base.SizeChangedArgs(e.PreviousSize.Width, e.NewSize.Width));
                 };
                 place.Child = _output.HostControl;
                 return _output;

@@ -20,14 +20,14 @@ namespace PowerShellSE
         internal class MarkListAdder : FSharpFunc<TextViewMarkInfo, Unit>
         {
             [global::System.Diagnostics.DebuggerBrowsableAttribute(global::System.Diagnostics.DebuggerBrowsableState.Never)]
-            public global::System.Collections.Generic.IList<TextViewMarkInfo> objectArg;
-            internal MarkListAdder(global::System.Collections.Generic.IList<TextViewMarkInfo> objectArg)
+            public global::System.Collections.Generic.IList<TextViewMarkInfo> marks;
+            internal MarkListAdder(global::System.Collections.Generic.IList<TextViewMarkInfo> marks)
             {
-                this.objectArg = objectArg;
+                this.marks = marks;
             }
-            public override Unit Invoke(TextViewMarkInfo arg00)
+            public override Unit Invoke(TextViewMarkInfo mark)
             {
-                objectArg.Add(arg00);
+                marks.Add(mark);
                 return null;
             }
         }
@@ -51,31 +51,28 @@ namespace PowerShellSE
                     filename = tab.Header.Remove(tab.Header.Length - 1);
                 }
 
-                using (var saveFileDialog1 = new SaveFileDialog
+                using (var dialog = new SaveFileDialog
                 {
                     Filter = Lib.GetSaveFilter(doc),
                     FileName = filename
                 })
                 {
-                    var result = saveFileDialog1.ShowDialog();
-
-                    if (result == System.Windows.Forms.DialogResult.OK)
+                    if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
                         Provider.Posh.Debugger.RemoveAllBreakpoints(doc.FilePath);
 
-                        Lib.SaveDocument(saveFileDialog1.FileName, doc);
+                        Lib.SaveDocument(dialog.FileName, doc);
 
-                        if (Lib.IsScriptWrapper(saveFileDialog1.FileName))
+                        if (Lib.IsScriptWrapper(dialog.FileName))
                         {
-                            Provider.Posh.Debugger.RemoveAllBreakpoints(saveFileDialog1.FileName);
+                            Provider.Posh.Debugger.RemoveAllBreakpoints(dialog.FileName);
 
-                            var tmp = tab.Marks.Where(m => m.markType != TextViewMarks.breakpoint).ToList();
+                            var kept = tab.Marks.Where(m => m.markType != TextViewMarks.breakpoint).ToList();
                             tab.Marks.Clear();
-                            var arg = tab.Marks;
-                            SeqModule.Iterate(new MarkListAdder(arg), tmp);
+                            SeqModule.Iterate(new MarkListAdder(tab.Marks), kept);
                         }
 
-                        tab.LoadFile(saveFileDialog1.FileName);
+                        tab.LoadFile(dialog.FileName);
 
                         return null;
                     }
