@@ -126,7 +126,7 @@ namespace PowerShellSE {
             }
             
             internal void Invoke(object obj) {
-                System.Diagnostics.Process process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(PowerShellSE.Resources.MailToUrl) { UseShellExecute = true });
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(PowerShellSE.Resources.MailToUrl) { UseShellExecute = true });
             }
         }
         
@@ -205,28 +205,26 @@ namespace Assets {
             PowerShellSE.Resources.InfoText.Inlines.Add(new System.Windows.Documents.LineBreak());
             PowerShellSE.Resources.InfoText.Inlines.Add(new System.Windows.Documents.Run("License: " + PowerShellSE.Resources.LicenseType));
             PowerShellSE.Resources.InfoText.Inlines.Add(new System.Windows.Documents.LineBreak());
-            System.Windows.Controls.UIElementCollection children = PowerShellSE.Resources.ActionRow.Children;
             RoundButtonField = new System.Windows.Controls.Button();
             PowerShellSE.Resources.RoundButton.Width = 56.0;
             PowerShellSE.Resources.RoundButton.Height = 56.0;
             PowerShellSE.Resources.RoundButton.Style = (System.Windows.Style)System.Windows.Application.Current.FindResource("RoundButtonSE");
-            ButtonSlotField = children.Add((System.Windows.UIElement)PowerShellSE.Resources.RoundButton);
-            InfoTextSlotField = PowerShellSE.Resources.ActionRow.Children.Add((System.Windows.UIElement)PowerShellSE.Resources.InfoText);
+            ButtonSlotField = PowerShellSE.Resources.ActionRow.Children.Add(PowerShellSE.Resources.RoundButton);
+            InfoTextSlotField = PowerShellSE.Resources.ActionRow.Children.Add(PowerShellSE.Resources.InfoText);
             CopyrightTextBlockField = new System.Windows.Controls.TextBlock();
             PowerShellSE.Resources.CopyrightTextBlock.TextWrapping = System.Windows.TextWrapping.Wrap;
             CopyrightTextField = PowerShellSE.Resources.CopyrightTextBlock;
             PowerShellSE.Resources.CopyrightText.Inlines.Add(new System.Windows.Documents.Run("Copyright © 2011 by "));
-            System.Windows.Documents.InlineCollection inlines = PowerShellSE.Resources.CopyrightText.Inlines;
             MailLinkField = new System.Windows.Documents.Hyperlink(new System.Windows.Documents.Run("Sample Author"));
             PowerShellSE.Resources.MailLink.ToolTip = "mailto:support@script-editor.example";
             PowerShellSE.Resources.MailLink.FontStyle = System.Windows.FontStyles.Oblique;
             PowerShellSE.Resources.MailLink.Foreground = System.Windows.Media.Brushes.White;
             PowerShellSE.Resources.MailLink.NavigateUri = new System.Uri("mailto:support@script-editor.example");
             PowerShellSE.Resources.MailLink.Command = new PowerShellSE.Base.Command(new System.Action<object>(new PowerShellSE.Resources.MailToHandler().Invoke), new System.Func<object, bool>(new PowerShellSE.Resources.AlwaysEnabledPredicate().Invoke));
-            inlines.Add((System.Windows.Documents.Inline)PowerShellSE.Resources.MailLink);
+            PowerShellSE.Resources.CopyrightText.Inlines.Add(PowerShellSE.Resources.MailLink);
             PowerShellSE.Resources.CopyrightText.Inlines.Add(new System.Windows.Documents.Run(". All rights reserved."));
-            ActionRowSlotField = PowerShellSE.Resources.AboutPanel.Children.Add((System.Windows.UIElement)PowerShellSE.Resources.ActionRow);
-            CopyrightSlotField = PowerShellSE.Resources.AboutPanel.Children.Add((System.Windows.UIElement)PowerShellSE.Resources.CopyrightText);
+            ActionRowSlotField = PowerShellSE.Resources.AboutPanel.Children.Add(PowerShellSE.Resources.ActionRow);
+            CopyrightSlotField = PowerShellSE.Resources.AboutPanel.Children.Add(PowerShellSE.Resources.CopyrightText);
             AboutDescription = PowerShellSE.Resources.AboutPanel;
         }
     }
