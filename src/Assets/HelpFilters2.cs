@@ -15,24 +15,21 @@ using static PowerShellSE.Provider;
 // ReSharper disable once CheckNamespace
 namespace Assets{
     static class HelpFilters2{
-        internal static void SetSearchInProgress(PowerShellSE.HelpContentModel x,bool value,Unit unit){
-            x._searchInProgress=value;
-            HelpContentModel self=x.@this.contents;
+        internal static void SetSearchInProgress(PowerShellSE.HelpContentModel model,bool value,Unit unit){
+            model._searchInProgress=value;
+            HelpContentModel self=model.@this.contents;
             CheckThis<HelpContentModel>(self).OnPropertyChanged("SearchInProgress");
         }
-        internal static bool ContainsText(bool matchCase,string text,string cont){
+        internal static bool ContainsText(bool matchCase,string text,string content){
             bool empty;
             if(!string.IsNullOrEmpty(text)){
-                empty=string.IsNullOrEmpty(cont);
+                empty=string.IsNullOrEmpty(content);
             }else{
                 empty=true;
             }
             if(!empty){
-                bool ignoreCase=!matchCase;
-                string content = cont;
-                string search = text;
-                StringComparison comparisonType=ignoreCase?StringComparison.OrdinalIgnoreCase:StringComparison.Ordinal;
-                return content.IndexOf(search,comparisonType)>-1;
+                StringComparison comparisonType=matchCase?StringComparison.Ordinal:StringComparison.OrdinalIgnoreCase;
+                return content.IndexOf(text,comparisonType)>-1;
             }else{
                 return false;
             }
@@ -70,7 +67,7 @@ namespace Assets{
                 this.Help=help;
             }
             public override FSharpAsync<Unit> Invoke(Unit unitVar){
-                object value=DispatcherInvoke(DispatcherPriority.Normal,new Action(new UpdateCollectionAction(Model,Help).Invoke),false);
+                DispatcherInvoke(DispatcherPriority.Normal,new Action(new UpdateCollectionAction(Model,Help).Invoke),false);
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
         }
@@ -100,10 +97,8 @@ namespace Assets{
                 this.Model=model;
             }
             public override FSharpAsync<Unit> Invoke(CancellationToken token){
-                CancellationToken ct=token;
-                Func<HelpInfo,bool> func=new HelpIndexFilter(Model).Invoke;
-                IEnumerable<HelpInfo> helps=Posh.AllHelpIndex.Values.Where(func);
-                return ExtraTopLevelOperators.DefaultAsyncBuilder.For<HelpInfo>(helps,new HelpInfoAsync(Model,ct));
+                IEnumerable<HelpInfo> helps=Posh.AllHelpIndex.Values.Where(new HelpIndexFilter(Model).Invoke);
+                return ExtraTopLevelOperators.DefaultAsyncBuilder.For<HelpInfo>(helps,new HelpInfoAsync(Model,token));
             }
         }
         [Serializable]
@@ -120,12 +115,10 @@ namespace Assets{
         internal class ExceptionHandler:FSharpFunc<Exception,FSharpAsync<Unit>>{
             internal ExceptionHandler(){}
             public override FSharpAsync<Unit> Invoke(Exception exception){
-                Exception obj = exception;
-                if(obj is OperationCanceledException){
+                if(exception is OperationCanceledException){
                     return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }else{
-                    Exception e=obj;
-                    LogException(e,TraceLevel.Warning,null);
+                    LogException(exception,TraceLevel.Warning,null);
                     return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 }
             }
@@ -149,7 +142,7 @@ namespace Assets{
                 this.Model=model;
             }
             public override FSharpAsync<Unit> Invoke(Unit unitVar){
-                object value=DispatcherInvoke(DispatcherPriority.Normal,new Action(new ClearSearchProgressAction(Model).Invoke),false);
+                DispatcherInvoke(DispatcherPriority.Normal,new Action(new ClearSearchProgressAction(Model).Invoke),false);
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
             }
         }
@@ -181,10 +174,8 @@ namespace Assets{
             public ExtensionModuleMatch(HelpInfo item){
                 this.item=item;
             }
-            internal bool Invoke(ExtensionInfo arg){
-                string moduleName = item.Command.ModuleName;
-                string name = arg.Name;
-                return string.Compare(moduleName,name,StringComparison.OrdinalIgnoreCase)==0;
+            internal bool Invoke(ExtensionInfo extension){
+                return string.Compare(item.Command.ModuleName,extension.Name,StringComparison.OrdinalIgnoreCase)==0;
             }
         }
         [Serializable]
