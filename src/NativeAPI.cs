@@ -275,7 +275,7 @@ namespace PowerShellSE
         }
         internal static string ConvertKey(Key key)
         {
-            string char_cs = String.Empty;
+            string character = String.Empty;
             var keycode = KeyInterop.VirtualKeyFromKey(key);
             var scancode = InternalImpl.MapVirtualKey(keycode, 0);
             var sb = new StringBuilder(10);
@@ -284,18 +284,18 @@ namespace PowerShellSE
             {
                 int result = InternalImpl.ToUnicode(keycode, scancode, keysbuffer, sb, sb.Capacity, 0);
                 if ((result != -1) && (result != 0))
-                    char_cs = sb[0].ToString();
+                    character = sb[0].ToString();
             }
-            return char_cs;
+            return character;
         }
         internal static void ShowMessage(string message)
         {
-            int rv = InternalImpl.MessageBox(IntPtr.Zero, message, "PowerShell SE", 0);
+            InternalImpl.MessageBox(IntPtr.Zero, message, "PowerShell SE", 0);
         }
         internal static void ShowError(string message)
         {
             System.Media.SystemSounds.Hand.Play();
-            int rv = InternalImpl.MessageBox(IntPtr.Zero, message, "PowerShell SE", 0x00000010);
+            InternalImpl.MessageBox(IntPtr.Zero, message, "PowerShell SE", 0x00000010);
         }
         internal static void CollectGarbage()
         {
@@ -304,9 +304,9 @@ namespace PowerShellSE
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
                 GC.Collect();
-                var I = new IntPtr(-1);
+                var trim = new IntPtr(-1);
                 var thisProc = System.Diagnostics.Process.GetCurrentProcess().Handle;
-                var result = InternalImpl.SetProcessWorkingSetSize(thisProc, I, I);
+                InternalImpl.SetProcessWorkingSetSize(thisProc, trim, trim);
             }
             catch (System.Exception e) { }
         }

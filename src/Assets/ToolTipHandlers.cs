@@ -10,13 +10,13 @@ using Microsoft.FSharp.Core;
 
 namespace Assets {
     static class ToolTipHandlers {
-        internal class TickSubscriber : FSharpFunc<EventHandler, Unit> { public DispatcherTimer Timer; internal TickSubscriber(DispatcherTimer t) { this.Timer = t; }
+        internal class TickSubscriber : FSharpFunc<EventHandler, Unit> { public DispatcherTimer Timer; internal TickSubscriber(DispatcherTimer timer) { this.Timer = timer; }
             public override Unit Invoke(EventHandler eventDelegate) {
                 Timer.Tick += eventDelegate;
                 return null;
             }
         }
-        internal class TickUnsubscriber : FSharpFunc<EventHandler, Unit> { public DispatcherTimer Timer; internal TickUnsubscriber(DispatcherTimer t) { this.Timer = t; }
+        internal class TickUnsubscriber : FSharpFunc<EventHandler, Unit> { public DispatcherTimer Timer; internal TickUnsubscriber(DispatcherTimer timer) { this.Timer = timer; }
             public override Unit Invoke(EventHandler eventDelegate) {
                 Timer.Tick -= eventDelegate;
                 return null;
@@ -51,14 +51,14 @@ namespace Assets {
                 return timer;
             }
         }
-        internal class ToolTipTimerState : FSharpFunc<EventArgs, Unit> { public IWpfTextView textView; public IToolTipProvider toolTipProvider; public DispatcherTimer Timer; internal ToolTipTimerState(IWpfTextView textView, IToolTipProvider toolTipProvider, DispatcherTimer t) { this.textView = textView; this.toolTipProvider = toolTipProvider; this.Timer = t; }
+        internal class ToolTipTimerState : FSharpFunc<EventArgs, Unit> { public IWpfTextView textView; public IToolTipProvider toolTipProvider; public DispatcherTimer Timer; internal ToolTipTimerState(IWpfTextView textView, IToolTipProvider toolTipProvider, DispatcherTimer timer) { this.textView = textView; this.toolTipProvider = toolTipProvider; this.Timer = timer; }
             public override Unit Invoke(EventArgs e) {
                 Timer.Stop();
                 IClassifier classifier;
-                int? pos = GetPositionAt(textView, System.Windows.Input.Mouse.GetPosition(textView.VisualElement));
-                if (pos.HasValue && textView.TextBuffer.Properties.TryGetProperty(PowerShellSE.Lib.ClassifierPropertyName, out classifier)
+                int? position = GetPositionAt(textView, System.Windows.Input.Mouse.GetPosition(textView.VisualElement));
+                if (position.HasValue && textView.TextBuffer.Properties.TryGetProperty(PowerShellSE.Lib.ClassifierPropertyName, out classifier)
                     && classifier is PowerShellSE.Lib.IPs1Classifier)
-                    ShowToolTipAt(toolTipProvider, textView, classifier, pos, null);
+                    ShowToolTipAt(toolTipProvider, textView, classifier, position, null);
                 return null;
             }
         }
@@ -78,10 +78,10 @@ namespace Assets {
         internal static void ShowToolTipAt(IToolTipProvider toolTipProvider,
 		IWpfTextView textView,
 		IClassifier classifier,
-		int? pos,
+		int? position,
 		Unit unitVar) {
-	PSToken token = PowerShellSE.Lib.GetTokenAt(pos.Value, (PowerShellSE.Lib.IPs1Classifier)classifier);
-	bool isSupported = !Microsoft.FSharp.Core.LanguagePrimitives.HashCompare.GenericEqualityIntrinsic(token, (PSToken)null)
+	PSToken token = PowerShellSE.Lib.GetTokenAt(position.Value, (PowerShellSE.Lib.IPs1Classifier)classifier);
+	bool isSupported = token != null
 		&& (token.Type == PSTokenType.Command
 			|| token.Type == PSTokenType.CommandParameter
 			|| token.Type == PSTokenType.Variable
