@@ -34,14 +34,14 @@ namespace Assets
     {
         internal static readonly PropertyInfo ContextProperty;
         internal static readonly IDisposable ReflectedDisposable;
-        internal static int InitCount;
+        internal static int InitializationFlag;
 
         /// The engine context of a command (InternalCommand.Context), which the cmdlet proxies hand on.
         static ReflectionStatics()
         {
             ContextProperty = typeof(System.Management.Automation.Internal.InternalCommand)
                 .GetProperty("Context", BindingFlags.Instance | BindingFlags.NonPublic);
-            InitCount = 1;
+            InitializationFlag = 1;
         }
     }
 }

@@ -4,7 +4,7 @@ namespace Assets
     {
         internal static readonly PowerShellSE.Host.PSEditorHost SharedHost;
         internal static readonly PowerShellSE.Host.PSEditorHost DefaultHost;
-        internal static int HostCount;
+        internal static int InitializationFlag;
 
         static EditorHostStatics()
         {

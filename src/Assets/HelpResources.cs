@@ -31,7 +31,7 @@ namespace Assets
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal static readonly PowerShellSE.Provider.RSProvider Provider;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal static int Counter;
+        internal static int InitializationFlag;
         
         static HelpResources()
         {

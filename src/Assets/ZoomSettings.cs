@@ -4,7 +4,7 @@ namespace Assets
 {
     internal static class ZoomSettings
     {
-        internal static int PendingCount;
+        internal static int InitializationFlag;
 
         static ZoomSettings()
         {
@@ -18,9 +18,9 @@ namespace Assets
         {
             public ZoomModel model;
 
-            internal string Invoke(double arg)
+            internal string Invoke(double zoom)
             {
-                return model.ZoomToString(arg);
+                return model.ZoomToString(zoom);
             }
         }
     }
