@@ -167,7 +167,7 @@ namespace PowerShellSE
         }
 
         /// Whether a type can stand as a XAML element: public, concrete, not generic, with a public default constructor.
-        internal static bool cnh(Type type)
+        internal static bool IsXamlElementType(Type type)
         {
             return type != null && type.IsPublic && !type.IsAbstract && !type.IsGenericTypeDefinition
                 && type.GetConstructor(BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null) != null;

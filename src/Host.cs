@@ -23,7 +23,7 @@ namespace PowerShellSE
     internal static class Host
     {
         /// The one host, created by Assets.EditorHostStatics.
-        internal static PSEditorHost dfc
+        internal static PSEditorHost DefaultHost
         {
             get { return Assets.EditorHostStatics.DefaultHost; }
         }
@@ -131,7 +131,7 @@ namespace PowerShellSE
             /// The format of the transcript's time stamps.
             internal static string TimeFormat;
             /// The columns of the output view kept free of text (its margin).
-            internal static int ccx;
+            internal static int MarginColumns;
 
             internal readonly OutputProvider.TextOutput _output;
             internal readonly PSEditorHostRawUserInterface _rawUI;
@@ -143,7 +143,7 @@ namespace PowerShellSE
                 _output = new OutputProvider.TextOutput(Lib.EditorHost.TextBufferFactory.CreateTextBuffer(string.Empty,
                     Lib.EditorHost.ContentTypeRegistry.GetContentType(Base.ContentType.TextOutput.ToString())));
                 _rawUI = new PSEditorHostRawUserInterface(_output);
-                _output.WidthChanged += (sender, e) => _rawUI.SetWidth(_output.Columns(e.NewSize) - ccx);
+                _output.WidthChanged += (sender, e) => _rawUI.SetWidth(_output.Columns(e.NewSize) - MarginColumns);
             }
 
             internal OutputProvider.TextOutput Output

@@ -44,29 +44,29 @@ namespace PowerShellSE
         internal const string ReferencesPropertyName = "ReferencesPropertyName";
         internal static char[] TrimChars
         {
-            get { return Assets.SharedState.CharBuffer; }
+            get { return Assets.SharedState.TrimChars; }
         }
         internal const string TabSpace = "    ";
         internal const string SectionPrefix = "Section_";
         internal static Dictionary<string, Type> BuiltInTypeAccelerators
         {
-            get { return Assets.SharedState.TypeLookup; }
+            get { return Assets.SharedState.BuiltInTypeAccelerators; }
         }
         internal static Dictionary<string, Type> UserTypeAccelerators
         {
-            get { return Assets.SharedState.TypeMap; }
+            get { return Assets.SharedState.UserTypeAccelerators; }
         }
         internal static SortedDictionary<string, Type> TypesDic
         {
-            get { return Assets.SharedState.SortedTypeMap; }
+            get { return Assets.SharedState.TypesDic; }
         }
         internal static SolidColorBrush LineNumberMarginFontBrush
         {
-            get { return Assets.SharedState.HighlightBrush; }
+            get { return Assets.SharedState.LineNumberMarginFontBrush; }
         }
         internal static IDisposable ClassifierDisposable
         {
-            get { return Assets.SharedState.ScopeHandle; }
+            get { return Assets.SharedState.ClassifierDisposable; }
         }
         internal class PsSignature : Microsoft.VisualStudio.Language.Intellisense.ISignature
         {
@@ -175,8 +175,8 @@ namespace PowerShellSE
 
         internal static String CurrentCompletionToken
         {
-            get { return Assets.SharedState.CurrentValue; }
-            set { Assets.SharedState.CurrentValue = value; }
+            get { return Assets.SharedState.CurrentCompletionToken; }
+            set { Assets.SharedState.CurrentCompletionToken = value; }
         }
         internal static String GetCompletionToken(ICompletionSession session)
         {
@@ -194,11 +194,11 @@ namespace PowerShellSE
         }
         internal static IDisposable MarginDisposable
         {
-            get { return Assets.SharedState.FirstHandle; }
+            get { return Assets.SharedState.MarginDisposable; }
         }
         internal static IDisposable ThemeDisposable
         {
-            get { return Assets.SharedState.SecondHandle; }
+            get { return Assets.SharedState.ThemeDisposable; }
         }
 
         [AbstractClass]

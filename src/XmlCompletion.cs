@@ -70,7 +70,7 @@ internal static partial class XmlCompletion {
  
     internal bool Invoke(
                  KeyValuePair<string,Type> entry) =>
-                 Base.cnh(entry.Value); }
+                 Base.IsXamlElementType(entry.Value); }
 
   [SpecialName]
   [CompilationMapping(SourceConstructFlags.Closure)]
@@ -187,7 +187,7 @@ internal static partial class XmlCompletion {
  
     internal bool Invoke(
                  Type type) =>
-                  Base.cnh(type)&&type.FullName.EndsWith($".{this.node}",StringComparison.OrdinalIgnoreCase); }
+                  Base.IsXamlElementType(type)&&type.FullName.EndsWith($".{this.node}",StringComparison.OrdinalIgnoreCase); }
 
   [Serializable]
   [SpecialName]
@@ -205,7 +205,7 @@ internal static partial class XmlCompletion {
  
     internal bool Invoke(
                  Type type) =>
-                  Base.cnh(type)&&type.FullName.EndsWith($".{this.node}",StringComparison.OrdinalIgnoreCase)&&!Operators.Equals(type.GetProperty(this.property),null); }
+                  Base.IsXamlElementType(type)&&type.FullName.EndsWith($".{this.node}",StringComparison.OrdinalIgnoreCase)&&!Operators.Equals(type.GetProperty(this.property),null); }
 
   [Serializable]
   [Sealed]

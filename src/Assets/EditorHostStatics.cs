@@ -9,10 +9,10 @@ namespace Assets
         static EditorHostStatics()
         {
             PowerShellSE.Host.PSEditorHostUserInterface.TimeFormat = "dd MMM yyyy HH:mm:ss";
-            PowerShellSE.Host.PSEditorHostUserInterface.ccx = 2;
+            PowerShellSE.Host.PSEditorHostUserInterface.MarginColumns = 2;
             DefaultHost = new PowerShellSE.Host.PSEditorHost();
-            PowerShellSE.Host.dfc.InitRunspace(PowerShellSE.Host.GetRunspace(PowerShellSE.Host.dfc));
-            SharedHost = PowerShellSE.Host.dfc;
+            PowerShellSE.Host.DefaultHost.InitRunspace(PowerShellSE.Host.GetRunspace(PowerShellSE.Host.DefaultHost));
+            SharedHost = PowerShellSE.Host.DefaultHost;
         }
     }
 }

@@ -13,25 +13,25 @@ namespace Assets
     {
         internal static readonly byte[] ClientKeyData;
 
-        internal static readonly char[] CharBuffer;
+        internal static readonly char[] TrimChars;
 
-        internal static readonly Dictionary<string, Type> TypeLookup;
+        internal static readonly Dictionary<string, Type> BuiltInTypeAccelerators;
 
-        internal static readonly Dictionary<string, Type> TypeMap;
+        internal static readonly Dictionary<string, Type> UserTypeAccelerators;
 
-        internal static readonly SortedDictionary<string, Type> SortedTypeMap;
+        internal static readonly SortedDictionary<string, Type> TypesDic;
 
-        internal static readonly SolidColorBrush HighlightBrush;
+        internal static readonly SolidColorBrush LineNumberMarginFontBrush;
 
-        internal static readonly IDisposable ScopeHandle;
+        internal static readonly IDisposable ClassifierDisposable;
 
-        internal static string CurrentValue;
+        internal static string CurrentCompletionToken;
 
         internal static readonly BlurEffect PanelBlur;
 
-        internal static readonly IDisposable FirstHandle;
+        internal static readonly IDisposable MarginDisposable;
 
-        internal static readonly IDisposable SecondHandle;
+        internal static readonly IDisposable ThemeDisposable;
 
         internal static int Counter;
 

@@ -12,11 +12,11 @@ namespace Assets
     {
         static SharedState()
         {
-            CharBuffer = new[] { ' ', '\t', '\r', '\n' };
-            TypeLookup = (Dictionary<string, Type>)typeof(PSObject).Assembly
+            TrimChars = new[] { ' ', '\t', '\r', '\n' };
+            BuiltInTypeAccelerators = (Dictionary<string, Type>)typeof(PSObject).Assembly
                 .GetType("System.Management.Automation.TypeAccelerators").GetProperty("Get").GetValue(null);
-            TypeMap = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
-            SortedTypeMap = new SortedDictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+            UserTypeAccelerators = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+            TypesDic = new SortedDictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
             try
             {
                 SetPanelBlur();
