@@ -148,7 +148,7 @@ namespace PowerShellSE
             {
                 lock (this._sync)
                 {
-                    Assets.HelpFilters2.SetSearchInProgress(this, value, null);
+                    Assets.HelpFilters.SetSearchInProgress(this, value, null);
                 }
             }
         }
@@ -170,7 +170,7 @@ namespace PowerShellSE
                 this._request = value ?? string.Empty;
                 this.OnPropertyChanged("Request");
                 this.SearchInProgress = true;
-                FSharpAsync.Start(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new Assets.HelpFilters2.LoggedScopeAsync(this)), FSharpOption<CancellationToken>.Some(this._cancel.Token));
+                FSharpAsync.Start(ExtraTopLevelOperators.DefaultAsyncBuilder.Delay(new Assets.HelpFilters.LoggedScopeAsync(this)), FSharpOption<CancellationToken>.Some(this._cancel.Token));
             }
         }
 
@@ -180,11 +180,11 @@ namespace PowerShellSE
             bool matchCase = Settings.GetProperty<bool>(Settings.Property.MatchCase);
             string text = this._request;
             return string.IsNullOrEmpty(text)
-                || Assets.HelpFilters2.ContainsText(matchCase, text, help.Name)
-                || (Settings.GetProperty<bool>(Settings.Property.SearchInSynopsis) && Assets.HelpFilters2.ContainsText(matchCase, text, help.Synopsis))
+                || Assets.HelpFilters.ContainsText(matchCase, text, help.Name)
+                || (Settings.GetProperty<bool>(Settings.Property.SearchInSynopsis) && Assets.HelpFilters.ContainsText(matchCase, text, help.Synopsis))
                 || (Settings.GetProperty<bool>(Settings.Property.SearchInParameters) && help.Params != null
-                    && System.Linq.Enumerable.Any(help.Params.Values, p => Assets.HelpFilters2.ContainsText(matchCase, text, p.Name) || Assets.HelpFilters2.ContainsText(matchCase, text, p.Description)))
-                || (Settings.GetProperty<bool>(Settings.Property.SearchInContent) && Assets.HelpFilters2.ContainsText(matchCase, text, Documents.TextOf(help.Item, "description")));
+                    && System.Linq.Enumerable.Any(help.Params.Values, p => Assets.HelpFilters.ContainsText(matchCase, text, p.Name) || Assets.HelpFilters.ContainsText(matchCase, text, p.Description)))
+                || (Settings.GetProperty<bool>(Settings.Property.SearchInContent) && Assets.HelpFilters.ContainsText(matchCase, text, Documents.TextOf(help.Item, "description")));
         }
 
         /// Adds a found topic; grouped by module, it also goes into the module's entry of LoadedExtensions (built-in commands share one).
@@ -196,7 +196,7 @@ namespace PowerShellSE
                 string module = help.Command.ModuleName;
                 ExtensionInfo ext = module == null
                     ? System.Linq.Enumerable.FirstOrDefault(this._extensions, x => x._type == ExtensionType.Unspecified)
-                    : System.Linq.Enumerable.FirstOrDefault(this._extensions, new Assets.HelpFilters2.ExtensionModuleMatch(help).Invoke);
+                    : System.Linq.Enumerable.FirstOrDefault(this._extensions, new Assets.HelpFilters.ExtensionModuleMatch(help).Invoke);
                 if (ext == null)
                 {
                     ext = new ExtensionInfo();

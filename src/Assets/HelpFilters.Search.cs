@@ -14,7 +14,7 @@ using static PowerShellSE.Provider;
 
 // ReSharper disable once CheckNamespace
 namespace Assets{
-    static class HelpFilters2{
+    static partial class HelpFilters{
         internal static void SetSearchInProgress(PowerShellSE.HelpContentModel model,bool value,Unit unit){
             model._searchInProgress=value;
             HelpContentModel self=model.@this.contents;

@@ -3,7 +3,7 @@ using PowerShellSE;
 
 namespace Assets
 {
-    internal static class HelpFilters
+    internal static partial class HelpFilters
     {
         internal sealed class ModuleNameMatcher
         {
