@@ -278,7 +278,7 @@ namespace PowerShellSE
             }
         }
 
-        internal partial class TimerEventHolder
+        internal partial class TimerStopper
         {
             public override Unit Invoke(EventArgs e)
             {

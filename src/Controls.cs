@@ -14,12 +14,12 @@ namespace PowerShellSE
     {
         [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Value)]
         internal static HelpContent HelpView {
-          get { return Assets.EventBindings2.CachedHelp; }
+          get { return Assets.HelpViewBindings.CachedHelp; }
         }
         
         [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.Value)]
         internal static IDisposable ActiveSubscription {
-          get { return Assets.EventBindings2.Subscription; }
+          get { return Assets.HelpViewBindings.Subscription; }
         }
       [Serializable()]
       [Microsoft.FSharp.Core.CompilationMapping(Microsoft.FSharp.Core.SourceConstructFlags.ObjectType)]
@@ -1916,12 +1916,12 @@ namespace PowerShellSE
         }
       }
       
-      internal partial class TimerEventHolder : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>
+      internal partial class TimerStopper : Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>
       {
         
         public System.Windows.Threading.DispatcherTimer timer;
         
-        internal TimerEventHolder(System.Windows.Threading.DispatcherTimer timer) {
+        internal TimerStopper(System.Windows.Threading.DispatcherTimer timer) {
           this.timer = timer;
         }
       }

@@ -28,7 +28,7 @@ namespace PowerShellSE
 
         static DocumentHelper()
         {
-            Assets.EventBindings2.PendingCount = 0;
+            Assets.HelpViewBindings.PendingCount = 0;
         }
 
         /// Finds the viewer's FindText after (or, reversed, before) its selection with WPF's own find engine, and selects it.
@@ -86,7 +86,7 @@ namespace PowerShellSE
         {
             FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(FlowDocumentTwoPageViewer), new FrameworkPropertyMetadata(typeof(FlowDocumentTwoPageViewer)));
 
-            DocumentViewerBase.CanGoToNextPagePropertyKey.OverrideMetadata(typeof(FlowDocumentTwoPageViewer), new FrameworkPropertyMetadata(false, (PropertyChangedCallback)null, new CoerceValueCallback(new Assets.EventBindings2.NextPageCoercer().Invoke)));
+            DocumentViewerBase.CanGoToNextPagePropertyKey.OverrideMetadata(typeof(FlowDocumentTwoPageViewer), new FrameworkPropertyMetadata(false, (PropertyChangedCallback)null, new CoerceValueCallback(new Assets.HelpViewBindings.NextPageCoercer().Invoke)));
         }
 
         public static DependencyProperty FindTextProperty
@@ -168,7 +168,7 @@ namespace PowerShellSE
 
         static FlowDocumentTwoPageViewer()
         {
-            Assets.EventBindings2.PendingCount = 0;
+            Assets.HelpViewBindings.PendingCount = 0;
             _isTwoPageViewEnabledProperty = DependencyProperty.Register("IsTwoPageViewEnabled", typeof(bool), typeof(FlowDocumentTwoPageViewer), new FrameworkPropertyMetadata(false, (d, e) => d.CoerceValue(CanGoToNextPageProperty)));
             _findTextProperty = DependencyProperty.Register("FindText", typeof(string), typeof(FlowDocumentTwoPageViewer), new FrameworkPropertyMetadata(string.Empty));
             _findTextOptionsProperty = DependencyProperty.Register("FindTextOptions", typeof(FindFlags), typeof(FlowDocumentTwoPageViewer), new FrameworkPropertyMetadata(FindFlags.None));
@@ -186,10 +186,10 @@ namespace PowerShellSE
                 _commandsBound = 1;
                 foreach (RoutedUICommand command in new[] { NavigationCommands.NextPage, NavigationCommands.PreviousPage, NavigationCommands.FirstPage, NavigationCommands.LastPage, NavigationCommands.GoToPage })
                 {
-                    new Assets.EventBindings2.CommandOwnerBinder(this, typeof(FlowDocumentTwoPageViewer)).Invoke(command);
+                    new Assets.HelpViewBindings.CommandOwnerBinder(this, typeof(FlowDocumentTwoPageViewer)).Invoke(command);
                 }
             }
-            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<DependencyPropertyChangedEventHandler, DependencyPropertyChangedEventArgs>(new Assets.EventBindings2.DataContextChangedSubscriber(this), new Assets.EventBindings2.DataContextChangedUnsubscriber(this), new Assets.EventBindings2.PropertyChangedHandlerFactory()), new Assets.EventBindings2.ViewerCarrier(this));
+            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<DependencyPropertyChangedEventHandler, DependencyPropertyChangedEventArgs>(new Assets.HelpViewBindings.DataContextChangedSubscriber(this), new Assets.HelpViewBindings.DataContextChangedUnsubscriber(this), new Assets.HelpViewBindings.PropertyChangedHandlerFactory()), new Assets.HelpViewBindings.DocumentModelChangedHandler(this));
         }
 
         static ControlTemplate CreateTemplate()
@@ -235,7 +235,7 @@ namespace PowerShellSE
 
         internal static object CoerceCanGoToNextPage(DependencyObject d, object baseValue)
         {
-            return Assets.EventBindings2.IsNextPageAvailable(d, null);
+            return Assets.HelpViewBindings.IsNextPageAvailable(d, null);
         }
 
         /// Page commands of the viewer that sent them; two-page view steps by spreads (1, 3, 5, ...).
@@ -325,7 +325,7 @@ namespace PowerShellSE
             findRow.Children.Add(find);
             findRow.Children.Add(options);
             ContentControl host = new ContentControl { Content = new FlowDocumentTwoPageViewer(), Focusable = false };
-            ((FlowDocumentTwoPageViewer)host.Content).SetBinding(FlowDocumentTwoPageViewer.IsTwoPageViewEnabledProperty, new Binding("IsTwoPageViewEnabled") { Source = Assets.EventBindings2.CachedHelp._model, Mode = BindingMode.OneWay });
+            ((FlowDocumentTwoPageViewer)host.Content).SetBinding(FlowDocumentTwoPageViewer.IsTwoPageViewEnabledProperty, new Binding("IsTwoPageViewEnabled") { Source = Assets.HelpViewBindings.CachedHelp._model, Mode = BindingMode.OneWay });
             DockPanel panel = new DockPanel();
             StackPanel top = new StackPanel { Margin = new Thickness(4) };
             top.Children.Add(findRow);
@@ -334,12 +334,12 @@ namespace PowerShellSE
             panel.Children.Add(top);
             panel.Children.Add(host);
             this.Child = panel;
-            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new Assets.EventBindings2.LoadedSubscriber(host), new Assets.EventBindings2.LoadedUnsubscriber(host), new Assets.EventBindings2.LoadedEventHandlerFactory()), new Assets.EventBindings2.FindToolBarOpener(this, host));
-            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new Assets.EventBindings2.UnloadedSubscriber(host), new Assets.EventBindings2.UnloadedUnsubscriber(host), new Assets.EventBindings2.UnloadedEventHandlerFactory()), new Assets.EventBindings2.FindToolBarCloser { @this = this });
-            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<DependencyPropertyChangedEventHandler, DependencyPropertyChangedEventArgs>(new Assets.EventBindings2.FindTextBoxFocusSubscriber(find), new Assets.EventBindings2.FindTextBoxFocusUnsubscriber(find), new Assets.EventBindings2.FindFocusChangedHandlerFactory()), new Assets.EventBindings2.FindFocusHandler(find));
-            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<KeyEventHandler, KeyEventArgs>(new Assets.EventBindings2.FindTextBoxKeyDownSubscriber(find), new Assets.EventBindings2.FindTextBoxKeyDownUnsubscriber(find), new Assets.EventBindings2.KeyEventHandlerFactory()), new Assets.EventBindings2.FindKeyHandler(this, find));
-            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler, EventArgs>(new Assets.EventBindings2.PopupClosedSubscriber(this._findMessage), new Assets.EventBindings2.PopupClosedUnsubscriber(this._findMessage), new Assets.EventBindings2.PopupClosedEventHandlerFactory()), new Assets.EventBindings2.TextBoxFocusAction(find));
-            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new Assets.EventBindings2.ToggleCheckedSubscriber(options), new Assets.EventBindings2.ToggleCheckedUnsubscriber(options), new Assets.EventBindings2.CheckedEventHandlerFactory()), new Assets.EventBindings2.FindOptionsOpener(this, matchCase, wholeWord));
+            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new Assets.HelpViewBindings.LoadedSubscriber(host), new Assets.HelpViewBindings.LoadedUnsubscriber(host), new Assets.HelpViewBindings.LoadedEventHandlerFactory()), new Assets.HelpViewBindings.FindToolBarOpener(this, host));
+            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new Assets.HelpViewBindings.UnloadedSubscriber(host), new Assets.HelpViewBindings.UnloadedUnsubscriber(host), new Assets.HelpViewBindings.UnloadedEventHandlerFactory()), new Assets.HelpViewBindings.FindToolBarCloser { @this = this });
+            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<DependencyPropertyChangedEventHandler, DependencyPropertyChangedEventArgs>(new Assets.HelpViewBindings.FindTextBoxFocusSubscriber(find), new Assets.HelpViewBindings.FindTextBoxFocusUnsubscriber(find), new Assets.HelpViewBindings.FindFocusChangedHandlerFactory()), new Assets.HelpViewBindings.FindFocusHandler(find));
+            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<KeyEventHandler, KeyEventArgs>(new Assets.HelpViewBindings.FindTextBoxKeyDownSubscriber(find), new Assets.HelpViewBindings.FindTextBoxKeyDownUnsubscriber(find), new Assets.HelpViewBindings.KeyEventHandlerFactory()), new Assets.HelpViewBindings.FindKeyHandler(this, find));
+            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<EventHandler, EventArgs>(new Assets.HelpViewBindings.PopupClosedSubscriber(this._findMessage), new Assets.HelpViewBindings.PopupClosedUnsubscriber(this._findMessage), new Assets.HelpViewBindings.PopupClosedEventHandlerFactory()), new Assets.HelpViewBindings.TextBoxFocusAction(find));
+            CommonExtensions.AddToObservable(RuntimeHelpers.CreateEvent<RoutedEventHandler, RoutedEventArgs>(new Assets.HelpViewBindings.ToggleCheckedSubscriber(options), new Assets.HelpViewBindings.ToggleCheckedUnsubscriber(options), new Assets.HelpViewBindings.CheckedEventHandlerFactory()), new Assets.HelpViewBindings.FindOptionsOpener(this, matchCase, wholeWord));
         }
 
         public string FindText

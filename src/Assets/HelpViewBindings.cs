@@ -5,7 +5,7 @@ using System.Media;
 
 namespace Assets
 {
-    static partial class EventBindings2
+    static partial class HelpViewBindings
     {
         internal static readonly PowerShellSE.HelpContent CachedHelp;
         internal static readonly IDisposable Subscription;
@@ -53,7 +53,7 @@ namespace Assets
 
         internal static Microsoft.FSharp.Core.FSharpFunc<T, Microsoft.FSharp.Core.Unit> CreateNavigationErrorDialog<T>(System.Windows.Navigation.NavigationFailedEventArgs errorArgs)
         {
-            return new EventBindings2.NavigationErrorDialog<T>(errorArgs);
+            return new HelpViewBindings.NavigationErrorDialog<T>(errorArgs);
         }
 
         [global::System.Serializable]
@@ -196,16 +196,16 @@ namespace Assets
 
             public override System.Windows.DependencyPropertyChangedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.DependencyPropertyChangedEventHandler(new EventBindings2.PropertyChangedDispatcher(callback).Invoke);
+                return new System.Windows.DependencyPropertyChangedEventHandler(new HelpViewBindings.PropertyChangedDispatcher(callback).Invoke);
             }
         }
 
         [global::System.Serializable]
-        internal class ViewerCarrier : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>
+        internal class DocumentModelChangedHandler : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>
         {
             public PowerShellSE.FlowDocumentTwoPageViewer Viewer;
 
-            internal ViewerCarrier(PowerShellSE.FlowDocumentTwoPageViewer viewer)
+            internal DocumentModelChangedHandler(PowerShellSE.FlowDocumentTwoPageViewer viewer)
             {
                 this.Viewer = viewer;
             }
@@ -292,7 +292,7 @@ namespace Assets
 
             public override System.EventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.EventHandler(new EventBindings2.GenericEventDispatcher(callback).Invoke);
+                return new System.EventHandler(new HelpViewBindings.GenericEventDispatcher(callback).Invoke);
             }
         }
 
@@ -379,7 +379,7 @@ namespace Assets
 
             public override System.Windows.RoutedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.RoutedEventHandler(new EventBindings2.LoadedEventDispatcher(callback).Invoke);
+                return new System.Windows.RoutedEventHandler(new HelpViewBindings.LoadedEventDispatcher(callback).Invoke);
             }
         }
 
@@ -444,7 +444,7 @@ namespace Assets
 
             public override System.Windows.RoutedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.RoutedEventHandler(new EventBindings2.UnloadedEventDispatcher(callback).Invoke);
+                return new System.Windows.RoutedEventHandler(new HelpViewBindings.UnloadedEventDispatcher(callback).Invoke);
             }
         }
 
@@ -521,7 +521,7 @@ namespace Assets
 
             public override System.Windows.DependencyPropertyChangedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.DependencyPropertyChangedEventHandler(new EventBindings2.FindFocusChangedDispatcher(callback).Invoke);
+                return new System.Windows.DependencyPropertyChangedEventHandler(new HelpViewBindings.FindFocusChangedDispatcher(callback).Invoke);
             }
         }
 
@@ -586,7 +586,7 @@ namespace Assets
 
             public override System.Windows.Input.KeyEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.Input.KeyEventHandler(new EventBindings2.KeyEventDispatcher(callback).Invoke);
+                return new System.Windows.Input.KeyEventHandler(new HelpViewBindings.KeyEventDispatcher(callback).Invoke);
             }
         }
 
@@ -651,7 +651,7 @@ namespace Assets
 
             public override System.EventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.EventHandler(new EventBindings2.PopupClosedEventDispatcher(callback).Invoke);
+                return new System.EventHandler(new HelpViewBindings.PopupClosedEventDispatcher(callback).Invoke);
             }
         }
 
@@ -716,7 +716,7 @@ namespace Assets
 
             public override System.Windows.RoutedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.RoutedEventHandler(new EventBindings2.CheckedEventDispatcher(callback).Invoke);
+                return new System.Windows.RoutedEventHandler(new HelpViewBindings.CheckedEventDispatcher(callback).Invoke);
             }
         }
 
@@ -783,7 +783,7 @@ namespace Assets
 
             public override System.ComponentModel.PropertyChangedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.ComponentModel.PropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.ComponentModel.PropertyChangedEventHandler(new EventBindings2.NotifyPropertyChangedDispatcher(callback).Invoke);
+                return new System.ComponentModel.PropertyChangedEventHandler(new HelpViewBindings.NotifyPropertyChangedDispatcher(callback).Invoke);
             }
         }
 
@@ -848,7 +848,7 @@ namespace Assets
 
             public override System.EventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.EventHandler(new EventBindings2.TimerTickDispatcher(callback).Invoke);
+                return new System.EventHandler(new HelpViewBindings.TimerTickDispatcher(callback).Invoke);
             }
         }
 
@@ -913,7 +913,7 @@ namespace Assets
 
             public override System.Windows.RoutedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.RoutedEventHandler(new EventBindings2.BorderLoadedDispatcher(callback).Invoke);
+                return new System.Windows.RoutedEventHandler(new HelpViewBindings.BorderLoadedDispatcher(callback).Invoke);
             }
         }
 
@@ -994,7 +994,7 @@ namespace Assets
 
             public override System.Windows.RoutedPropertyChangedEventHandler<System.Object> Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedPropertyChangedEventArgs<System.Object>, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.RoutedPropertyChangedEventHandler<System.Object>(new EventBindings2.SelectionChangedDispatcher(callback).Invoke);
+                return new System.Windows.RoutedPropertyChangedEventHandler<System.Object>(new HelpViewBindings.SelectionChangedDispatcher(callback).Invoke);
             }
         }
 
@@ -1059,15 +1059,15 @@ namespace Assets
 
             public override System.Windows.Controls.TextChangedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.Controls.TextChangedEventHandler(new EventBindings2.TextBoxTextChangedDispatcher(callback).Invoke);
+                return new System.Windows.Controls.TextChangedEventHandler(new HelpViewBindings.TextBoxTextChangedDispatcher(callback).Invoke);
             }
         }
 
-        internal class TimerHolder : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventArgs, Microsoft.FSharp.Core.Unit>
+        internal class SearchTimerRestarter : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventArgs, Microsoft.FSharp.Core.Unit>
         {
             public System.Windows.Threading.DispatcherTimer _timer;
 
-            internal TimerHolder(System.Windows.Threading.DispatcherTimer _timer)
+            internal SearchTimerRestarter(System.Windows.Threading.DispatcherTimer _timer)
             {
                 this._timer = _timer;
             }
@@ -1141,7 +1141,7 @@ namespace Assets
 
             public override System.EventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.EventHandler(new EventBindings2.SimpleEventDispatcher(callback).Invoke);
+                return new System.EventHandler(new HelpViewBindings.SimpleEventDispatcher(callback).Invoke);
             }
         }
 
@@ -1206,7 +1206,7 @@ namespace Assets
 
             public override System.Windows.Navigation.FragmentNavigationEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.FragmentNavigationEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.Navigation.FragmentNavigationEventHandler(new EventBindings2.FragmentNavigationDispatcher(callback).Invoke);
+                return new System.Windows.Navigation.FragmentNavigationEventHandler(new HelpViewBindings.FragmentNavigationDispatcher(callback).Invoke);
             }
         }
 
@@ -1285,7 +1285,7 @@ namespace Assets
 
             public override System.Windows.Navigation.NavigatingCancelEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigatingCancelEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.Navigation.NavigatingCancelEventHandler(new EventBindings2.NavigatingDispatcher(callback).Invoke);
+                return new System.Windows.Navigation.NavigatingCancelEventHandler(new HelpViewBindings.NavigatingDispatcher(callback).Invoke);
             }
         }
 
@@ -1354,7 +1354,7 @@ namespace Assets
 
             public override System.Windows.RoutedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.RoutedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.RoutedEventHandler(new EventBindings2.LinkClickDispatcher(callback).Invoke);
+                return new System.Windows.RoutedEventHandler(new HelpViewBindings.LinkClickDispatcher(callback).Invoke);
             }
         }
 
@@ -1419,7 +1419,7 @@ namespace Assets
 
             public override System.Windows.Navigation.NavigationFailedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigationFailedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.Navigation.NavigationFailedEventHandler(new EventBindings2.NavigationFailedDispatcher(callback).Invoke);
+                return new System.Windows.Navigation.NavigationFailedEventHandler(new HelpViewBindings.NavigationFailedDispatcher(callback).Invoke);
             }
         }
 
@@ -1455,9 +1455,9 @@ namespace Assets
         }
 
         [global::System.Serializable]
-        internal class NavigationFailedNoOp : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigationFailedEventArgs, Microsoft.FSharp.Core.Unit>
+        internal class NavigationFailedHandler : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.NavigationFailedEventArgs, Microsoft.FSharp.Core.Unit>
         {
-            internal NavigationFailedNoOp()
+            internal NavigationFailedHandler()
             {
             }
 
@@ -1531,7 +1531,7 @@ namespace Assets
 
             public override System.EventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.EventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.EventHandler(new EventBindings2.DismissDispatcher(callback).Invoke);
+                return new System.EventHandler(new HelpViewBindings.DismissDispatcher(callback).Invoke);
             }
         }
 
@@ -1642,15 +1642,15 @@ namespace Assets
 
             public override System.Windows.DependencyPropertyChangedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.DependencyPropertyChangedEventHandler(new EventBindings2.ToolbarFocusChangedDispatcher(callback).Invoke);
+                return new System.Windows.DependencyPropertyChangedEventHandler(new HelpViewBindings.ToolbarFocusChangedDispatcher(callback).Invoke);
             }
         }
 
-        internal class FindLabelHolder : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>
+        internal class FindLabelFocusHighlighter : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>
         {
             public System.Windows.Controls.Label findLabel;
 
-            internal FindLabelHolder(System.Windows.Controls.Label findLabel)
+            internal FindLabelFocusHighlighter(System.Windows.Controls.Label findLabel)
             {
                 this.findLabel = findLabel;
             }
@@ -1723,7 +1723,7 @@ namespace Assets
 
             public override System.Windows.Controls.TextChangedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Controls.TextChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.Controls.TextChangedEventHandler(new EventBindings2.ToolbarTextChangedDispatcher(callback).Invoke);
+                return new System.Windows.Controls.TextChangedEventHandler(new HelpViewBindings.ToolbarTextChangedDispatcher(callback).Invoke);
             }
         }
 
@@ -1806,7 +1806,7 @@ namespace Assets
 
             public override System.Windows.Input.KeyEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.Input.KeyEventHandler(new EventBindings2.ToolbarKeyDownDispatcher(callback).Invoke);
+                return new System.Windows.Input.KeyEventHandler(new HelpViewBindings.ToolbarKeyDownDispatcher(callback).Invoke);
             }
         }
 
@@ -1871,15 +1871,15 @@ namespace Assets
 
             public override System.Windows.DependencyPropertyChangedEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.DependencyPropertyChangedEventHandler(new EventBindings2.ReplaceFocusDispatcher(callback).Invoke);
+                return new System.Windows.DependencyPropertyChangedEventHandler(new HelpViewBindings.ReplaceFocusDispatcher(callback).Invoke);
             }
         }
 
-        internal class ReplaceLabelHolder : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>
+        internal class ReplaceLabelFocusHighlighter : Microsoft.FSharp.Core.FSharpFunc<System.Windows.DependencyPropertyChangedEventArgs, Microsoft.FSharp.Core.Unit>
         {
             public System.Windows.Controls.Label replaceLabel;
 
-            internal ReplaceLabelHolder(System.Windows.Controls.Label replaceLabel)
+            internal ReplaceLabelFocusHighlighter(System.Windows.Controls.Label replaceLabel)
             {
                 this.replaceLabel = replaceLabel;
             }
@@ -1952,7 +1952,7 @@ namespace Assets
 
             public override System.Windows.Input.KeyEventHandler Invoke(Microsoft.FSharp.Core.FSharpFunc<System.Object, Microsoft.FSharp.Core.FSharpFunc<System.Windows.Input.KeyEventArgs, Microsoft.FSharp.Core.Unit>> callback)
             {
-                return new System.Windows.Input.KeyEventHandler(new EventBindings2.ReplaceKeyDownDispatcher(callback).Invoke);
+                return new System.Windows.Input.KeyEventHandler(new HelpViewBindings.ReplaceKeyDownDispatcher(callback).Invoke);
             }
         }
 
