@@ -295,7 +295,7 @@ namespace PowerShellSE
         internal static void ShowError(string message)
         {
             System.Media.SystemSounds.Hand.Play();
-            InternalImpl.MessageBox(IntPtr.Zero, message, "PowerShell SE", 0x00000010);
+            InternalImpl.MessageBox(IntPtr.Zero, message, "PowerShell SE", (int)System.Windows.MessageBoxImage.Error);
         }
         internal static void CollectGarbage()
         {

@@ -72,33 +72,33 @@ namespace PowerShellSE
 
     [Serializable]
     [Cmdlet(VerbsData.Import, "Module", DefaultParameterSetName = "Name")]
-    public sealed class IMCProxy : CommandProxy<ImportModuleCommand>
+    public sealed class ImportModuleProxy : CommandProxy<ImportModuleCommand>
     {
-        public IMCProxy()
+        public ImportModuleProxy()
         { }
     }
 
     [Serializable]
     [Cmdlet(VerbsCommon.Remove, "Module", SupportsShouldProcess = true, ConfirmImpact = ConfirmImpact.Medium)]
-    public sealed class RMCProxy : CommandProxy<RemoveModuleCommand>
+    public sealed class RemoveModuleProxy : CommandProxy<RemoveModuleCommand>
     {
-        public RMCProxy()
+        public RemoveModuleProxy()
         { }
     }
 
     [Serializable]
     [Cmdlet(VerbsCommon.Add, "PSSnapin")]
-    public sealed class APSCProxy : CommandProxy<AddPSSnapinCommand>
+    public sealed class AddPSSnapinProxy : CommandProxy<AddPSSnapinCommand>
     {
-        public APSCProxy()
+        public AddPSSnapinProxy()
         { }
     }
 
     [Serializable]
     [Cmdlet(VerbsCommon.Remove, "PSSnapin")]
-    public sealed class RPSCProxy : CommandProxy<RemovePSSnapinCommand>
+    public sealed class RemovePSSnapinProxy : CommandProxy<RemovePSSnapinCommand>
     {
-        public RPSCProxy()
+        public RemovePSSnapinProxy()
         { }
     }
 
@@ -106,14 +106,14 @@ namespace PowerShellSE
     /// Start-Transcript in this host: the host UI copies all it writes to the file.
     [Serializable]
     [Cmdlet(VerbsLifecycle.Start, "Transcript")]
-    public sealed class STTCProxy : PSCmdlet
+    public sealed class StartTranscriptProxy : PSCmdlet
     {
         private SwitchParameter _append;
         private SwitchParameter _force;
         private SwitchParameter _noClobber;
         private string _path;
 
-        public STTCProxy()
+        public StartTranscriptProxy()
         {
             _append = new SwitchParameter();
             _force = new SwitchParameter();
@@ -156,9 +156,9 @@ namespace PowerShellSE
 
     [Serializable]
     [Cmdlet(VerbsLifecycle.Stop, "Transcript")]
-    public sealed class SPTCProxy : PSCmdlet
+    public sealed class StopTranscriptProxy : PSCmdlet
     {
-        public SPTCProxy()
+        public StopTranscriptProxy()
         { }
 
         protected override void EndProcessing()

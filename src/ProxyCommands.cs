@@ -10,12 +10,12 @@ namespace PowerShellSE
         /// keeping their snap-in so that "Microsoft.PowerShell.Core\Import-Module" (module autoloading) finds them.
         internal static void Register(InitialSessionState state)
         {
-            Add(state, "Import-Module", typeof(IMCProxy));
-            Add(state, "Remove-Module", typeof(RMCProxy));
-            Add(state, "Add-PSSnapin", typeof(APSCProxy));
-            Add(state, "Remove-PSSnapin", typeof(RPSCProxy));
-            Add(state, "Start-Transcript", typeof(STTCProxy));
-            Add(state, "Stop-Transcript", typeof(SPTCProxy));
+            Add(state, "Import-Module", typeof(ImportModuleProxy));
+            Add(state, "Remove-Module", typeof(RemoveModuleProxy));
+            Add(state, "Add-PSSnapin", typeof(AddPSSnapinProxy));
+            Add(state, "Remove-PSSnapin", typeof(RemovePSSnapinProxy));
+            Add(state, "Start-Transcript", typeof(StartTranscriptProxy));
+            Add(state, "Stop-Transcript", typeof(StopTranscriptProxy));
         }
 
         internal static void Add(InitialSessionState state, string name, Type proxy)

@@ -1211,9 +1211,9 @@ namespace Assets
         }
 
         [global::System.Serializable]
-        internal class FragmentNavigationNoOp : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.FragmentNavigationEventArgs, Microsoft.FSharp.Core.Unit>
+        internal class FragmentNavigationSuppressor : Microsoft.FSharp.Core.FSharpFunc<System.Windows.Navigation.FragmentNavigationEventArgs, Microsoft.FSharp.Core.Unit>
         {
-            internal FragmentNavigationNoOp()
+            internal FragmentNavigationSuppressor()
             {
             }
 
