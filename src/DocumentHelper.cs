@@ -164,6 +164,8 @@ namespace PowerShellSE
 
         internal IDocumentPaginatorSource _current;
 
+        internal IDisposable _paginationCompleted;
+
         internal static int _commandsBound;
 
         static FlowDocumentTwoPageViewer()

@@ -52,7 +52,8 @@ namespace PowerShellSE
         /// A type by the name PowerShell knows it under (accelerator, short or full name, brackets allowed).
         internal static Type GetTypeByName(string typeName)
         {
-            string name = typeName.Trim().TrimStart('[').TrimEnd(']');
+            string name = typeName.Trim();
+            if (name.StartsWith("[") && name.EndsWith("]")) name = name.Substring(1, name.Length - 2);
             Type type;
             if (TypesDic != null && TypesDic.TryGetValue(name, out type)) return type;
             return System.Management.Automation.LanguagePrimitives.TryConvertTo<Type>(name, out type) ? type : null;

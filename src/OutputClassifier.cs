@@ -104,6 +104,7 @@ namespace PowerShellSE
         [ClassificationType(Name = "TextOutputClassifier.Error")]
         internal static DataExtension ErrorTypeExtension;
 
+        [ExtensionProduction(typeof(IClassificationFormatExtension))]
         [ClassificationType(Name = "TextOutputClassifier.Warning")]
         internal static DataExtension WarningFormat;
 
@@ -111,6 +112,7 @@ namespace PowerShellSE
         [ClassificationType(Name = "TextOutputClassifier.Warning")]
         internal static DataExtension WarningTypeExtension;
 
+        [ExtensionProduction(typeof(IClassificationFormatExtension))]
         [ClassificationType(Name = "TextOutputClassifier.Verbose")]
         internal static DataExtension VerboseFormat;
 

@@ -19,7 +19,7 @@ namespace PowerShellSE
             switch (ownerToken.Type)
             {
                 case PSTokenType.Variable:
-                    if (Posh.IsRunning) return null;
+                    if (Posh.IsRunning || Host.Current.Runspace.RunspaceAvailability != RunspaceAvailability.Available) return null;
                     value = Host.Current.Runspace.SessionStateProxy.GetVariable(ownerToken.Content);
                     break;
                 case PSTokenType.String:

@@ -109,7 +109,7 @@ namespace PowerShellSE
         internal static DataExtension PositionFormat;
         [ExtensionProduction(typeof(IClassificationTypeExtension)), ClassificationType(Name="Ps1Classifier.Position")]
         internal static DataExtension PositionTypeExtension;
-        [ClassificationType(Name="Ps1Classifier.TokenInBreakpoint")]
+        [ExtensionProduction(typeof(IClassificationFormatExtension)), ClassificationType(Name="Ps1Classifier.TokenInBreakpoint")]
         internal static DataExtension TokenInBreakpointFormat;
         [ExtensionProduction(typeof(IClassificationTypeExtension)), ClassificationType(Name="Ps1Classifier.TokenInBreakpoint")]
         internal static DataExtension TokenInBreakpointTypeExtension;

@@ -334,6 +334,7 @@ namespace PowerShellSE
                 for (int k = i; k >= 0 && open < 0; k--)
                 {
                     if (tokens[k].Type == PSTokenType.GroupEnd) depth++;
+                    else if (depth == 0 && (tokens[k].Content == "@(" || tokens[k].Content == "$(")) continue;
                     else if (tokens[k].Type == PSTokenType.GroupStart && depth-- == 0 && tokens[k].Content == "(") open = k;
                 }
                 if (open > 1 && tokens[open - 1].Type == PSTokenType.Member)

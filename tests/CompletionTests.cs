@@ -121,6 +121,8 @@ namespace PowerShellSE.Tests
             Assert.Contains("Length", Complete("$x = 'abc'; 'abc'.Len"));
             // A member after a static one: the members of its type.
             Assert.Contains("CompareTo", Complete("[Math]::PI.Comp"));
+            // An array type: the members of Array.
+            Assert.Contains("Resize", Complete("[int[]]::Res"));
         }
 
         [Fact]
@@ -176,6 +178,9 @@ namespace PowerShellSE.Tests
             Assert.True(signatures.Count > 1);
             Assert.All(signatures, s => Assert.StartsWith("Double Round(", s.Content.Replace("Decimal", "Double")));
             Assert.Contains(signatures, s => s.Parameters.Count == 2 && s.Parameters[0].Signature == s);
+            // Inside an unclosed array argument: still the method's overloads.
+            text = "[Math]::Round(@(1";
+            Assert.Equal(signatures.Count, new Ps1Completion.Ps1SignatureHelpProvider(Buffer(text)).GetSignatures(text.Length).Count);
         }
 
         [Fact]

@@ -74,6 +74,8 @@ namespace PowerShellSE.Tests
         {
             Posh().Init();
             Assert.True(SpinWait.SpinUntil(() => Host.Current.Runspace.RunspaceAvailability == System.Management.Automation.Runspaces.RunspaceAvailability.Busy, 30000));
+            // Meanwhile member completion and tooltips read no live value of a variable.
+            Assert.Null(Provider.GetOwnerValue(PSParser.Tokenize("$home", out _)[0], new[] { "$home" }));
             var run = Run("'after'");
             Assert.Equal(PSInvocationState.Completed, run.state);
             Assert.Equal(new[] { "after" }, run.output);

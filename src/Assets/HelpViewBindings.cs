@@ -219,13 +219,14 @@ namespace Assets
                     old.CurrentPage = Viewer.MasterPageNumber;
                 }
                 PowerShellSE.DocumentModel model = e.NewValue as PowerShellSE.DocumentModel;
+                if (Viewer._paginationCompleted != null) Viewer._paginationCompleted.Dispose();
                 if (model != null)
                 {
                     Viewer._pageNumber = model.CurrentPage;
                     Viewer._current = model.Content;
                     Viewer.Document = model.Content;
                     System.Windows.Documents.DynamicDocumentPaginator paginator = (System.Windows.Documents.DynamicDocumentPaginator)((System.Windows.Documents.IDocumentPaginatorSource)model.Content).DocumentPaginator;
-                    Microsoft.FSharp.Control.CommonExtensions.AddToObservable(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<System.EventHandler, System.EventArgs>(new PaginationCompletedSubscriber(paginator), new PaginationCompletedUnsubscriber(paginator), new GenericEventHandlerFactory()), new PaginationCompletedHandler(Viewer));
+                    Viewer._paginationCompleted = Microsoft.FSharp.Control.CommonExtensions.SubscribeToObservable(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<System.EventHandler, System.EventArgs>(new PaginationCompletedSubscriber(paginator), new PaginationCompletedUnsubscriber(paginator), new GenericEventHandlerFactory()), new PaginationCompletedHandler(Viewer));
                 }
                 return null;
             }
