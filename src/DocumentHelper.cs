@@ -222,7 +222,10 @@ namespace PowerShellSE
             bar.AppendChild(PageButton(">", NavigationCommands.NextPage));
             FrameworkElementFactory root = new FrameworkElementFactory(typeof(DockPanel));
             root.AppendChild(bar);
-            root.AppendChild(pages);
+            // The adorner layer of the pages is where the viewer attaches its text editor, which keeps the selection that Find starts from.
+            FrameworkElementFactory adorner = new FrameworkElementFactory(typeof(AdornerDecorator));
+            adorner.AppendChild(pages);
+            root.AppendChild(adorner);
             return new ControlTemplate(typeof(FlowDocumentTwoPageViewer)) { VisualTree = root };
         }
 
